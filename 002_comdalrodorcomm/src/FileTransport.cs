@@ -1,0 +1,110 @@
+namespace com.dalrodor.comm
+{
+    using com.dalrodor.comm.util;
+    using System;
+    using System.IO;
+
+    /// <summary>
+    /// Replays a recorded file; reads and "writes" both go to one read-only FileStream.
+    /// </summary>
+    public class FileTransport : ConnectionInfo
+    {
+        private string strFileName = "";
+        private bool bConnected = false;
+        public FileTransport(enumCommunicationType objEnumCommunicationType,
+                            string strFileName,
+                            int iRetry,
+                            int iReadTimeout,
+                            int iWriteTimeout,
+                            bool bKeepAlive)
+            : base(objEnumCommunicationType,
+                   iRetry,
+                   iReadTimeout,
+                   iWriteTimeout,
+                   bKeepAlive)
+        {
+            this.strFileName = strFileName;
+        }
+        /// <summary>
+        /// Method to open File
+        /// </summary>
+        public override bool Connect()
+        {
+            try
+            {
+                // A read-only stream, so any write to the output stream fails.
+                objInputStream = File.OpenRead(strFileName);
+                // Input and output are the same object, so closing the output stream also ends
+                // reading.
+                objOutputStream = objInputStream;
+            }
+            catch (Exception)
+            {
+                // Rethrows unchanged, so a missing file reaches the caller of GetOutputStream.
+                throw;
+            }
+            return true;
+        }
+        /// <summary>
+        /// Has nothing to do because the stream closes are done in the release methods.
+        /// </summary>
+        public override void DisConnect()
+        {
+        }
+        public override Stream GetInputStream()
+        {
+            return objInputStream;
+        }
+        public override Stream GetOutputStream()
+        {
+            if (null == objOutputStream)
+            {
+                // The file stays open across calls, because a non-null stream is returned as it is
+                // and never reopened even when keep-alive is off.
+                bConnected = Connect();
+                return objOutputStream;
+            }
+            else
+            {
+                TraceService("hello outputstream");
+                return objOutputStream;
+            }
+        }
+        public override void ReleaseOutputStream()
+        {
+            if (!GetKeepAlive())
+            {
+                GeneralUtility.TraceService("Aq_Sender.txt", "Relese Output string 2");
+                DisConnect();
+                // After this the stream is closed but not null, so the next GetOutputStream
+                // returns the closed stream rather than reopening the file.
+                objOutputStream.Close();
+            }
+        }
+        public override void ReleaseConnection()
+        {
+            DisConnect();
+            objOutputStream.Close();
+        }
+        /// <summary>
+        /// If writing the log fails, this calls itself again with a longer message;
+        /// GeneralUtility.TraceService swallows its own exceptions, so the catch is normally not
+        /// reached.
+        /// </summary>
+        private void TraceService(string content)
+        {
+            try
+            {
+                GeneralUtility.TraceService("MAINSTCPLOG.txt", content);
+            }
+            catch (Exception e)
+            {
+                TraceService("Error writing file : " + e.ToString());
+            }
+        }
+        public override bool GetConnectionStatus()
+        {
+            return bConnected;
+        }
+    }
+}
