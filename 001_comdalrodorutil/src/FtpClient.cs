@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.FtpClient;
+using FluentFTP;
 using System.Text;
 
 namespace com.dalrodor.util
@@ -404,17 +404,17 @@ namespace com.dalrodor.util
             // 
             try
             {
-                using (System.Net.FtpClient.FtpClient client = new System.Net.FtpClient.FtpClient())
+                using (FluentFTP.FtpClient client = new FluentFTP.FtpClient())
                 {
                     client.Host = new Uri(host).Host;
                     client.Credentials = new NetworkCredential(user, pass);
                     client.SetWorkingDirectory(directory);
                     
-                    System.Net.FtpClient.FtpListItem[] arr = client.GetListing(client.GetWorkingDirectory(), FtpListOption.Modify | FtpListOption.Size);
+                    FluentFTP.FtpListItem[] arr = client.GetListing(client.GetWorkingDirectory(), FtpListOption.Modify | FtpListOption.Size);
                     
                     List<FtpListItem> items = new List<FtpListItem>();
 
-                    foreach (System.Net.FtpClient.FtpListItem item in arr)
+                    foreach (FluentFTP.FtpListItem item in arr)
                     {
                         FtpListItem i = new FtpListItem();
                         i.Created = item.Created;

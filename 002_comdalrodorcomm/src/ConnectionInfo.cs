@@ -12,7 +12,7 @@ namespace com.dalrodor.comm
     /// </summary>
     public enum enumCommunicationType
     {
-        TCPIP,ASCII,RTU,USB,FILE,TCPIPWIFI
+        TCPIP,ASCII,RTU,USB,FILE,TCPIPWIFI,INTERNET_DATA_EXPLORE
     }
     /// <summary>
     /// Shared flag callers use to mark a connection as in use; the transports never read or set it

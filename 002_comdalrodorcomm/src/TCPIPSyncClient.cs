@@ -239,7 +239,7 @@ namespace com.dalrodor.comm
         {
             try
             {
-                GeneralUtility.TraceService("MAINSTCPLOG.txt", content);
+                com.dalrodor.comm.util.GeneralUtility.TraceService("MAINSTCPLOG.txt", content);
             }
             catch (Exception e)
             {

@@ -12,7 +12,7 @@ namespace com.dalrodor.modbus {
         internal ExceptionResponse(byte[] byteArrResponseFrame)
         {
             SetFrame(byteArrResponseFrame);
-            this.byteExceptionCode = (byte)objDataStream.ReadByte();
+            this.byteExceptionCode = (byte)dataStream.ReadByte();
         }
 
         public byte GetExceptioncode() { return byteExceptionCode; }

@@ -68,8 +68,7 @@ namespace com.dalrodor.modbus
 
                 }
                 bCompleted = true;
-                // Monitor.Wait in the getters returns only on a pulse that comes after it started
-                // waiting; a pulse sent before the wait begins is lost.
+                // The getters check bCompleted before waiting, so a reply set first is not missed.
                 Monitor.PulseAll(this);
                 modbusFutureResponseLogger.Info("@SetModbusResponse = SetModbusResponse is after notify" + GetHashCode());
             }
@@ -81,9 +80,9 @@ namespace com.dalrodor.modbus
             lock (this)
             {
                 modbusFutureResponseLogger.Info("@GetModbusResponseWithoutTimeout = Before Wait On FutureResponse(inside Lock)" + GetHashCode());
-                // This waits with no timeout and does not check bCompleted first, so it blocks
-                // forever if the reply was already set before this call.
-                Monitor.Wait(this);
+                // A reply set before this call has already pulsed, so it is not waited for.
+                if (!bCompleted)
+                    Monitor.Wait(this);
                 modbusFutureResponseLogger.Info("@GetModbusResponseWithoutTimeout = After Wait On FutureResponse" + GetHashCode());
                 bCompleted = true;
                 return objResponse;
@@ -97,7 +96,8 @@ namespace com.dalrodor.modbus
                 modbusFutureResponseLogger.Info("@GetModbusResponseWithTimeout = Before Wait On FutureResponse" + GetHashCode());
                 // Returns after lTimeOut milliseconds even with no reply; bCompleted is still set
                 // to true and objResponse may be null.
-                Monitor.Wait(this, lTimeOut);
+                if (!bCompleted)
+                    Monitor.Wait(this, lTimeOut);
                 modbusFutureResponseLogger.Info("@GetModbusResponseWithTimeout = After Wait On FutureResponse(inside Lock)" + GetHashCode());
                 // Completion is marked whether or not a reply arrived, so IsCompleted alone does
                 // not show that a response exists.

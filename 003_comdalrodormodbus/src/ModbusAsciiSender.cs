@@ -62,13 +62,13 @@ namespace com.dalrodor.modbus
 			modbusAsciiSenderLogger.Info("@ReadData = Data Read(String) : " + strDataLine);
 			byte[] byteArrData = ByteUtility.GetByteArrayFromHexString(strDataLine);
 			if(strInputLine[0] != ':')
-				throw new ModbusResponseCheckException(ByteUtility.GetByteArrayFromHexString(strInputLine), ModbusConstants.ExceptionCode.START);
+				throw new ModbusResponseCheckException(ByteUtility.GetByteArrayFromHexString(strInputLine), ModbusConstants.ExceptionCode.ColonNotPresent);
 			byte[] byteArrDataWithoutLrc = new byte[byteArrData.Length - 1];
 			Buffer.BlockCopy(byteArrData, 0, byteArrDataWithoutLrc, 0, byteArrDataWithoutLrc.Length);
 			byte iCalculatedLRC = ModbusUtility.CalculateLrc(byteArrDataWithoutLrc);
 			if(iCalculatedLRC != byteArrData[byteArrData.Length - 1])
 			{
-				throw new ModbusResponseCheckException(byteArrDataWithoutLrc, ModbusConstants.ExceptionCode.LRC);
+				throw new ModbusResponseCheckException(byteArrDataWithoutLrc, ModbusConstants.ExceptionCode.LRCError);
 			}
 			return byteArrDataWithoutLrc;
 		}

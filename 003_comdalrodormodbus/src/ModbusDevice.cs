@@ -44,7 +44,7 @@ namespace com.dalrodor.modbus
             byte byteFunctionCode = 4;
             // Only this read rejects a connection that is already Pending; the other request
             // methods set Pending without checking it first.
-            if (objConnectionInfo.GetState() == enumState.Pending)
+            if (objConnectionInfo.GetState() == enumState.BUSY)
                 throw new Exception("Connection is busy");
             objModbusPDU.SetDeviceAddress(byteDeviceAddress);
             objModbusPDU.SetFunctionCode(byteFunctionCode);
@@ -71,7 +71,7 @@ namespace com.dalrodor.modbus
 
             // The connection is marked Pending before submission so that a later ReadInputRegister
             // on the same connection throws instead of queueing.
-            objConnectionInfo.SetState(enumState.Pending);
+            objConnectionInfo.SetState(enumState.BUSY);
 
             FutureResponse objFutureResponse = ModbusTransportService.Submit(objModbusPDU, objConnectionInfo);
             return objFutureResponse;
@@ -98,7 +98,7 @@ namespace com.dalrodor.modbus
 
             objModbusPDU.SetData(byteArrData);
 
-            objConnectionInfo.SetState(enumState.Pending);
+            objConnectionInfo.SetState(enumState.BUSY);
 
             FutureResponse objFutureResponse = ModbusTransportService.Submit(objModbusPDU, objConnectionInfo);
             return objFutureResponse;
@@ -139,7 +139,7 @@ namespace com.dalrodor.modbus
             byte[] byteArrData = ByteUtility.Combine(byteArrFirstCombined, byteArrSecondCombined);
             objModbusPDU.SetData(byteArrData);
 
-            objConnectionInfo.SetState(enumState.Pending);
+            objConnectionInfo.SetState(enumState.BUSY);
 
             FutureResponse objFutureResponse = ModbusTransportService.Submit(objModbusPDU, objConnectionInfo);
             return objFutureResponse;
@@ -164,7 +164,7 @@ namespace com.dalrodor.modbus
             byte[] byteArrData = ByteUtility.Combine(byteArrRegisterAddress, byteArrRegisterValues);
             objModbusPDU.SetData(byteArrData);
 
-            objConnectionInfo.SetState(enumState.Pending);
+            objConnectionInfo.SetState(enumState.BUSY);
             
             FutureResponse objFutureResponse = ModbusTransportService.Submit(objModbusPDU, objConnectionInfo);                        
             return objFutureResponse;
@@ -190,7 +190,7 @@ namespace com.dalrodor.modbus
 
             objModbusPDU.SetData(byteArrData);
 
-            objConnectionInfo.SetState(enumState.Pending);
+            objConnectionInfo.SetState(enumState.BUSY);
 
             FutureResponse objFutureResponse = ModbusTransportService.Submit(objModbusPDU, objConnectionInfo);
             return objFutureResponse;
@@ -227,7 +227,7 @@ namespace com.dalrodor.modbus
             byte[] byteArrData = ByteUtility.Combine(byteArrFirstCombine, byteArrSecondCombine);
             objModbusPDU.SetData(byteArrData);
 
-            objConnectionInfo.SetState(enumState.Pending);
+            objConnectionInfo.SetState(enumState.BUSY);
 
             FutureResponse objFutureResponse = ModbusTransportService.Submit(objModbusPDU, objConnectionInfo);
             return objFutureResponse;
@@ -283,7 +283,7 @@ namespace com.dalrodor.modbus
             byteArrData = ByteUtility.Combine(byteArrByteCount, byteArrData);
             objModbusPDU.SetData(byteArrData);
 
-            objConnectionInfo.SetState(enumState.Pending);
+            objConnectionInfo.SetState(enumState.BUSY);
 
             FutureResponse objFutureResponse = ModbusTransportService.Submit(objModbusPDU, objConnectionInfo);
             return objFutureResponse;
@@ -304,7 +304,7 @@ namespace com.dalrodor.modbus
             {
                 objModbusPDU.SetData(byteArrRegisterValues);
             }
-            objConnectionInfo.SetState(enumState.Pending);
+            objConnectionInfo.SetState(enumState.BUSY);
             FutureResponse objFutureResponse = ModbusTransportService.Submit(objModbusPDU, objConnectionInfo);
             return objFutureResponse;
 

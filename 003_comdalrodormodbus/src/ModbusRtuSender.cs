@@ -71,7 +71,7 @@ namespace com.dalrodor.modbus
 			byteArrReceivedCrc[0] = byteArrRespones[byteArrRespones.Length - 2];
 			byteArrReceivedCrc[1] = byteArrRespones[byteArrRespones.Length - 1];
 			if(byteArrCalculatedCrc[0] != byteArrReceivedCrc[0] || byteArrCalculatedCrc[1] != byteArrReceivedCrc[1])
-				throw new ModbusResponseCheckException(byteArrDataWithoutCrc, ModbusConstants.ExceptionCode.CRC);
+				throw new ModbusResponseCheckException(byteArrDataWithoutCrc, ModbusConstants.ExceptionCode.CRCError);
 			// Check CRC End
 			
 			return byteArrDataWithoutCrc;

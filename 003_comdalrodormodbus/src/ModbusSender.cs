@@ -125,12 +125,12 @@ namespace com.dalrodor.modbus
                         else
                             senderLogger.Info("@ThreadRunFunction = ResData : null data");
 
-                        // The connection is marked READY before the response is set so a caller
+                        // The connection is marked FREE before the response is set so a caller
                         // woken by the response sees a free connection.
-                        objConnectionInfo.SetState(enumState.READY);
+                        objConnectionInfo.SetState(enumState.FREE);
                         UpdateFutureResponse(objModbusFutureResponse, byteArrReceivedData);
 
-                        objConnectionInfo.SetState(enumState.READY);
+                        objConnectionInfo.SetState(enumState.FREE);
                     }
                     catch (Exception ex)
                     {
@@ -145,7 +145,7 @@ namespace com.dalrodor.modbus
             finally
             {
                 if (objConnectionInfo != null)
-                    objConnectionInfo.SetState(enumState.READY);
+                    objConnectionInfo.SetState(enumState.FREE);
             }
         }
 

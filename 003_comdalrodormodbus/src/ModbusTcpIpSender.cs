@@ -176,7 +176,7 @@ namespace com.dalrodor.modbus
 			byte[] byteArrData = ByteUtility.GetTruncatedBytesStartFrom(byteArrFrame,6,byteArrFrame.Length - 6);			
 			
 			if (temp2[0] != byteArrFrame[0] || temp2[1] != byteArrFrame[1])
-				throw new ModbusResponseCheckException(byteArrData, ModbusConstants.ExceptionCode.MBAP_TI);
+				throw new ModbusResponseCheckException(byteArrData, ModbusConstants.ExceptionCode.TransactionIndentifierError);
 			return byteArrData;
 		}
 		

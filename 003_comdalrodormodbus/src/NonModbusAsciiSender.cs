@@ -85,9 +85,9 @@ namespace com.dalrodor.modbus
             byte[] byteArrResponseBytes = ByteUtility.GetByteArrayFromHexString(strResponseData);
 
             // The hex body is decoded before the colon is checked, so a malformed body can throw
-            // before the ILLEGAL_ASCII code is raised.
+            // before the ColonNotPresent code is raised.
             if (strResponse[0] != ':')
-                throw new ModbusResponseCheckException(ByteUtility.GetByteArrayFromHexString(strResponse), ModbusConstants.ExceptionCode.ILLEGAL_ASCII);
+                throw new ModbusResponseCheckException(ByteUtility.GetByteArrayFromHexString(strResponse), ModbusConstants.ExceptionCode.ColonNotPresent);
 
             //Get checksum byte(Lrc).That is last byte
             byte[] byteArrDataReadTemp2 = new byte[byteArrResponseBytes.Length - 1];
@@ -97,7 +97,7 @@ namespace com.dalrodor.modbus
             byte byteCheckSum = ModbusUtility.CalculateLrc(byteArrDataReadTemp2);
 
             if (byteCheckSum != byteArrResponseBytes[byteArrResponseBytes.Length - 1])
-                throw new ModbusResponseCheckException(byteArrDataReadTemp2, ModbusConstants.ExceptionCode.ILLEGAL_LRC);
+                throw new ModbusResponseCheckException(byteArrDataReadTemp2, ModbusConstants.ExceptionCode.LRCError);
 
             return byteArrDataReadTemp2;
         }

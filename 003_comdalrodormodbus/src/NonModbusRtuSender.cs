@@ -89,7 +89,7 @@ namespace com.dalrodor.modbus
             bytesCrcReceived[1] = byteArrRtuTemp[byteArrRtuTemp.Length - 1];
 
             if (bytesCrcCalculated[0] != bytesCrcReceived[0] || bytesCrcCalculated[1] != bytesCrcReceived[1])
-                throw new ModbusResponseCheckException(byteArrDataReadTemp2, ModbusConstants.ExceptionCode.ILLEGAL_CRC);
+                throw new ModbusResponseCheckException(byteArrDataReadTemp2, ModbusConstants.ExceptionCode.CRCError);
 
             return byteArrDataReadTemp2;
         }

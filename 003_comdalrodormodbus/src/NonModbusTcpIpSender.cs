@@ -206,7 +206,7 @@ namespace com.dalrodor.modbus
 
             if (usTransactionIdentifierBytes[0] != byteArrDataRead[0] || usTransactionIdentifierBytes[1] != byteArrDataRead[1])
             {
-                throw new ModbusResponseCheckException(byteArrDataReadTemp2, ModbusConstants.ExceptionCode.ILLEGAL_MBAP);
+                throw new ModbusResponseCheckException(byteArrDataReadTemp2, ModbusConstants.ExceptionCode.TransactionIndentifierError);
             }
             return byteArrDataReadTemp2;
         }

@@ -26,17 +26,17 @@ namespace com.dalrodor.modbus
             SetFrame(byteArrResponseFrame);
             // The whole buffer is read and then ignored; only the reset to position 0 below
             // affects the parsing.
-            byte[] GG = new byte[this.objMemoryStreamBuffer.Length];
-            this.objMemoryStreamBuffer.Read(GG, 0, GG.Length);
-            this.objMemoryStreamBuffer.Position = 0;
-            this.byteMEIType = byte.Parse(this.objMemoryStreamBuffer.ReadByteA().ToString());
-            this.byteReadDeviceIdCode = this.objMemoryStreamBuffer.ReadByteA();
-            this.byteConformityLevel = this.objMemoryStreamBuffer.ReadByteA();
-            this.byteMoreFollows = this.objMemoryStreamBuffer.ReadByteA();
-            this.byteNextObjectId = this.objMemoryStreamBuffer.ReadByteA();
+            byte[] GG = new byte[this.dataStream.Length];
+            this.dataStream.Read(GG, 0, GG.Length);
+            this.dataStream.Position = 0;
+            this.byteMEIType = byte.Parse(this.dataStream.ReadByteA().ToString());
+            this.byteReadDeviceIdCode = this.dataStream.ReadByteA();
+            this.byteConformityLevel = this.dataStream.ReadByteA();
+            this.byteMoreFollows = this.dataStream.ReadByteA();
+            this.byteNextObjectId = this.dataStream.ReadByteA();
             // Six header bytes come first (MEI type, read code, conformity, more follows, next id,
             // object count), then the objects.
-            this.iNumberOfObjects = this.objMemoryStreamBuffer.ReadByteA();
+            this.iNumberOfObjects = this.dataStream.ReadByteA();
 
             PopulateMEIObjects(iNumberOfObjects);
         }
@@ -56,12 +56,12 @@ namespace com.dalrodor.modbus
             // end of the buffer, whichever comes first.
             while (iByteCount < iNumberOfObjects)
             {
-                if (!(this.objMemoryStreamBuffer.Position < this.objMemoryStreamBuffer.Length))
+                if (!(this.dataStream.Position < this.dataStream.Length))
                 {
                     return; 
                 }
 
-                byte byteObjectIdTemp = this.objMemoryStreamBuffer.ReadByteA();
+                byte byteObjectIdTemp = this.dataStream.ReadByteA();
 
                 // A byte never equals -1, so an end of stream here is caught only by the position
                 // check above.
@@ -74,7 +74,7 @@ namespace com.dalrodor.modbus
 
                 // ReadByte returns -1 at the end of the stream, which stops parsing before a
                 // negative array size can occur.
-                int iObjectLength = this.objMemoryStreamBuffer.ReadByte();
+                int iObjectLength = this.dataStream.ReadByte();
 
                 if (iObjectLength == -1)
                 {
@@ -85,7 +85,7 @@ namespace com.dalrodor.modbus
 
                 // A truncated value leaves the rest of the array as zeros, since the count
                 // returned by Read is not checked.
-                this.objMemoryStreamBuffer.Read(byteArrObjectValue, 0, iObjectLength);
+                this.dataStream.Read(byteArrObjectValue, 0, iObjectLength);
 
                 MEIObject objMEIObject = new MEIObject(bytObjectId, iObjectLength, byteArrObjectValue);
                 // A repeated object id in one reply makes Add throw.

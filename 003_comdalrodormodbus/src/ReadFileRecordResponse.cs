@@ -136,7 +136,7 @@ namespace com.dalrodor.modbus
             SetFrame(byteArrResponseFrame);
             // The first byte after SetFrame is taken as the overall byte count, with the
             // sub-responses following it.
-            iByteCount = this.objMemoryStreamBuffer.ReadByte();
+            iByteCount = this.dataStream.ReadByte();
 
             PopulateFileRecords();
         }
@@ -148,30 +148,30 @@ namespace com.dalrodor.modbus
 
             while (true)
             {
-                Int32 iRecordByteCount = this.objMemoryStreamBuffer.ReadByte();
+                Int32 iRecordByteCount = this.dataStream.ReadByte();
                 // Stops when the length is 0 or missing, or when the stream is already exhausted.
-                if (iRecordByteCount < 1 || !(this.objMemoryStreamBuffer.Position < this.objMemoryStreamBuffer.Length))
+                if (iRecordByteCount < 1 || !(this.dataStream.Position < this.dataStream.Length))
                     break;
-                Byte byteFileRef = this.objMemoryStreamBuffer.ReadByteA();
+                Byte byteFileRef = this.dataStream.ReadByteA();
                 iRecordByteCount--;
                 // A record claiming more bytes than remain ends parsing, and that record is not
                 // added.
-                if (iRecordByteCount > this.objMemoryStreamBuffer.Length - this.objMemoryStreamBuffer.Position)
+                if (iRecordByteCount > this.dataStream.Length - this.dataStream.Position)
                     break;
                 iByteCountTemp2 = iByteCountTemp2 - 2;
                 
                 int[] iArrRegisterValue = new int[iRecordByteCount/2];
                 for (int i = 0; i < iArrRegisterValue.Length; i++)
                 {
-                    iArrRegisterValue[i] = this.objMemoryStreamBuffer.ReadShort();
+                    iArrRegisterValue[i] = this.dataStream.ReadShort();
                 }
                 // The same data is read twice, once as 16-bit registers and once as raw bytes, by
                 // rewinding over it.
-                this.objMemoryStreamBuffer.Position = this.objMemoryStreamBuffer.Position - iRecordByteCount;
+                this.dataStream.Position = this.dataStream.Position - iRecordByteCount;
                 byte[] byteArrTemp = new byte[iRecordByteCount];
                 for (int j = 0; j < byteArrTemp.Length; j++)
                 {
-                    byteArrTemp[j] = this.objMemoryStreamBuffer.ReadByteA();
+                    byteArrTemp[j] = this.dataStream.ReadByteA();
                 }
                 FileRecordResponse objFileRecordResponse = new FileRecordResponse(byteFileRef, iArrRegisterValue, byteArrTemp);
                 lstFileRecordResponse.Add(objFileRecordResponse);

@@ -41,14 +41,14 @@ namespace com.dalrodor.modbus
             iArrRegisterValue = new int[iByteCount / 2];
             for (int i = 0; i < iArrRegisterValue.Length; i++)
             {
-                iArrRegisterValue[i] = this.objMemoryStreamBuffer.ReadShort();
+                iArrRegisterValue[i] = this.dataStream.ReadShort();
             }
             // Position 1 is used so the raw bytes are read again from the start of the data.
-            this.objMemoryStreamBuffer.Position = 1;
+            this.dataStream.Position = 1;
             byteArrByteValue = new byte[iByteCount];
             for (int i = 0; i < byteArrByteValue.Length; i++)
             {
-                byteArrByteValue[i] = this.objMemoryStreamBuffer.ReadByteA();
+                byteArrByteValue[i] = this.dataStream.ReadByteA();
             }
         }
 

@@ -91,14 +91,14 @@ namespace com.dalrodor.modbus
 		private static bool IsDownloadDataResponse(byte[] byteArrResponseFrame)
 		{
 			string strResponse = ByteUtility.ByteArrayToString(byteArrResponseFrame);
-			if(objConnectionInfo.GetCommunicationType() == enumCommunicationType.UART_ASCII)
+			if(objConnectionInfo.GetCommunicationType() == enumCommunicationType.ASCII)
 			{
 				if(strResponse.Equals("EOF"))
 					return true;
 				if((strResponse.Substring(3, 1).Equals("<") || strResponse.StartsWith("<")) && strResponse.EndsWith(">"))
 					return true;
 			}
-			if(objConnectionInfo.GetCommunicationType() == enumCommunicationType.UART_RTU)
+			if(objConnectionInfo.GetCommunicationType() == enumCommunicationType.RTU)
 			{
 				if(strResponse.Equals("454F46"))
 					return true;

@@ -50,7 +50,7 @@ namespace com.dalrodor.nonmodbus {
 
 			// The bytes are reversed when the big-endian setting is on or the link is a local
 			// file, so a register address of 0x0102 goes out as { 0x01, 0x02 }.
-			if (modbus.ModbusConstants.bBigEndian || enumCommunicationType.LOCALOPERATION == objConnectionInfo.GetCommunicationType()) {
+			if (modbus.ModbusConstants.bBigEndian || enumCommunicationType.FILE == objConnectionInfo.GetCommunicationType()) {
 				byteArrRegisterAddress = ByteUtility.ReverseBytes (byteArrRegisterAddress);
 				byteArrRegisterCount = ByteUtility.ReverseBytes (byteArrRegisterCount);
 			}
@@ -80,7 +80,7 @@ namespace com.dalrodor.nonmodbus {
             byte[] byteArrRegisterAddress = BitConverter.GetBytes(usRegisterAddress);
 			byte[] byteArrRegisterCount = BitConverter.GetBytes (usRegisterCount);
 
-			if (modbus.ModbusConstants.bBigEndian || enumCommunicationType.LOCALOPERATION == objConnectionInfo.GetCommunicationType()) {
+			if (modbus.ModbusConstants.bBigEndian || enumCommunicationType.FILE == objConnectionInfo.GetCommunicationType()) {
 				byteArrRegisterAddress = ByteUtility.ReverseBytes (byteArrRegisterAddress);
 				byteArrRegisterCount = ByteUtility.ReverseBytes (byteArrRegisterCount);
 			}
@@ -108,7 +108,7 @@ namespace com.dalrodor.nonmodbus {
             byte[] byteArrRegisterAddress = BitConverter.GetBytes(usRegisterAddress);
 			byte[] byteArrRegisterCount = BitConverter.GetBytes (usRegisterCount);
 
-			if (modbus.ModbusConstants.bBigEndian || enumCommunicationType.LOCALOPERATION == objConnectionInfo.GetCommunicationType()) {
+			if (modbus.ModbusConstants.bBigEndian || enumCommunicationType.FILE == objConnectionInfo.GetCommunicationType()) {
 				byteArrRegisterAddress = ByteUtility.ReverseBytes (byteArrRegisterAddress);
 				byteArrRegisterCount = ByteUtility.ReverseBytes (byteArrRegisterCount);
 			}
@@ -152,7 +152,7 @@ namespace com.dalrodor.nonmodbus {
 			
 			// Here the values are swapped under the same condition as the address, which includes
 			// local file links.
-			if (modbus.ModbusConstants.bBigEndian || enumCommunicationType.LOCALOPERATION == objConnectionInfo.GetCommunicationType()) {
+			if (modbus.ModbusConstants.bBigEndian || enumCommunicationType.FILE == objConnectionInfo.GetCommunicationType()) {
 				byteArrRegisterAddress = ByteUtility.ReverseBytes (byteArrRegisterAddress);
 				byteArrRegisterValues = ByteUtility.ReverseBytesRegisterWise (byteArrRegisterValues);
 			}
@@ -208,7 +208,7 @@ namespace com.dalrodor.nonmodbus {
 			byte[] byteArrRecordNumber = BitConverter.GetBytes (usRecordNumber);
 			byte[] byteArrRecordLength = BitConverter.GetBytes (usRecordLength);
 
-			if (modbus.ModbusConstants.bBigEndian || enumCommunicationType.LOCALOPERATION == objConnectionInfo.GetCommunicationType()) {
+			if (modbus.ModbusConstants.bBigEndian || enumCommunicationType.FILE == objConnectionInfo.GetCommunicationType()) {
 				byteArrFileNumber = ByteUtility.ReverseBytes (byteArrFileNumber);
 				byteArrRecordNumber = ByteUtility.ReverseBytes (byteArrRecordNumber);
 				byteArrRecordLength = ByteUtility.ReverseBytes (byteArrRecordLength);
@@ -248,7 +248,7 @@ namespace com.dalrodor.nonmodbus {
 				byte[] byteArrRecordNumber = BitConverter.GetBytes (objFileRecordRequest.GetRecordNumber());
 				byte[] byteArrRecordLength = BitConverter.GetBytes (objFileRecordRequest.GetRecordLength());
 
-				if (modbus.ModbusConstants.bBigEndian || enumCommunicationType.LOCALOPERATION == objConnectionInfo.GetCommunicationType()) {
+				if (modbus.ModbusConstants.bBigEndian || enumCommunicationType.FILE == objConnectionInfo.GetCommunicationType()) {
 					byteArrFileNumber = ByteUtility.ReverseBytes (byteArrFileNumber);
 					byteArrRecordNumber = ByteUtility.ReverseBytes (byteArrRecordNumber);
 					byteArrRecordLength = ByteUtility.ReverseBytes (byteArrRecordLength);

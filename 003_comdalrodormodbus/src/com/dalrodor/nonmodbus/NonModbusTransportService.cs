@@ -110,7 +110,7 @@ namespace com.dalrodor.nonmodbus {
 			else if (objEnumCommunicationType == enumCommunicationType.ASCII) objModbusSender = new NonModbusAsciiSender (iSenderId, objRequestBlockingCollection, iCharDelay , iLineDelay);
 			else if (objEnumCommunicationType == enumCommunicationType.RTU) objModbusSender = new NonModbusRtuSender (iSenderId, objRequestBlockingCollection );
 			else if (objEnumCommunicationType == enumCommunicationType.USB) objModbusSender = new NonModbusUsbSender (iSenderId, objRequestBlockingCollection);
-			else if (objEnumCommunicationType == enumCommunicationType.LOCALOPERATION) objModbusSender = new NonModbusFileSender (iSenderId, objRequestBlockingCollection);
+			else if (objEnumCommunicationType == enumCommunicationType.FILE) objModbusSender = new NonModbusFileSender (iSenderId, objRequestBlockingCollection);
 
 			return objModbusSender;
 		}
@@ -176,10 +176,10 @@ namespace com.dalrodor.nonmodbus {
 						else senderLogger.Info("@ThreadRunFunction = ResData : null data");
 						#endregion
 
-                        objConnectionInfo.SetState(enumState.IDEAL);
+                        objConnectionInfo.SetState(enumState.FREE);
 						UpdateFutureResponse (objModbusFutureResponse, byteArrReceivedData);
 
-						objConnectionInfo.SetState (enumState.IDEAL);
+						objConnectionInfo.SetState (enumState.FREE);
                     } catch(Exception e) {
                         senderLogger.Error ("@ThreadRunFunction = Exception(InsideWhile) : " + e.ToString ());
                     }
@@ -187,7 +187,7 @@ namespace com.dalrodor.nonmodbus {
             } catch(Exception e) {
 				senderLogger.Error ("@ThreadRunFunction = Exception(OutsideWhile) : " + e.ToString ());
             } finally {
-				if(objConnectionInfo!=null) objConnectionInfo.SetState (enumState.IDEAL);
+				if(objConnectionInfo!=null) objConnectionInfo.SetState (enumState.FREE);
 			}
         }
 
