@@ -71,7 +71,7 @@ namespace AuditTrail
                 // The activity list is cached on Constants and built once. saveAuditActivity uses
                 // the same list to decide which activities get recorded.
                 if (Constants.ListOfApplicationEnumActivity == null)
-                    Constants.ListOfApplicationEnumActivity = GeneralUtility.EnumToList<enumActivity>();
+                    Constants.ListOfApplicationEnumActivity = (List<enumActivity>)GeneralUtility.EnumToList<enumActivity>();
 
                 foreach (enumActivity activity in Constants.ListOfApplicationEnumActivity)
                     this.cmbActivity.Items.Add(activity);

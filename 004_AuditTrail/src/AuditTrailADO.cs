@@ -39,7 +39,7 @@ namespace AuditTrail
             {
                 // The Connector/NET assembly is loaded from the executable's own folder and handed
                 // to Database by type, along with this connection string.
-                sqlConnection = new MySqlConnection("SERVER=localhost; DATABASE=audittrail; UID=audittrail; PASSWORD=YOUR_DB_PASSWORD;");
+                sqlConnection = new MySqlConnection("SERVER=localhost; DATABASE=audittrail; UID=audittrail; PASSWORD=DB_PASSWORD;");
                 Uri u = new Uri(Assembly.GetExecutingAssembly().CodeBase);
            
                 String dir   = System.IO.Path.GetDirectoryName(u.AbsolutePath);
@@ -47,7 +47,7 @@ namespace AuditTrail
                 // spaces before the file path is built.
                 dir=  dir.Replace("%20", " ");
 
-                Assembly ass = Assembly.LoadFile(dir + "\\MySql.Data.DLL");
+                Assembly ass = Assembly.LoadFile(System.IO.Path.Combine(dir, "MySql.Data.dll"));
                 Type t = ass.GetType("MySql.Data.MySqlClient.MySqlConnection");
              
                 String connStr = sqlConnection.ConnectionString;

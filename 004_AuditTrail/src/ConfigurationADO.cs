@@ -38,7 +38,7 @@ namespace AuditTrail
         {
             try
             {
-                sqlConnection = new MySqlConnection("SERVER=localhost; DATABASE=audittrail; UID=audittrail; PASSWORD=YOUR_DB_PASSWORD;");
+                sqlConnection = new MySqlConnection("SERVER=localhost; DATABASE=audittrail; UID=audittrail; PASSWORD=DB_PASSWORD;");
                 updateConfigurationStatement = sql.GetString("updateConfiguration");
                 loadConfigurationStatement = sql.GetString("loadConfiguration");
             }

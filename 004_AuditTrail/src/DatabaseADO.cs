@@ -28,8 +28,8 @@ namespace AuditTrail
 
                         ProcessStartInfo startInfo = new ProcessStartInfo();
                         string arguments = "";
-                        arguments = @"-uroot -pDB_PASSWORD audittrail";
-                        startInfo.FileName = @"C:\\Program Files\\MySQL\\MySQL Server 5.0\\bin\\mysqldump.exe";
+                        arguments = @"-uaudittrail -pDB_PASSWORD audittrail";
+                        startInfo.FileName = "mysqldump";
                         startInfo.RedirectStandardInput = false;
                         startInfo.RedirectStandardOutput = true;
                         startInfo.Arguments = arguments;
@@ -114,9 +114,9 @@ namespace AuditTrail
                         ProcessStartInfo info = new ProcessStartInfo();
 
                         string args = "";
-                        args = @"-uroot -pDB_PASSWORD audittrail";
+                        args = @"-uaudittrail -pDB_PASSWORD audittrail";
                         
-                        info.FileName = @"C:\\Program Files\\MySQL\\MySQL Server 5.0\\bin\\mysql.exe";
+                        info.FileName = "mysql";
                         info.RedirectStandardInput = true;
                         info.RedirectStandardOutput = true;
                         info.Arguments = args;

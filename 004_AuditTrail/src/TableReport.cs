@@ -82,7 +82,7 @@ namespace AuditTrail
                 pdfCellHeading = new Cell(auditTrailTableModel.getColumnName(Index));
                 //Accepts boolean value to represent cell as header
                 pdfCellHeading.Header = true;
-                pdfCellHeading.BackgroundColor = Color.PINK;
+                pdfCellHeading.BackgroundColor = BaseColor.Pink;
                 pdfCellHeading.Border = Rectangle.TOP_BORDER | Rectangle.LEFT_BORDER;
                 pdfCellHeading.SetHorizontalAlignment("CENTER");
                 pdfCellHeading.SetVerticalAlignment("CENTER");

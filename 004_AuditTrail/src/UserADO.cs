@@ -54,7 +54,7 @@ namespace AuditTrail
             objConfiguration = ConfigurationADO.getInstance().GetConfiguration();
             try
             {
-                sqlConnection = new MySqlConnection("SERVER=localhost; DATABASE=audittrail; UID=audittrail; PASSWORD=<DB_PASSWORD>;");
+                sqlConnection = new MySqlConnection("SERVER=localhost; DATABASE=audittrail; UID=audittrail; PASSWORD=DB_PASSWORD;");
             }
             catch (MySqlException error)
             {
@@ -797,7 +797,7 @@ namespace AuditTrail
             return lstPermittedActivity;
         }
 
-        private int getRoleIDFromName(String roleName) 
+        internal int getRoleIDFromName(String roleName) 
         {
             MySqlDataReader resultSet = null;
             int sid = 0;

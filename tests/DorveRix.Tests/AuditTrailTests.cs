@@ -1,0 +1,134 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using AuditTrail;
+using com.dalrodor.audittrail;
+using Xunit;
+
+namespace DorveRix.Tests
+{
+    // Against the MariaDB database that 004_AuditTrail/db/setup.sh loads (admin / Admin@123).
+    public class AuditTrailTests
+    {
+        private static User NewUser(string password, bool active = true, string role = "Operator")
+        {
+            User user = new User();
+            user.setLoginID("t" + Guid.NewGuid().ToString("N").Substring(0, 12));
+            user.setUserName("Test User");
+            user.setEmail("test@example.com");
+            user.setDept("QA");
+            user.setDesignation("Tester");
+            user.setActive(active);
+            user.addRole(role);
+            UserADO.getInstance().addUser(user, password);
+            return user;
+        }
+
+        [Fact]
+        public void LoginAcceptsTheRightPasswordAndRefusesWrongOrInactive()
+        {
+            User inactive = NewUser("Passw0rd!", active: false);
+
+            Assert.Equal(UserADO.AuthenticationResult.FAIL, ApplicationSystem.login("admin", "wrong"));
+            Assert.Equal(UserADO.AuthenticationResult.INACTIVE_USER, ApplicationSystem.login(inactive.getLoginID(), "Passw0rd!"));
+            Assert.Equal(UserADO.AuthenticationResult.FAIL, ApplicationSystem.login("nobody-here", "x"));
+            Assert.Equal(UserADO.AuthenticationResult.OK, ApplicationSystem.login("admin", "Admin@123"));
+            Assert.Equal("admin", ApplicationSystem.getCurrentStatus().getLoggedInUser().getLoginID());
+
+            ApplicationSystem.logoff();
+            Assert.Null(ApplicationSystem.getCurrentStatus().getLoggedInUser());
+        }
+
+        [Fact]
+        public void EntriesAreReadBackThroughEachFilter()
+        {
+            User user = NewUser("Passw0rd!");
+            int admin = UserADO.getInstance().getUser("admin").getUid();
+            DateTime day = new DateTime(2001, 1, 1).AddDays(new Random().Next(3000));
+            AuditTrailADO ado = AuditTrailADO.getInstance();
+            ado.saveAuditActivity(day.AddHours(1).Ticks, user.getUid(), (int)enumActivity.FILE_OPEN, "a.cr", "-", "");
+            ado.saveAuditActivity(day.AddHours(2).Ticks, user.getUid(), (int)enumActivity.FILE_CLOSE, "a.cr", "-", "");
+            ado.saveAuditActivity(day.AddHours(3).Ticks, admin, (int)enumActivity.FILE_OPEN, "b.cr", "-", "");
+            ado.saveAuditActivity(day.AddDays(1).Ticks, user.getUid(), (int)enumActivity.FILE_OPEN, "c.cr", "-", "");
+            DateTime end = day.AddHours(23);
+
+            Assert.Equal(3, ado.getAuditTrails(day, end, -1, "All Users").Count);
+            Assert.Equal(2, ado.getAuditTrails(day, end, -1, user.getLoginID()).Count);
+            Assert.Equal(new[] { "a.cr", "b.cr" }, ado.getAuditTrails(day, end, (int)enumActivity.FILE_OPEN, "All Users").ConvertAll(x => x.newValue));
+            List<AuditTrailEntry> both = ado.getAuditTrails(day, end, (int)enumActivity.FILE_CLOSE, user.getLoginID());
+            Assert.Equal(day.AddHours(2), Assert.Single(both).activityTime);
+        }
+
+        [Fact]
+        public void UsersAreAddedAndUpdatedWithTheirRoles()
+        {
+            User user = NewUser("Passw0rd!", role: "Supervisor");
+            User read = UserADO.getInstance().getUser(user.getLoginID());
+            Assert.Equal(new[] { "Supervisor" }, read.getRoles());
+            Assert.True(read.is_Active());
+
+            read.getRoles().Clear();
+            read.addRole("Administrator");
+            read.addRole("Operator");
+            read.setEmail("new@example.com");
+            read.setActive(false);
+            UserADO.getInstance().updateUser(read);
+
+            User updated = UserADO.getInstance().getUser(read.getUid());
+            Assert.Equal(new[] { "Administrator", "Operator" }, updated.getRoles());
+            Assert.Equal("new@example.com", updated.getEmail());
+            Assert.False(updated.is_Active());
+        }
+
+        [Fact]
+        public void UpdatePasswordRefusesWrongOldWeakAndRecentPasswords()
+        {
+            User user = NewUser("First!pass1");
+            Assert.Equal(UserADO.AuthenticationResult.OK, ApplicationSystem.login(user.getLoginID(), "First!pass1"));
+            UpdatePassword form = new UpdatePassword();
+
+            Assert.Equal("Old password is not correct!!", form.changePassword("wrong", "Second!pass2", "Second!pass2"));
+            Assert.Contains("do not match", form.changePassword("First!pass1", "Second!pass2", "Second!pass3"));
+            Assert.Contains("at least 8 characters", form.changePassword("First!pass1", "weak", "weak"));
+            Assert.Null(form.changePassword("First!pass1", "Second!pass2", "Second!pass2"));
+            Assert.Contains("last used passwords", form.changePassword("Second!pass2", "First!pass1", "First!pass1"));
+            Assert.Equal(UserADO.AuthenticationResult.OK, UserADO.getInstance().authenticateUser(user.getLoginID(), "Second!pass2"));
+            ApplicationSystem.logoff();
+        }
+
+        [Fact]
+        public void ConfigurationIsSavedAndReadBack()
+        {
+            Configuration saved = ConfigurationADO.getInstance().GetConfiguration();
+            Configuration changed = ConfigurationADO.getInstance().GetConfiguration();
+            changed.PasswordExpiryDays = 45;
+            changed.MaxPasswordFailCount = 7;
+            changed.AutoLogoutTimeInterval = 12;
+            ConfigurationADO.getInstance().SetConfiguration(changed);
+
+            Configuration read = ConfigurationADO.getInstance().GetConfiguration();
+            ConfigurationADO.getInstance().SetConfiguration(saved);
+            Assert.Equal(45, read.PasswordExpiryDays);
+            Assert.Equal(7, read.MaxPasswordFailCount);
+            Assert.Equal(12, read.AutoLogoutTimeInterval);
+        }
+
+        [Fact]
+        public void BackupIsWrittenAndRestored()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "audittrail-" + Guid.NewGuid().ToString("N") + ".sql");
+            Assert.Equal(UserADO.AuthenticationResult.OK, ApplicationSystem.login("admin", "Admin@123"));
+            using (DialogDriver driver = new DialogDriver(file, file))
+            {
+                new DatabaseADO().DatabaseBackup();
+                Assert.Contains("CREATE TABLE `users`", File.ReadAllText(file));
+
+                User added = NewUser("Passw0rd!");
+                new DatabaseADO().DatabaseRestore();
+                Assert.Null(UserADO.getInstance().getUser(added.getLoginID()));
+                Assert.Equal(new[] { "Database Backup", "Database Restore" }, driver.Closed);
+            }
+            ApplicationSystem.logoff();
+        }
+    }
+}
