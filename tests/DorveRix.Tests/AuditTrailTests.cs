@@ -60,6 +60,25 @@ namespace DorveRix.Tests
         }
 
         [Fact]
+        public void TheViewerTableIsExportedToCsvAndPdf()
+        {
+            int admin = UserADO.getInstance().getUser("admin").getUid();
+            DateTime day = new DateTime(2000, 6, 1);
+            AuditTrailADO.getInstance().saveAuditActivity(day.AddHours(1).Ticks, admin, (int)enumActivity.GENERATE_REPORT, "report", "-", "x");
+            AuditTrailTableModel model = new AuditTrailTableModel();
+            model.setActivities(AuditTrailADO.getInstance().getAuditTrails(day, day.AddHours(23), (int)enumActivity.GENERATE_REPORT, "All Users"));
+            string csv = Path.GetTempFileName(), pdf = Path.GetTempFileName();
+            using (new DialogDriver())
+            {
+                TableReport.exportToCSV(model, csv, true);
+                TableReport.exportToPDF(new AuditTrailDataTable(model), model, pdf);
+            }
+
+            Assert.Contains("Administrator, GENERATE_REPORT, report, -, x", File.ReadAllText(csv));
+            Assert.StartsWith("%PDF", File.ReadAllText(pdf));
+        }
+
+        [Fact]
         public void UsersAreAddedAndUpdatedWithTheirRoles()
         {
             User user = NewUser("Passw0rd!", role: "Supervisor");
