@@ -1,5 +1,4 @@
 using System;
-using GtekUtility;
 using System.Drawing;
 using System.Data;
 using System.Windows.Forms;

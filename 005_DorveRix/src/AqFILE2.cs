@@ -34,13 +34,13 @@ public class ChartRecorderDevice:refObject
         try {
             productCode = modbus.GetInstance().structDeciceId_1.ProductCode;
             serialNumber = modbus.GetInstance().structDeciceId_1.SerialNumber;
-            Logger.Log("SerialNumber ~~~~~~~~~~~~~~~~~~ " + modbus.GetInstance().structDeciceId_1.SerialNumber);
+            AuditTrail.IxveLixLog.WriteMsg("SerialNumber ~~~~~~~~~~~~~~~~~~ " + modbus.GetInstance().structDeciceId_1.SerialNumber);
 
             memorySize = modbus.GetInstance().structDeciceId_1.MemorySize;
             memorySize = memorySize / 8;
         } 
         catch (System.IO.IOException ex) {
-            Logger.Log("Error : constructor ChartRecorderDevice \r" + ex.Message);
+            AuditTrail.IxveLixLog.WriteMsg("Error : constructor ChartRecorderDevice \r" + ex.Message);
             Constants.OFFLINE = true;
             MyMessageBox.ShowBox("Error : C0009\nError Communicating With Device....\nSwitching To Offline Mode", "Warning",
             MyMessageBox.MyMessageButtons.OK, MyMessageBox.MyMessageIcon.Warning);
@@ -48,7 +48,7 @@ public class ChartRecorderDevice:refObject
             throw;
         }
         catch (System.Exception ex) {
-            Logger.Log("Error : constructor ChartRecorderDevice \r" + ex.Message);
+            AuditTrail.IxveLixLog.WriteMsg("Error : constructor ChartRecorderDevice \r" + ex.Message);
             Constants.OFFLINE = true;
             if (ex.Message == "errorDeviceInfo") throw;
             MyMessageBox.ShowBox("Error : C0009\nError Communicating With Device....\nSwitching To Offline Mode", "Warning",
@@ -61,10 +61,10 @@ public class ChartRecorderDevice:refObject
     }
 
     public void setUpBatchConfiguration(int interval, double alarmHiTemp, double alarmLowTemp, int alarmDelay) {      
-        Logger.Log(">>> Setting batch config :: ");
-        Logger.Log("    Interval : " + interval.ToString());
-        Logger.Log("    Temp. Alarm : " + alarmLowTemp.ToString() + ", " + alarmHiTemp.ToString());
-        Logger.Log("    Alarm Delay : " + alarmDelay.ToString());
+        AuditTrail.IxveLixLog.WriteMsg(">>> Setting batch config :: ");
+        AuditTrail.IxveLixLog.WriteMsg("    Interval : " + interval.ToString());
+        AuditTrail.IxveLixLog.WriteMsg("    Temp. Alarm : " + alarmLowTemp.ToString() + ", " + alarmHiTemp.ToString());
+        AuditTrail.IxveLixLog.WriteMsg("    Alarm Delay : " + alarmDelay.ToString());
 
         byte[] data=new byte[6];
         MemoryStream ms = new MemoryStream();
@@ -96,7 +96,7 @@ public class ChartRecorderDevice:refObject
         }
         catch (Exception ex)
         {
-            Logger.Log("Error : setUpBatchConfiguration \r" + ex.Message);
+            AuditTrail.IxveLixLog.WriteMsg("Error : setUpBatchConfiguration \r" + ex.Message);
             throw;
         }
     }
@@ -118,7 +118,7 @@ public class ChartRecorderDevice:refObject
         }
         catch (Exception ex)
         {
-            Logger.Log("Error : setUpBatchConfiguration \r" + ex.Message);
+            AuditTrail.IxveLixLog.WriteMsg("Error : setUpBatchConfiguration \r" + ex.Message);
             return false;
         }
         return true;
@@ -128,7 +128,7 @@ public class ChartRecorderDevice:refObject
     #region getStoreInterval
     public int getStoreInterval()
     {
-        Logger.Log(">>> Reading batch config");
+        AuditTrail.IxveLixLog.WriteMsg(">>> Reading batch config");
         byte[] buf = null;
         try
         {
@@ -137,7 +137,7 @@ public class ChartRecorderDevice:refObject
         }
         catch (Exception ex)
         {
-            Logger.Log("Error : " + ex.Message);
+            AuditTrail.IxveLixLog.WriteMsg("Error : " + ex.Message);
             throw;
         }
 
@@ -160,7 +160,7 @@ public class ChartRecorderDevice:refObject
         }
         catch (Exception ex)
         {
-            Logger.Log("Error : setUpBatchConfiguration \r" + ex.Message);
+            AuditTrail.IxveLixLog.WriteMsg("Error : setUpBatchConfiguration \r" + ex.Message);
 
             return false;
         }
@@ -176,7 +176,7 @@ public class ChartRecorderDevice:refObject
         }
         catch (Exception ex)
         {
-            Logger.Log("Error : setUpBatchConfiguration \r" + ex.Message);
+            AuditTrail.IxveLixLog.WriteMsg("Error : setUpBatchConfiguration \r" + ex.Message);
             return false;
         }
         return true;
@@ -186,7 +186,7 @@ public class ChartRecorderDevice:refObject
     {
         readFactoryCalibration();
 
-        Logger.Log(">>> Reading batch config");
+        AuditTrail.IxveLixLog.WriteMsg(">>> Reading batch config");
         byte[] buf = null;
         try
         {
@@ -194,7 +194,7 @@ public class ChartRecorderDevice:refObject
         }
         catch (Exception ex)
         {
-            Logger.Log("Error : " + ex.Message);
+            AuditTrail.IxveLixLog.WriteMsg("Error : " + ex.Message);
             throw;
         }
         
@@ -229,7 +229,7 @@ public class ChartRecorderDevice:refObject
     #region readFactoryCalibration
     public void readFactoryCalibration()
     {
-        Logger.Log(">>> Reading Factory Calibration");
+        AuditTrail.IxveLixLog.WriteMsg(">>> Reading Factory Calibration");
         byte[] buf = null;
         try
         {
@@ -237,18 +237,18 @@ public class ChartRecorderDevice:refObject
         }
         catch (Exception ex)
         {
-            Logger.Log("Error : " + ex.Message);
+            AuditTrail.IxveLixLog.WriteMsg("Error : " + ex.Message);
             throw;
         }
         int iOffset = BitConverter.ToInt32(buf, 0);
         float fMulti = BitConverter.ToSingle(buf, 4);
-        Logger.Log("Factory Calibration iOffset: " + iOffset.ToString() + " - Multiplier : "  + fMulti.ToString() );
+        AuditTrail.IxveLixLog.WriteMsg("Factory Calibration iOffset: " + iOffset.ToString() + " - Multiplier : "  + fMulti.ToString() );
     }
     #endregion readFactoryCalibration
 
     public ChannelConfig readChannelConfig()
     {
-        Logger.Log(">>> Reading batch config");
+        AuditTrail.IxveLixLog.WriteMsg(">>> Reading batch config");
         byte[] buf = null;
         try
         {
@@ -256,7 +256,7 @@ public class ChartRecorderDevice:refObject
         }
         catch (Exception ex)
         {
-            Logger.Log("Error : " + ex.Message);
+            AuditTrail.IxveLixLog.WriteMsg("Error : " + ex.Message);
             throw;
         }
         ChannelConfig objChannelConfig = new ChannelConfig();
@@ -365,7 +365,7 @@ public class ChartRecorderDevice:refObject
         }
         catch (Exception ex)
         {
-            Logger.Log("Error : " + ex.Message);
+            AuditTrail.IxveLixLog.WriteMsg("Error : " + ex.Message);
             bRet = false;
         }
         return bRet;
@@ -391,7 +391,7 @@ public class ChartRecorderDevice:refObject
     }
     
     public CurrentData getCurrentData() {
-        Logger.Log(">>> Getting current data ");
+        AuditTrail.IxveLixLog.WriteMsg(">>> Getting current data ");
         byte[] buf = null;
         try
         {
@@ -400,7 +400,7 @@ public class ChartRecorderDevice:refObject
         }
         catch (Exception ex)
         {
-            Logger.Log("Error : " + ex.Message);
+            AuditTrail.IxveLixLog.WriteMsg("Error : " + ex.Message);
             throw;
         }
         
@@ -457,7 +457,7 @@ public class ChartRecorderDevice:refObject
             downloadPB.Refresh();
 
             //Write File Header
-            Logger.Log("Writing file headers Start Time :" + DateTime.Now.ToString("HH:mm:ss"));
+            AuditTrail.IxveLixLog.WriteMsg("Writing file headers Start Time :" + DateTime.Now.ToString("HH:mm:ss"));
             logBatchFile.setLength(61);        //setLength
             
             logBatchFile.seek(16);                           //Seek(16)
@@ -490,30 +490,30 @@ public class ChartRecorderDevice:refObject
             ushort usFirstRemainingByteCount = 0;
             int iNaNDataCount = 0;
 
-                Logger.Log("DownloadData.log", "File download start------------ " + DateTime.Now.ToString());
+                AuditTrail.IxveLixLog.WriteMsg("DownloadData.log", "File download start------------ " + DateTime.Now.ToString());
 
                 while (current_file <= 155)
                 {
-                    Logger.Log("@GetBatchUsingFtp = FileNumber START : *********** " + current_file + " ***************");
+                    AuditTrail.IxveLixLog.WriteMsg("@GetBatchUsingFtp = FileNumber START : *********** " + current_file + " ***************");
                     ushort current_record = 0;
                     while (current_record < 5000)
                     {
-                        Logger.Log("@WriteByteArrToFile = RecordNumber : " + current_record);
+                        AuditTrail.IxveLixLog.WriteMsg("@WriteByteArrToFile = RecordNumber : " + current_record);
                         if (current_record + 16 > 5000)
                         {
                             usLastRemainingByteCount = (ushort)(5000 - current_record);
-                            Logger.Log("@WriteByteArrToFile = usLastRemainingByteCount : " + usLastRemainingByteCount);
+                            AuditTrail.IxveLixLog.WriteMsg("@WriteByteArrToFile = usLastRemainingByteCount : " + usLastRemainingByteCount);
                             byte[] b = modbus.GetInstance().readFileRecord(current_file, current_record, usLastRemainingByteCount);
                             byte[] buffer = new byte[usLastRemainingByteCount * 2];
                             Array.Copy(b, 3, buffer, 0, usLastRemainingByteCount * 2);
 
                             string strByteArr = ByteUtility.ByteArrayToString(buffer);
-                            Logger.Log("DownloadData.log", strByteArr);
+                            AuditTrail.IxveLixLog.WriteMsg("DownloadData.log", strByteArr);
 
                             if (buffer.All(i => i.Equals(0x77)))
                             {
                                 iNaNDataCount++;
-                                Logger.Log("@WriteByteArrToFile INSIDE if = NaNDataCount : " + iNaNDataCount);
+                                AuditTrail.IxveLixLog.WriteMsg("@WriteByteArrToFile INSIDE if = NaNDataCount : " + iNaNDataCount);
                                 if (iNaNDataCount >= 10) { break; }
                                 else { current_record = (ushort)(current_record + 16); continue; }
                             }
@@ -521,7 +521,7 @@ public class ChartRecorderDevice:refObject
                             {
                                 logBatchFile.write(buffer);
                                 iNaNDataCount = 0;
-                                Logger.Log("@WriteByteArrToFile INSIDE else = NaNDataCount : " + iNaNDataCount);
+                                AuditTrail.IxveLixLog.WriteMsg("@WriteByteArrToFile INSIDE else = NaNDataCount : " + iNaNDataCount);
                             }
                             current_record = (ushort)(current_record + 16);
                         }
@@ -529,18 +529,18 @@ public class ChartRecorderDevice:refObject
                             if (usLastRemainingByteCount > 0 && current_file > 1)
                             {
                                 usFirstRemainingByteCount = (ushort)(16 - usLastRemainingByteCount);
-                                Logger.Log("@WriteByteArrToFile = usFirstRemainingByteCount : " + usFirstRemainingByteCount);
+                                AuditTrail.IxveLixLog.WriteMsg("@WriteByteArrToFile = usFirstRemainingByteCount : " + usFirstRemainingByteCount);
                                 byte[] b = modbus.GetInstance().readFileRecord(current_file, current_record, usFirstRemainingByteCount);
                                 byte[] buffer = new byte[usFirstRemainingByteCount * 2];
                                 Array.Copy(b, 3, buffer, 0, usFirstRemainingByteCount * 2);
 
                                 string strByteArr = ByteUtility.ByteArrayToString(buffer);
-                                Logger.Log("DownloadData.log", strByteArr);
+                                AuditTrail.IxveLixLog.WriteMsg("DownloadData.log", strByteArr);
 
                                 if (buffer.All(i => i.Equals(0x77)))
                                 {
                                     iNaNDataCount++;
-                                    Logger.Log("@WriteByteArrToFile INSIDE if = NaNDataCount : " + iNaNDataCount);
+                                    AuditTrail.IxveLixLog.WriteMsg("@WriteByteArrToFile INSIDE if = NaNDataCount : " + iNaNDataCount);
                                     if (iNaNDataCount >= 10) { break; }
                                     else { current_record = (ushort)(current_record + usFirstRemainingByteCount); continue; }
                                 }
@@ -548,7 +548,7 @@ public class ChartRecorderDevice:refObject
                                 {
                                     logBatchFile.write(buffer);
                                     iNaNDataCount = 0;
-                                    Logger.Log("@WriteByteArrToFile INSIDE else = NaNDataCount : " + iNaNDataCount);
+                                    AuditTrail.IxveLixLog.WriteMsg("@WriteByteArrToFile INSIDE else = NaNDataCount : " + iNaNDataCount);
                                 }
                                 current_record = (ushort)(current_record + usFirstRemainingByteCount);
                                 usFirstRemainingByteCount = 0;
@@ -561,12 +561,12 @@ public class ChartRecorderDevice:refObject
                                 Array.Copy(b, 3, buffer, 0, 16 * 2);
 
                                 string strByteArr = ByteUtility.ByteArrayToString(buffer);
-                                Logger.Log("DownloadData.log", strByteArr);
+                                AuditTrail.IxveLixLog.WriteMsg("DownloadData.log", strByteArr);
 
                                 if (buffer.All(i => i.Equals(0x77)))
                                 {
                                     iNaNDataCount++;
-                                    Logger.Log("@WriteByteArrToFile INSIDE if = NaNDataCount : " + iNaNDataCount);
+                                    AuditTrail.IxveLixLog.WriteMsg("@WriteByteArrToFile INSIDE if = NaNDataCount : " + iNaNDataCount);
                                     if (iNaNDataCount >= 10) { break; }
                                     else { current_record = (ushort)(current_record + 16); continue; }
                                 }
@@ -574,7 +574,7 @@ public class ChartRecorderDevice:refObject
                                 {
                                     logBatchFile.write(buffer);
                                     iNaNDataCount = 0;
-                                    Logger.Log("@WriteByteArrToFile INSIDE else = NaNDataCount : " + iNaNDataCount);
+                                    AuditTrail.IxveLixLog.WriteMsg("@WriteByteArrToFile INSIDE else = NaNDataCount : " + iNaNDataCount);
                                 }
                                 current_record = (ushort)(current_record + 16);
                             }
@@ -587,14 +587,14 @@ public class ChartRecorderDevice:refObject
                         //***************************************************************************
 
                     }
-                    Logger.Log("@GetBatchUsingFtp = FileNumber END : *********** " + current_file + " ***************");
+                    AuditTrail.IxveLixLog.WriteMsg("@GetBatchUsingFtp = FileNumber END : *********** " + current_file + " ***************");
                     if (iNaNDataCount >= 10){ break;}
                     current_file++;
                 }
         }
         catch (Exception ex)
         {
-            Logger.Log("@GetBatchUsingFtp = ERROR in GetBatchUsingFtp()");
+            AuditTrail.IxveLixLog.WriteMsg("@GetBatchUsingFtp = ERROR in GetBatchUsingFtp()");
             throw;
         }
         finally

@@ -95,7 +95,7 @@ namespace DorveRix
             catch (Exception ex)
             {
                 MyMessageBox.ShowBox("Error during chart load.", "Error", MyMessageBox.MyMessageButtons.OK, MyMessageBox.MyMessageIcon.Error);
-                Logger.Log(ex.Message);
+                AuditTrail.IxveLixLog.WriteMsg(ex.Message);
             }
             // Runs after the menu and toolbar heights are scaled, so the chart fills exactly the
             // client area below them. This replaces the size set in makeSeries.
@@ -171,7 +171,7 @@ namespace DorveRix
             catch (Exception ex)
             {
                 MyMessageBox.ShowBox("Error printing.", "Error", MyMessageBox.MyMessageButtons.OK, MyMessageBox.MyMessageIcon.Error);
-                Logger.Log(ex.Message);
+                AuditTrail.IxveLixLog.WriteMsg(ex.Message);
             }
 
         }

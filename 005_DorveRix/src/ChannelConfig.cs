@@ -1,7 +1,5 @@
 using System;
 using System.Windows.Forms;
-using GtekUtility;
-using ModbusComm;
 using log4net;
 
 namespace DorveRix

@@ -7,7 +7,6 @@ using System.Linq;
 using System.Windows.Forms;
 using ZedGraph;
 using System.Runtime.Serialization.Json;
-using BBRGraph;
 
 namespace DorveRix
 {
@@ -104,7 +103,7 @@ namespace DorveRix
 			catch (Exception ex)
 			{
 				MessageBox.Show(ex.Message);
-				Logger.Log("Error reading file.");
+				AuditTrail.IxveLixLog.WriteMsg("Error reading file.");
 			}
 		}
 
@@ -364,7 +363,7 @@ namespace DorveRix
 			Constants.structData openStatus = new Constants.structData();
 			Constants.structData closeStatus = new Constants.structData();
 			DateTime prevDateTime = new DateTime();
-			Logger.Log("Read Data -----------------------------------------------------------");
+			AuditTrail.IxveLixLog.WriteMsg("Read Data -----------------------------------------------------------");
 
 			int ptr = 0;
 			while (ptr < buff.Length)
@@ -534,7 +533,7 @@ namespace DorveRix
 						closeStatus.code = 'B';
 				}
 
-				Logger.Log(logString);
+				AuditTrail.IxveLixLog.WriteMsg(logString);
 				ptr = ptr + 16;
 
 			}

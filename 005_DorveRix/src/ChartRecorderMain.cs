@@ -5,10 +5,7 @@ using System.Windows.Forms;
 using Disp = DorveRix.DorveRix;
 
 
-using DorveRix.Connectivity;
 using System.Threading;
-using DorveRix.UserControls;
-using Dalrodor.ChartRecorder30;
 using System.Net.NetworkInformation;
 
 namespace DorveRix
@@ -117,8 +114,8 @@ namespace DorveRix
             }
 			else if (offline)
 			{
-				Logger.Log("");
-				Logger.Log("**********************************************************************");
+				AuditTrail.IxveLixLog.WriteMsg("");
+				AuditTrail.IxveLixLog.WriteMsg("**********************************************************************");
 
 
 			}

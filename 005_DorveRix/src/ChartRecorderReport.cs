@@ -152,9 +152,9 @@ namespace DorveRix
 				// ticks. For example, 5 minutes gives 3,000,000,000 ticks. The DateTime only
 				// carries the span so it can be formatted with INTERVAL_FORMAT.
 				long Millisec = (long)(interval * 60000 * 10000);
-				Logger.Log("Interval In the Report Dialog = " + Millisec.ToString());
+				AuditTrail.IxveLixLog.WriteMsg("Interval In the Report Dialog = " + Millisec.ToString());
 				DateTime d1 = new DateTime(Millisec);
-				Logger.Log("Interval In the Report Dialog = " + d1.ToString(Constants.INTERVAL_FORMAT));
+				AuditTrail.IxveLixLog.WriteMsg("Interval In the Report Dialog = " + d1.ToString(Constants.INTERVAL_FORMAT));
 				StoreInterval = d1.ToString(Constants.INTERVAL_FORMAT);
 				printWriter.WriteLine("<td>" + StoreInterval + "</td>");
 				printWriter.WriteLine("</tr>");
@@ -163,9 +163,9 @@ namespace DorveRix
 				printWriter.WriteLine("<td>Alarm Delay: </td>");
 				// Same minutes-to-ticks conversion as the store interval.
 				long alarmDelay = (long)(this.ChartRecorderFileData.getAlarmDelay() * 60000 * 10000);
-				Logger.Log("Interval In the Report Dialog = " + alarmDelay.ToString());
+				AuditTrail.IxveLixLog.WriteMsg("Interval In the Report Dialog = " + alarmDelay.ToString());
 				DateTime d2 = new DateTime(alarmDelay);
-				Logger.Log("Interval In the Report Dialog = " + d2.ToString(Constants.INTERVAL_FORMAT));
+				AuditTrail.IxveLixLog.WriteMsg("Interval In the Report Dialog = " + d2.ToString(Constants.INTERVAL_FORMAT));
 				StoreInterval = d2.ToString(Constants.INTERVAL_FORMAT);
 				printWriter.WriteLine("<td>" + StoreInterval + "</td>");
 				printWriter.WriteLine("</tr>");
@@ -239,7 +239,7 @@ namespace DorveRix
 			}
 			catch(System.IO.IOException ie)
 			{
-				Logger.Log(ie.Message);
+				AuditTrail.IxveLixLog.WriteMsg(ie.Message);
 			}
 		}
 

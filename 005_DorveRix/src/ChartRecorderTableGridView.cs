@@ -214,7 +214,7 @@ namespace DorveRix
 			}
 			catch (IOException ie)
 			{
-				Logger.Log(ie.Message);
+				AuditTrail.IxveLixLog.WriteMsg(ie.Message);
 				MyMessageBox.ShowBox("Error: Could not generate CSV report.", "Error", MyMessageBox.MyMessageButtons.OK, MyMessageBox.MyMessageIcon.Error);
 			}
 		}
@@ -242,7 +242,7 @@ namespace DorveRix
 
 			DateTime tempDT;
 
-			Logger.Log("totalRows in LMTPanel:: " + totalRows);
+			AuditTrail.IxveLixLog.WriteMsg("totalRows in LMTPanel:: " + totalRows);
 			for (int row = 0; row < totalRows; row++)
 			{
 				tempDT = (DateTime)ChartRecorderTableModel.getValueAt(row, 0);

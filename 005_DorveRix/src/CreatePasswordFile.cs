@@ -41,15 +41,15 @@ namespace DorveRix
             }
             catch (FileNotFoundException fnfexp)
             {
-                Logger.Log(fnfexp.Message);
+                AuditTrail.IxveLixLog.WriteMsg(fnfexp.Message);
             }
             catch (IOException ioexp)
             {
-                Logger.Log(ioexp.Message);
+                AuditTrail.IxveLixLog.WriteMsg(ioexp.Message);
             }
             catch (Exception exp)
             {
-                Logger.Log(exp.Message);
+                AuditTrail.IxveLixLog.WriteMsg(exp.Message);
             }
         }
         public static void main(String[] args)

@@ -929,7 +929,7 @@ namespace DorveRix
 
             // Logged after all labels are set. The line holds the formatted value and the five
             // status words, but not the device time or the channel tag.
-            Logger.Log("Current Data : " + strChData + ", Alarm Status : " + strAlarmStatus + ", Door Status : " + strDoorStatus + ", Bettery Status : " + strBetStatus + ", MemoryRoll Status : " + strMemRollStatus + ", Batch Status : " + strBatchStatus);
+            AuditTrail.IxveLixLog.WriteMsg("Current Data : " + strChData + ", Alarm Status : " + strAlarmStatus + ", Door Status : " + strDoorStatus + ", Bettery Status : " + strBetStatus + ", MemoryRoll Status : " + strMemRollStatus + ", Batch Status : " + strBatchStatus);
 
         }
 

@@ -132,16 +132,16 @@ namespace DorveRix
         {
             GUISetup();
 
-            Logger.Log("");
-            Logger.Log("");
-            Logger.Log("");
-            Logger.Log("**********************************************************************");
-            Logger.Log("");
-            Logger.Log("DorveRix System Started : " + DateTime.Now.ToString("dd-MMM-yyyy HH:mm"));
-            Logger.Log("");
-            Logger.Log("**********************************************************************");
-            Logger.Log("");
-            Logger.Log("");
+            AuditTrail.IxveLixLog.WriteMsg("");
+            AuditTrail.IxveLixLog.WriteMsg("");
+            AuditTrail.IxveLixLog.WriteMsg("");
+            AuditTrail.IxveLixLog.WriteMsg("**********************************************************************");
+            AuditTrail.IxveLixLog.WriteMsg("");
+            AuditTrail.IxveLixLog.WriteMsg("DorveRix System Started : " + DateTime.Now.ToString("dd-MMM-yyyy HH:mm"));
+            AuditTrail.IxveLixLog.WriteMsg("");
+            AuditTrail.IxveLixLog.WriteMsg("**********************************************************************");
+            AuditTrail.IxveLixLog.WriteMsg("");
+            AuditTrail.IxveLixLog.WriteMsg("");
 
             try
             {
@@ -155,6 +155,7 @@ namespace DorveRix
 
                     // The batch-only buttons stay disabled until a file is loaded.
                     setDataVisibleProperty(false);
+                    if (openFile) openDownloadedBatch(lmFileName);
                 }
             }
             catch (Exception)
@@ -508,7 +509,7 @@ namespace DorveRix
                 }
                 else
                 {
-                    Logger.Log("Error : Download Stored Batch From CR\n" + ex.Message);
+                    AuditTrail.IxveLixLog.WriteMsg("Error : Download Stored Batch From CR\n" + ex.Message);
                     MyMessageBox.ShowBox("Error : C0005\nError Communicating With Device....\nSwitching To Offline Mode", "ChartRecorder",
                         MyMessageBox.MyMessageButtons.OK,
                         MyMessageBox.MyMessageIcon.Warning);
@@ -553,7 +554,7 @@ namespace DorveRix
             }
             catch (Exception ex)
             {
-                Logger.Log("DorveRix @ goOffline() error : " + ex.ToString());
+                AuditTrail.IxveLixLog.WriteMsg("DorveRix @ goOffline() error : " + ex.ToString());
             }
         }
         #endregion
@@ -817,13 +818,10 @@ namespace DorveRix
 
             dataGrid.TableStyles.Add(cs1);
             // An empty filtered list leaves the grid without a DataSource, so it shows only its
-            // caption with a count of 0. NavigateTo opens the table by the same name used for the
-            // style.
+            // caption with a count of 0.
             if (ds.Tables[0].Rows.Count > 0)
             {
                 dataGrid.DataSource = ds.Tables[0];
-                dataGrid.Expand(-1);
-                dataGrid.NavigateTo(0, "CCR_DATA" + tableCount.ToString());
             }
 
 
@@ -900,8 +898,6 @@ namespace DorveRix
             if (ds.Tables[0].Rows.Count > 0)
             {
                 doorDataGrid.DataSource = ds.Tables[0];
-                doorDataGrid.Expand(-1);
-                doorDataGrid.NavigateTo(0, "CCR_DOOR_DATA" + tableCount.ToString());
             }
 
 
@@ -983,8 +979,6 @@ namespace DorveRix
             if (ds.Tables[0].Rows.Count > 0)
             {
                 alarmDataGrid.DataSource = ds.Tables[0];
-                alarmDataGrid.Expand(-1);
-                alarmDataGrid.NavigateTo(0, "CCR_ALARM_DATA" + tableCount.ToString());
             }
 
             // supply data
@@ -1062,8 +1056,6 @@ namespace DorveRix
             if (ds.Tables[0].Rows.Count > 0)
             {
                 supplyDataGrid.DataSource = ds.Tables[0];
-                supplyDataGrid.Expand(-1);
-                supplyDataGrid.NavigateTo(0, "CCR_SUPPLY_DATA" + tableCount.ToString());
             }
 
 
@@ -1207,8 +1199,6 @@ namespace DorveRix
             if (ds.Tables[0].Rows.Count > 0)
             {
                 dataGrid.DataSource = ds.Tables[0];
-                dataGrid.Expand(-1);
-                dataGrid.NavigateTo(0, "MinMax" + tableCount.ToString());
                 // Column headers, row headers and caption are hidden only once a table is bound.
                 // With no rows the grid keeps its default look.
                 dataGrid.ColumnHeadersVisible = false;

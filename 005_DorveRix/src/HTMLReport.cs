@@ -159,13 +159,13 @@ namespace DorveRix
             {
                 MyMessageBox.ShowBox("Html Report not generated.", "Error",
                       MyMessageBox.MyMessageButtons.OK, MyMessageBox.MyMessageIcon.Error);
-                Logger.Log(ex.Message);
+                AuditTrail.IxveLixLog.WriteMsg(ex.Message);
             }
             catch (Exception ex)
             {
                 MyMessageBox.ShowBox("Html Report not generated.", "Error",
                       MyMessageBox.MyMessageButtons.OK, MyMessageBox.MyMessageIcon.Error);
-                Logger.Log(ex.Message);
+                AuditTrail.IxveLixLog.WriteMsg(ex.Message);
             }
         }
 

@@ -23,7 +23,7 @@ namespace DorveRix
 
 		public bool manualConnectToLM(String portName)
 		{
-			Logger.Log("Manual port selection. Port : " + portName );
+			AuditTrail.IxveLixLog.WriteMsg("Manual port selection. Port : " + portName );
 
 
             objProgressBar.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
@@ -61,7 +61,7 @@ namespace DorveRix
         /// </summary>
         public bool connectToCCR(string sIPAddress,int iPortNumber,int iDeviceAddr)
         {
-            Logger.Log("Manual port selection. Port : " + sIPAddress);
+            AuditTrail.IxveLixLog.WriteMsg("Manual port selection. Port : " + sIPAddress);
 
             objProgressBar.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             objProgressBar.progressLabel.TextAlign = ContentAlignment.MiddleCenter;
@@ -115,7 +115,7 @@ namespace DorveRix
 
 		public void autoConnectToLM()
 		{
-			Logger.Log("Automatic port selection.");
+			AuditTrail.IxveLixLog.WriteMsg("Automatic port selection.");
             objProgressBar.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             objProgressBar.progressLabel.TextAlign = ContentAlignment.MiddleCenter;
             objProgressBar.Show();
@@ -130,7 +130,7 @@ namespace DorveRix
 
 				Constants.OFFLINE = !(getOnline(commPortName));
 				// This logs the offline flag, so "True" means the port did not answer.
-				Logger.Log(commPortName + " status : " + Constants.OFFLINE);
+				AuditTrail.IxveLixLog.WriteMsg(commPortName + " status : " + Constants.OFFLINE);
 
                 if (!Constants.OFFLINE)
                 {
@@ -171,7 +171,7 @@ namespace DorveRix
             }
             catch (Exception e)
             {
-                Logger.Log(e.Message);
+                AuditTrail.IxveLixLog.WriteMsg(e.Message);
                 return false;
             }            
         }
@@ -188,7 +188,7 @@ namespace DorveRix
             }
             catch (Exception e)
             {
-                Logger.Log(e.Message);
+                AuditTrail.IxveLixLog.WriteMsg(e.Message);
                 return false;
             }
             
@@ -212,7 +212,7 @@ namespace DorveRix
             else
             {
                 Constants.OFFLINE = false;
-                Logger.Log("---->    comm thread started");
+                AuditTrail.IxveLixLog.WriteMsg("---->    comm thread started");
                 return true;
             }
         }

@@ -7,9 +7,8 @@ using com.dalrodor.comm;
 
 using com.dalrodor.util;
 using System.IO;
-using Comm;
-using com.dalrodor.protocol;
 using com.dalrodor.modbus.util;
+using GeneralUtility = com.dalrodor.modbus.GeneralUtility;
 using System.Net;
 using System.Net.Sockets;
 using System.Security.Principal;
@@ -87,8 +86,8 @@ namespace DorveRix
 
         public modbus()
         {
-            objModbusTransportService = ModbusTransportService.GetInstance(enumCommunicationType.SERIAL, this.charDelay, this.lineDelay);
-            connectionInfo = ConnectionInfo.GetInstance(enumCommunicationType.SERIAL, 1240, 63, iRetry, iReadTimeOut, iWriteTimeout, bKeepAlive);
+            objModbusTransportService = ModbusTransportService.GetInstance(enumCommunicationType.USB, this.charDelay, this.lineDelay);
+            connectionInfo = ConnectionInfo.GetInstance(enumCommunicationType.USB, 1240, 63, iRetry, iReadTimeOut, iWriteTimeout, bKeepAlive);
             modbusDevice = new ModbusDevice(96, connectionInfo, "", 77);
             // The static instance is set last, so GetInstance never returns a partly built object
             // from this constructor.
@@ -109,8 +108,8 @@ namespace DorveRix
 
             ModbusConstants.GetInstance(dConfigData);
 
-            objModbusTransportService = ModbusTransportService.GetInstance(enumCommunicationType.TCP, this.charDelay, this.lineDelay);
-            connectionInfo = ConnectionInfo.GetInstance(enumCommunicationType.TCP, IPAddress, PortNumber,
+            objModbusTransportService = ModbusTransportService.GetInstance(enumCommunicationType.TCPIP, this.charDelay, this.lineDelay);
+            connectionInfo = ConnectionInfo.GetInstance(enumCommunicationType.TCPIP, IPAddress, PortNumber,
                                                         iRetry, iReadTimeOut, iWriteTimeout, bKeepAlive);
             // Convert.ToByte throws OverflowException when the address is outside 0..255, so
             // construction fails.
@@ -169,7 +168,7 @@ namespace DorveRix
 
         public bool WriteMultipleRegisters(ushort usRegisterAddress, ushort usRegisterCount, byte[] byteArrRegisterValues)
         {
-            Logger.Log(">>>>> Preset Multiple Registers -> 16");
+            AuditTrail.IxveLixLog.WriteMsg(">>>>> Preset Multiple Registers -> 16");
 
             string sResponse = "";
             try
@@ -179,7 +178,7 @@ namespace DorveRix
                 // If the response never completes, nothing is traced and the caller gets false.
                 if (objFutureResponse.IsCompleted())
                 {
-                    if (objFutureResponse.GetState() == enumResponseState.SUCCESSFUL)
+                    if (objFutureResponse.GetState() == enumResponseState.SUCCESSFULL)
                     {
                         if (objModbusResponse.GetType() == typeof(WriteMultipleRegisterResponse))
                         {
@@ -217,7 +216,7 @@ namespace DorveRix
 
         public byte[] readFileRecord(ushort usFileNumber, ushort usRecordNumber, ushort usRecordLength)
         {
-            Logger.Log(">>>>> Read File Record : FileNumber : " + usFileNumber.ToString() + ", RecordNumber : " + usRecordNumber.ToString() + ", RecordLength : " + usRecordLength.ToString() + " ");
+            AuditTrail.IxveLixLog.WriteMsg(">>>>> Read File Record : FileNumber : " + usFileNumber.ToString() + ", RecordNumber : " + usRecordNumber.ToString() + ", RecordLength : " + usRecordLength.ToString() + " ");
 
             string sResponse = "";
             byte[] retByte = null;
@@ -230,20 +229,20 @@ namespace DorveRix
                 Response objModbusResponse = objFutureResponse.GetModbusResponseWithoutTimeout();
                 if (objFutureResponse.IsCompleted())
                 {
-                    if (objFutureResponse.GetState() == enumResponseState.SUCCESSFUL)
+                    if (objFutureResponse.GetState() == enumResponseState.SUCCESSFULL)
                     {
                         if (objModbusResponse.GetType() == typeof(ReadFileRecordResponse))
                         {
                             retByte = objModbusResponse.GetData();
                             sResponse = ByteUtility.ByteArrayToString(retByte);
-                            Logger.Log("Response : " + sResponse);
+                            AuditTrail.IxveLixLog.WriteMsg("Response : " + sResponse);
                             GeneralUtility.TraceService("CommTest_ModbusRequestResponse.txt", "Response : " + sResponse);
                         }
                         else
                         {
                             ExceptionResponse exceptionResponse = (ExceptionResponse)objModbusResponse;
                             sResponse = ByteUtility.ByteArrayToString(objModbusResponse.GetData());
-                            Logger.Log("Response : " + sResponse);
+                            AuditTrail.IxveLixLog.WriteMsg("Response : " + sResponse);
                             GeneralUtility.TraceService("CommTest_ModbusRequestResponse.txt", "exception : " + exceptionResponse.GetEnumExceptionCode().ToString() + " : " + sResponse);
                         }
                     }
@@ -263,7 +262,7 @@ namespace DorveRix
 
         public byte[] readHoldingRegisters(ushort usRegisterAddress, ushort usRegisterCount)
         {
-            Logger.Log(">>>>> Read Holding Registers -> 3");
+            AuditTrail.IxveLixLog.WriteMsg(">>>>> Read Holding Registers -> 3");
 
             string sResponse = "";
             byte[] retByte = null;
@@ -273,7 +272,7 @@ namespace DorveRix
                 Response objModbusResponse = objFutureResponse.GetModbusResponseWithoutTimeout();
                 if (objFutureResponse.IsCompleted())
                 {
-                    if (objFutureResponse.GetState() == enumResponseState.SUCCESSFUL)
+                    if (objFutureResponse.GetState() == enumResponseState.SUCCESSFULL)
                     {
                         if (objModbusResponse.GetType() == typeof(ReadMultipleRegisterResponse))
                         {
@@ -284,14 +283,14 @@ namespace DorveRix
                             retByte = new byte[retbytes.Length - 1];
                             System.Array.Copy(retbytes, 1, retByte, 0, retByte.Length);
                             sResponse = ByteUtility.ByteArrayToString(retByte);
-                            Logger.Log("Response : " + sResponse);
+                            AuditTrail.IxveLixLog.WriteMsg("Response : " + sResponse);
                             GeneralUtility.TraceService("CommTest_ModbusRequestResponse.txt", "Response : " + sResponse);
                         }
                         else
                         {
                             ExceptionResponse exceptionResponse = (ExceptionResponse)objModbusResponse;
                             sResponse = ByteUtility.ByteArrayToString(objModbusResponse.GetData());
-                            Logger.Log("Response : " + sResponse);
+                            AuditTrail.IxveLixLog.WriteMsg("Response : " + sResponse);
                             GeneralUtility.TraceService("CommTest_ModbusRequestResponse.txt", "exception : " + exceptionResponse.GetEnumExceptionCode().ToString() + " : " + sResponse);
                         }
                     }
@@ -470,7 +469,7 @@ namespace DorveRix
             // This text is only logged and never sent. The real request is built from the three
             // bytes below.
             string sRequest = "602B0E0100";
-            Logger.Log("Request : " + sRequest);
+            AuditTrail.IxveLixLog.WriteMsg("Request : " + sRequest);
             byte[] retByte = null;
             try
             {
@@ -490,7 +489,7 @@ namespace DorveRix
         public byte[] readDeviceIdentificationExtended()
         {
             string sRequest = "602B0E0380";
-            Logger.Log("Request : " + sRequest);
+            AuditTrail.IxveLixLog.WriteMsg("Request : " + sRequest);
 
             byte[] retByte = null;
             try
@@ -518,7 +517,7 @@ namespace DorveRix
                 Response objModbusResponse = objFutureResponse.GetModbusResponseWithoutTimeout();
                 if (objFutureResponse.IsCompleted())
                 {
-                    if (objFutureResponse.GetState() == enumResponseState.SUCCESSFUL)
+                    if (objFutureResponse.GetState() == enumResponseState.SUCCESSFULL)
                     {
                         if (objModbusResponse.GetType() == typeof(ReadEncapsulatedInterfaceTransportResponse))
                         {

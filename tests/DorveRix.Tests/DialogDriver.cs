@@ -7,7 +7,7 @@ namespace DorveRix.Tests
 {
     // Answers the modal dialogs that the code under test opens on this thread: a file dialog gets
     // the next queued file name and its Save/Open button, any other dialog is closed with OK and
-    // its caption recorded.
+    // its caption recorded; any other dialog gets its OK button.
     public sealed class DialogDriver : IDisposable
     {
         private readonly Timer timer = new Timer { Interval = 100 };
@@ -46,6 +46,8 @@ namespace DorveRix.Tests
                     Closed.Add(form.Text);
                     form.DialogResult = DialogResult.OK;
                 }
+                else if (accept != null && accept.Text == "OK")
+                    accept.PerformClick();
             }
         }
 

@@ -1,0 +1,150 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using DorveRix;
+using Xunit;
+using Disp = DorveRix.DorveRix;
+
+namespace DorveRix.Tests
+{
+    public class BatchFileTests
+    {
+        // The main window as the program starts it with a .cr file to open.
+        private static Disp Open(string crFile)
+        {
+            Disp form = new Disp(crFile);
+            form.Show();
+            Application.DoEvents();
+            return form;
+        }
+
+        private static object Field(object owner, string name)
+        {
+            return owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
+        private static string[] Column(DataTable table, string column)
+        {
+            return table.Rows.Cast<DataRow>().Select(r => Convert.ToString(r[column])).ToArray();
+        }
+
+        [Fact]
+        public void CheckMD5AcceptsTheWrittenFileAndRefusesAnAlteredOne()
+        {
+            string file = CrFile.Sample();
+            Assert.True(new ChartRecorderFile(file, "r").checkMD5());
+
+            byte[] bytes = File.ReadAllBytes(file);
+            bytes[61 + 10] ^= 0x40;
+            File.WriteAllBytes(file, bytes);
+            Assert.False(new ChartRecorderFile(file, "r").checkMD5());
+            using (DialogDriver driver = new DialogDriver())
+            using (Disp form = Open(file))
+            {
+                Assert.Null(form.ChartRecorderTable());
+                Assert.Equal(new[] { "Error" }, driver.Closed);
+            }
+        }
+
+        [Fact]
+        public void OpeningABatchFillsTheGridsAndTheMinMaxAverageAndMKT()
+        {
+            using (Disp form = Open(CrFile.Sample()))
+            {
+                Assert.Equal(new[] { "4", "5.5", "3", "6", "9", "5" }, Column(form.ChartRecorderTable(), "Temperature (C)"));
+                Assert.Equal("05-01-2026 10:00", form.ChartRecorderTable().Rows[0]["Date And Time"]);
+                Assert.Equal(new[] { "Close", "Open", "Close" }, Column(form.doorChartRecorderTable(), "Activity"));
+                Assert.Equal(new[] { "Activated (High)", "Reset (High)" }, Column(form.alarmChartRecorderTable(), "Activity"));
+                Assert.Equal(new[] { "Battery", "Mains" }, Column(form.supplyChartRecorderTable(), "Supply"));
+
+                DataTable minMax = form.minMaxTable();
+                Assert.Equal(new[] { "Minimum", "Maximum", "Average", "MKT" }, Column(minMax, "Parameter"));
+                Assert.Equal("3", minMax.Rows[0]["Temperature (C)"]);
+                Assert.Equal("9", minMax.Rows[1]["Temperature (C)"]);
+                Assert.Equal(5.19, double.Parse((string)minMax.Rows[2]["Temperature (C)"]), 2);
+                double mkt = double.Parse((string)minMax.Rows[3]["Temperature (C)"]);
+                Assert.InRange(mkt, 5.19, 9);
+
+                new MKTCalculation(form).calculate("200");
+                Assert.True(double.Parse((string)form.minMaxTable().Rows[3]["Temperature (C)"]) > mkt);
+            }
+        }
+
+        [Fact]
+        public void TheFilterWindowLimitsEveryTable()
+        {
+            using (Disp form = Open(CrFile.Sample()))
+            {
+                FilterTableData filter = new FilterTableData(form, form.getChartRecorderFileData(), form.getChartRecorderTableModel());
+                Assert.True(filter.setFilter(CrFile.Start.AddMinutes(20), CrFile.Start.AddMinutes(40)));
+                Assert.Equal(new[] { "3", "6", "9" }, Column(form.ChartRecorderTable(), "Temperature (C)"));
+                Assert.Equal(new[] { "Open" }, Column(form.doorChartRecorderTable(), "Activity"));
+
+                using (new DialogDriver())
+                    Assert.False(filter.setFilter(CrFile.Start.AddMinutes(40), CrFile.Start));
+            }
+        }
+
+        [Fact]
+        public void ExportToCsvWritesTheTables()
+        {
+            string csv = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".csv");
+            using (Disp form = Open(CrFile.Sample()))
+            using (DialogDriver driver = new DialogDriver(csv))
+            {
+                ((ToolStripItem)Field(form, "exportToCSVButton")).PerformClick();
+                Assert.Contains("CSV Report", driver.Closed);
+            }
+            string text = File.ReadAllText(csv);
+            Assert.Contains("05-01-2026 10:40", text);
+            Assert.Contains("Activated (High)", text);
+        }
+
+        [Fact]
+        public void HtmlAndPdfReportsAreWritten()
+        {
+            string html = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".html");
+            string pdf = Path.ChangeExtension(html, ".pdf");
+            using (Disp form = Open(CrFile.Sample()))
+            using (new DialogDriver())
+            {
+                Form[] reports = { new HTMLReport(form), new PDFReport(form) };
+                string[] names = { "htmlReportName", "pdfReportName" };
+                for (int i = 0; i < 2; i++)
+                {
+                    reports[i].GetType().GetField(names[i], BindingFlags.NonPublic | BindingFlags.Instance).SetValue(reports[i], i == 0 ? html : pdf);
+                    ((TextBox)Field(reports[i], "txtBoxReportTitle")).Text = "Cold Room";
+                    ((TextBox)Field(reports[i], "txtBoxCompanyName")).Text = "Acme";
+                    reports[i].GetType().GetMethod(i == 0 ? "exportToHTML" : "exportToPDF").Invoke(reports[i], null);
+                }
+            }
+            // HTMLReport leaves its (auto-flushed) writer to the finalizer.
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            string text = File.ReadAllText(html);
+            Assert.Contains("<h2>Cold Room</h2>", text);
+            Assert.Contains("SN000042", text);
+            Assert.StartsWith("%PDF", File.ReadAllText(pdf));
+        }
+
+        [Fact]
+        public void TheChosenDateFormatIsApplied()
+        {
+            using (Disp form = Open(CrFile.Sample()))
+            {
+                try
+                {
+                    new DateFormats(form).setFormat("yyyy-MM-dd HH:mm");
+                    Assert.Equal("2026-01-05 10:10", form.ChartRecorderTable().Rows[1]["Date And Time"]);
+                }
+                finally
+                {
+                    Constants.DATE_AND_TIME_FORMAT = "dd-MM-yyyy HH:mm";
+                }
+            }
+        }
+    }
+}
