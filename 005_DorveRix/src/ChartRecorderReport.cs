@@ -233,7 +233,6 @@ namespace DorveRix
 				printWriter.WriteLine("</br></br></br></br></br>");
 				printWriter.WriteLine("</br></br></br></br></br>");
 
-				printWriter.WriteLine("</table>");
 				printWriter.Flush();
 				printPageFooter();
 			}

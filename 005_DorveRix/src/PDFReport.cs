@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.util;
 using System.Windows.Forms;
 using iTextSharp.text;
@@ -85,7 +86,9 @@ namespace DorveRix
                     pdfDoc.Open();
                     NullValueDictionary<string, object> props = new NullValueDictionary<string, object>();
                     props["img_provider"] = this;
-                    foreach (IElement element in HtmlWorker.ParseToList(new StringReader(Encoding.UTF8.GetString(html.ToArray())), null, props))
+                    // The head holds only the title and page-break style, which would come out as text.
+                    string body = Regex.Replace(Encoding.UTF8.GetString(html.ToArray()), "<head>.*</head>", "", RegexOptions.Singleline | RegexOptions.IgnoreCase);
+                    foreach (IElement element in HtmlWorker.ParseToList(new StringReader(body), null, props))
                         pdfDoc.Add(element);
                     pdfDoc.Close();
                 }
@@ -104,7 +107,7 @@ namespace DorveRix
         public iTextSharp.text.Image GetImage(string src, INullValueDictionary<string, string> h, ChainedProperties cprops, IDocListener doc)
         {
             iTextSharp.text.Image image = iTextSharp.text.Image.GetInstance(File.ReadAllBytes(getChartName()));
-            image.ScaleToFit(PageSize.A4.Width - 72, PageSize.A4.Height / 2);
+            image.ScaleToFit(PageSize.A4.Width * 0.75f, PageSize.A4.Height / 2);
             return image;
         }
 

@@ -109,7 +109,7 @@ namespace DorveRix.Tests
             string html = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".html");
             string pdf = Path.ChangeExtension(html, ".pdf");
             using (Disp form = Open(CrFile.Sample()))
-            using (new DialogDriver())
+            using (DialogDriver driver = new DialogDriver())
             {
                 Form[] reports = { new HTMLReport(form), new PDFReport(form) };
                 string[] names = { "htmlReportName", "pdfReportName" };
@@ -120,6 +120,7 @@ namespace DorveRix.Tests
                     ((TextBox)Field(reports[i], "txtBoxCompanyName")).Text = "Acme";
                     reports[i].GetType().GetMethod(i == 0 ? "exportToHTML" : "exportToPDF").Invoke(reports[i], null);
                 }
+                Assert.Equal("PDF Report", driver.Closed.Last());
             }
             // HTMLReport leaves its (auto-flushed) writer to the finalizer.
             GC.Collect();
@@ -128,6 +129,7 @@ namespace DorveRix.Tests
             Assert.Contains("<h2>Cold Room</h2>", text);
             Assert.Contains("SN000042", text);
             Assert.StartsWith("%PDF", File.ReadAllText(pdf));
+            Assert.True(new FileInfo(pdf).Length > 2000);
         }
 
         [Fact]
