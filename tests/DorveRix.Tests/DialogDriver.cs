@@ -1,18 +1,20 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 
 namespace DorveRix.Tests
 {
     // Answers the modal dialogs that the code under test opens on this thread: a file dialog gets
     // the next queued file name and its Save/Open button, any other dialog is closed with OK and
-    // its caption recorded; any other dialog gets its OK button.
+    // its caption and text recorded; any other dialog gets its OK button.
     public sealed class DialogDriver : IDisposable
     {
         private readonly Timer timer = new Timer { Interval = 100 };
         private readonly Queue<string> fileNames = new Queue<string>();
         public readonly List<string> Closed = new List<string>();
+        public readonly List<string> Texts = new List<string>();
 
         public DialogDriver(params string[] files)
         {
@@ -44,6 +46,7 @@ namespace DorveRix.Tests
                 else if (form.GetType().Name == "MessageBoxForm")
                 {
                     Closed.Add(form.Text);
+                    Texts.Add((string)form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form));
                     form.DialogResult = DialogResult.OK;
                 }
                 else if (accept != null && accept.Text == "OK")
