@@ -8,7 +8,7 @@ namespace DorveRix.Tests
     {
         private static ModbusDevice Device(ModbusPeer peer)
         {
-            ModbusTransportService.GetInstance(enumCommunicationType.TCPIP, 0, 0);
+            ModbusPeer.UseSender(enumCommunicationType.TCPIP);
             ConnectionInfo connection = ConnectionInfo.GetInstance(enumCommunicationType.TCPIP, "127.0.0.1", peer.Port, 3, 3000, 3000, true);
             return new ModbusDevice(1, connection);
         }

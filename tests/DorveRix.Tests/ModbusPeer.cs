@@ -2,6 +2,8 @@ using System;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using com.dalrodor.comm;
+using com.dalrodor.modbus;
 
 namespace DorveRix.Tests
 {
@@ -20,6 +22,13 @@ namespace DorveRix.Tests
         }
 
         public int Port { get { return ((IPEndPoint)listener.LocalEndpoint).Port; } }
+
+        // The transport service keeps the first sender it starts, so a test sets the one it needs.
+        public static void UseSender(enumCommunicationType type)
+        {
+            ModbusTransportService.GetInstance(type, 0, 0).FlushInstance();
+            ModbusTransportService.GetInstance(type, 0, 0);
+        }
 
         private void Serve()
         {

@@ -1,0 +1,126 @@
+using System;
+using System.IO;
+using System.IO.Ports;
+using System.Linq;
+using com.dalrodor.comm;
+using com.dalrodor.modbus;
+using com.dalrodor.nonmodbus;
+using com.dalrodor.util;
+using Xunit;
+
+namespace DorveRix.Tests
+{
+    // The library paths of 001-003 that the program itself does not take.
+    public class LibraryTests
+    {
+        private static readonly byte[] TwoRegisters = { 1, 3, 4, 0x12, 0x34, 0x01, 0x02 };
+
+        private static ConnectionInfo Serial(enumCommunicationType type, SerialPeer peer)
+        {
+            ModbusPeer.UseSender(type);
+            return ConnectionInfo.GetInstance(type, peer.Port, 9600, Parity.None, Handshake.None, 1, 300, 500, true);
+        }
+
+        private static Response Read(ConnectionInfo connection)
+        {
+            try
+            {
+                return new ModbusDevice(1, connection).ReadMultipleRegister(176, 2).GetModbusResponseWithTimeout(5000);
+            }
+            finally
+            {
+                connection.ReleaseConnection();
+            }
+        }
+
+        [Fact]
+        public void RtuReadsRegistersAndReportsABadCrc()
+        {
+            using (SerialPeer peer = new SerialPeer(false, request => TwoRegisters))
+            {
+                Assert.Equal(new[] { 0x1234, 0x0102 }, Assert.IsType<ReadMultipleRegisterResponse>(Read(Serial(enumCommunicationType.RTU, peer))).GetRegisterValues());
+                Assert.Equal(new byte[] { 1, 3, 0, 176, 0, 2 }, peer.LastRequest.Take(6));
+            }
+            using (SerialPeer peer = new SerialPeer(false, request => TwoRegisters, corruptCheck: true))
+                Assert.Equal(ModbusConstants.ExceptionCode.CRCError, Assert.IsType<ExceptionResponse>(Read(Serial(enumCommunicationType.RTU, peer))).GetEnumExceptionCode());
+        }
+
+        [Fact]
+        public void AsciiReadsRegistersAndReportsABadLrc()
+        {
+            using (SerialPeer peer = new SerialPeer(true, request => TwoRegisters))
+            {
+                Assert.Equal(new[] { 0x1234, 0x0102 }, Assert.IsType<ReadMultipleRegisterResponse>(Read(Serial(enumCommunicationType.ASCII, peer))).GetRegisterValues());
+                Assert.Equal(new byte[] { 1, 3, 0, 176, 0, 2 }, peer.LastRequest);
+            }
+            using (SerialPeer peer = new SerialPeer(true, request => TwoRegisters, corruptCheck: true))
+                Assert.Equal(ModbusConstants.ExceptionCode.LRCError, Assert.IsType<ExceptionResponse>(Read(Serial(enumCommunicationType.ASCII, peer))).GetEnumExceptionCode());
+        }
+
+        [Fact]
+        public void TheFileTransportAnswersFromTheRequestResponseFile()
+        {
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, "0103000A0001,0103020064\r\n010300B00002,01030412340102\r\n");
+            ModbusPeer.UseSender(enumCommunicationType.FILE);
+
+            Response response = Read(ConnectionInfo.GetInstance(enumCommunicationType.FILE, file, 1, 300, 500, true));
+            Assert.Equal(new[] { 0x1234, 0x0102 }, Assert.IsType<ReadMultipleRegisterResponse>(response).GetRegisterValues());
+        }
+
+        [Fact]
+        public void NonModbusDeviceReadsOverTcpAndRtu()
+        {
+            NonModbusTransportService.GetInstance(enumCommunicationType.TCPIP, 0, 0).FlushInstance();
+            NonModbusTransportService service = NonModbusTransportService.GetInstance(enumCommunicationType.TCPIP, 0, 0);
+            using (ModbusPeer peer = new ModbusPeer(pdu => TwoRegisters.Skip(1).ToArray()))
+            {
+                ConnectionInfo tcp = ConnectionInfo.GetInstance(enumCommunicationType.TCPIP, "127.0.0.1", peer.Port, 1, 3000, 3000, true);
+                Response response = new NonModbusDevice(1, tcp).ReadMultipleRegister(176, 2).GetModbusResponseWithTimeout(5000);
+                Assert.Equal(new[] { 0x1234, 0x0102 }, Assert.IsType<ReadMultipleRegisterResponse>(response).GetRegisterValues());
+            }
+            service.FlushInstance();
+            service = NonModbusTransportService.GetInstance(enumCommunicationType.RTU, 0, 0);
+            using (SerialPeer peer = new SerialPeer(false, request => TwoRegisters))
+            {
+                ConnectionInfo rtu = ConnectionInfo.GetInstance(enumCommunicationType.RTU, peer.Port, 9600, Parity.None, Handshake.None, 1, 300, 500, true);
+                Response response = new NonModbusDevice(1, rtu).ReadMultipleRegister(176, 2).GetModbusResponseWithTimeout(5000);
+                rtu.ReleaseConnection();
+                Assert.Equal(new[] { 0x1234, 0x0102 }, Assert.IsType<ReadMultipleRegisterResponse>(response).GetRegisterValues());
+            }
+            service.FlushInstance();
+        }
+
+        [Fact]
+        public void FtpClientUploadsListsRenamesDownloadsAndDeletes()
+        {
+            // The FTP server that .ci/run starts: 127.0.0.1:21, user dorverix, serving /tmp/dorverix-ftp.
+            string root = "/tmp/dorverix-ftp", name = Guid.NewGuid().ToString("N");
+            FtpClient ftp = new FtpClient("ftp://127.0.0.1", "dorverix", "ftp-pass");
+            string local = Path.GetTempFileName();
+            File.WriteAllText(local, "batch data");
+
+            ftp.CreateDirectory(name);
+            ftp.UploadFile(name + "/a.cr", local);
+            Assert.Equal("batch data", File.ReadAllText(Path.Combine(root, name, "a.cr")));
+            Assert.Contains("a.cr", ftp.GetDirectoryListSimple(name).Select(x => x.Trim()));
+            Assert.Equal(new[] { "a.cr" }, ftp.GetFtpListItemArr(name).Select(x => x.Name));
+
+            ftp.RenameFile(name + "/a.cr", "b.cr");
+            string downloaded = Path.GetTempFileName();
+            ftp.DownloadFile(name + "/b.cr", downloaded);
+            Assert.Equal("batch data", File.ReadAllText(downloaded));
+
+            ftp.DeleteFile(name + "/b.cr");
+            Assert.Empty(Directory.GetFiles(Path.Combine(root, name)));
+        }
+
+        [Fact]
+        public void PasswordUtilityDecryptsWithTheRightPassphraseOnly()
+        {
+            string secret = PasswordUtility.EncryptString("Admin@123", "pass phrase");
+            Assert.Equal("Admin@123", PasswordUtility.DecryptString(secret, "pass phrase"));
+            Assert.ThrowsAny<System.Security.Cryptography.CryptographicException>(() => PasswordUtility.DecryptString(secret, "other phrase"));
+        }
+    }
+}
