@@ -17,7 +17,7 @@ namespace DorveRix.Tests
 
         private static ConnectionInfo Serial(enumCommunicationType type, SerialPeer peer)
         {
-            ModbusPeer.UseSender(type);
+            ModbusDeviceTests.UseSender(type);
             return ConnectionInfo.GetInstance(type, peer.Port, 9600, Parity.None, Handshake.None, 1, 300, 500, true);
         }
 
@@ -62,7 +62,7 @@ namespace DorveRix.Tests
         {
             string file = Path.GetTempFileName();
             File.WriteAllText(file, "0103000A0001,0103020064\r\n010300B00002,01030412340102\r\n");
-            ModbusPeer.UseSender(enumCommunicationType.FILE);
+            ModbusDeviceTests.UseSender(enumCommunicationType.FILE);
 
             Response response = Read(ConnectionInfo.GetInstance(enumCommunicationType.FILE, file, 1, 300, 500, true));
             Assert.Equal(new[] { 0x1234, 0x0102 }, Assert.IsType<ReadMultipleRegisterResponse>(response).GetRegisterValues());
@@ -73,11 +73,12 @@ namespace DorveRix.Tests
         {
             NonModbusTransportService.GetInstance(enumCommunicationType.TCPIP, 0, 0).FlushInstance();
             NonModbusTransportService service = NonModbusTransportService.GetInstance(enumCommunicationType.TCPIP, 0, 0);
-            using (ModbusPeer peer = new ModbusPeer(pdu => TwoRegisters.Skip(1).ToArray()))
+            using (RecorderStandIn.Recorder recorder = new RecorderStandIn.Recorder(0))
             {
-                ConnectionInfo tcp = ConnectionInfo.GetInstance(enumCommunicationType.TCPIP, "127.0.0.1", peer.Port, 1, 3000, 3000, true);
-                Response response = new NonModbusDevice(1, tcp).ReadMultipleRegister(176, 2).GetModbusResponseWithTimeout(5000);
-                Assert.Equal(new[] { 0x1234, 0x0102 }, Assert.IsType<ReadMultipleRegisterResponse>(response).GetRegisterValues());
+                recorder.Start();
+                ConnectionInfo tcp = ConnectionInfo.GetInstance(enumCommunicationType.TCPIP, "127.0.0.1", recorder.Port, 1, 3000, 3000, true);
+                Response response = new NonModbusDevice(1, tcp).ReadMultipleRegister(80, 2).GetModbusResponseWithTimeout(5000);
+                Assert.Equal(new[] { 0x1100, -400 }, Assert.IsType<ReadMultipleRegisterResponse>(response).GetRegisterValues());
             }
             service.FlushInstance();
             service = NonModbusTransportService.GetInstance(enumCommunicationType.RTU, 0, 0);

@@ -1,42 +1,43 @@
 using com.dalrodor.comm;
 using com.dalrodor.modbus;
+using RecorderStandIn;
 using Xunit;
 
 namespace DorveRix.Tests
 {
     public class ModbusDeviceTests
     {
-        private static ModbusDevice Device(ModbusPeer peer)
+        // The transport service keeps the first sender it starts, so a test sets the one it needs.
+        public static void UseSender(enumCommunicationType type)
         {
-            ModbusPeer.UseSender(enumCommunicationType.TCPIP);
-            ConnectionInfo connection = ConnectionInfo.GetInstance(enumCommunicationType.TCPIP, "127.0.0.1", peer.Port, 3, 3000, 3000, true);
-            return new ModbusDevice(1, connection);
+            ModbusTransportService.GetInstance(type, 0, 0).FlushInstance();
+            ModbusTransportService.GetInstance(type, 0, 0);
+        }
+
+        public static Response ReadOverTcp(ushort register, ushort count)
+        {
+            using (Recorder recorder = new Recorder(0))
+            {
+                recorder.Start();
+                UseSender(enumCommunicationType.TCPIP);
+                ConnectionInfo connection = ConnectionInfo.GetInstance(enumCommunicationType.TCPIP, "127.0.0.1", recorder.Port, 3, 3000, 3000, true);
+                return new ModbusDevice(1, connection).ReadMultipleRegister(register, count).GetModbusResponseWithTimeout(5000);
+            }
         }
 
         [Fact]
         public void ReadsHoldingRegistersOverTcp()
         {
-            byte[] request = null;
-            using (ModbusPeer peer = new ModbusPeer(pdu => { request = pdu; return new byte[] { 3, 4, 0x12, 0x34, 0x01, 0x02 }; }))
-            {
-                Response response = Device(peer).ReadMultipleRegister(176, 2).GetModbusResponseWithTimeout(5000);
-
-                Assert.Equal(new byte[] { 3, 0, 176, 0, 2 }, request);
-                ReadMultipleRegisterResponse registers = Assert.IsType<ReadMultipleRegisterResponse>(response);
-                Assert.Equal(new[] { 0x1234, 0x0102 }, registers.GetRegisterValues());
-            }
+            // Registers 80-81 of the recorder: sensor type and group 0x1100, range low -400.
+            ReadMultipleRegisterResponse registers = Assert.IsType<ReadMultipleRegisterResponse>(ReadOverTcp(80, 2));
+            Assert.Equal(new[] { 0x1100, -400 }, registers.GetRegisterValues());
         }
 
         [Fact]
         public void ReportsTheExceptionCodeThePeerSends()
         {
-            using (ModbusPeer peer = new ModbusPeer(pdu => new byte[] { (byte)(pdu[0] | 0x80), 0x02 }))
-            {
-                Response response = Device(peer).ReadMultipleRegister(9999, 1).GetModbusResponseWithTimeout(5000);
-
-                ExceptionResponse exception = Assert.IsType<ExceptionResponse>(response);
-                Assert.Equal(ModbusConstants.ExceptionCode.IllegalDataAddress, exception.GetEnumExceptionCode());
-            }
+            ExceptionResponse exception = Assert.IsType<ExceptionResponse>(ReadOverTcp(9999, 1));
+            Assert.Equal(ModbusConstants.ExceptionCode.IllegalDataAddress, exception.GetEnumExceptionCode());
         }
     }
 }

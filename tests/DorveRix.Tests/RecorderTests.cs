@@ -23,7 +23,7 @@ namespace DorveRix.Tests
             recorder.AddReading(CrFile.Start.AddMinutes(20), 6f, Recorder.StatusOnMains);
             recorder.CurrentReading = 7.5f;
             recorder.Start();
-            ModbusPeer.UseSender(com.dalrodor.comm.enumCommunicationType.TCPIP);
+            ModbusDeviceTests.UseSender(com.dalrodor.comm.enumCommunicationType.TCPIP);
             form.Show();
             Application.DoEvents();
         }
