@@ -112,8 +112,9 @@ namespace AuditTrail
             {
                 if (txtPassword.Text == "" || txtPassword.Text != txtConfirmPassword.Text)
                     return "Password and confirm password do not match!!";
-                if (ConfigurationADO.getInstance().GetConfiguration().PasswordComplexityEnable && !Constants.IsPasswordStrong(txtPassword.Text))
-                    return "Password must have at least 8 characters with a digit, a lower case letter, an upper case letter and a special character!!";
+                String weak = UpdatePassword.complexityError(txtPassword.Text);
+                if (weak != null)
+                    return weak;
             }
             if (isNew)
             {

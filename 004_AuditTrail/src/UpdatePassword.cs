@@ -50,13 +50,24 @@ namespace AuditTrail
             if (newPassword == "" || newPassword != confirmPassword)
                 return "New password and confirm password do not match!!";
 
-            if (ConfigurationADO.getInstance().GetConfiguration().PasswordComplexityEnable && !Constants.IsPasswordStrong(newPassword))
-                return "Password must have at least 8 characters with a digit, a lower case letter, an upper case letter and a special character!!";
+            String weak = complexityError(newPassword);
+            if (weak != null)
+                return weak;
 
             if (UserADO.getInstance().IsPasswordAvailableInHistory(user, newPassword))
                 return "New password must not be one of the last used passwords!!";
 
             UserADO.getInstance().setPassword(user, newPassword);
+            return null;
+        }
+
+        /// <summary>
+        /// The reason a password is refused while password complexity is on, else null.
+        /// </summary>
+        internal static String complexityError(String password)
+        {
+            if (ConfigurationADO.getInstance().GetConfiguration().PasswordComplexityEnable && !Constants.IsPasswordStrong(password))
+                return "Password must have at least 8 characters with a digit, a lower case letter, an upper case letter and a special character!!";
             return null;
         }
 
