@@ -263,6 +263,7 @@ namespace AuditTrail
             saveFileDialog.FilterIndex = 1;
             saveFileDialog.RestoreDirectory = true;
 
+            using (saveFileDialog)
             if (saveFileDialog.ShowDialog() == DialogResult.OK)
                 if (saveFileDialog.FileName != "")
                 {
@@ -293,6 +294,7 @@ namespace AuditTrail
             saveFileDialog.FilterIndex = 1;
             saveFileDialog.RestoreDirectory = true;
 
+            using (saveFileDialog)
             if (saveFileDialog.ShowDialog() == DialogResult.OK)
                 if (saveFileDialog.FileName != "")
                 {

@@ -19,6 +19,7 @@ namespace AuditTrail
             fileDialog.FilterIndex = 1;
             fileDialog.RestoreDirectory = true;
 
+            using (fileDialog)
             if (fileDialog.ShowDialog() == DialogResult.OK){
                 
                 if (fileDialog.FileName != ""){
@@ -71,6 +72,7 @@ namespace AuditTrail
             fileDialog.FilterIndex = 1;
             fileDialog.RestoreDirectory = true;
 
+            using (fileDialog)
             if (fileDialog.ShowDialog() == DialogResult.OK){
                 if (fileDialog.FileName != ""){
                     try{
@@ -104,6 +106,7 @@ namespace AuditTrail
             fileDialog.FilterIndex = 1;
             fileDialog.RestoreDirectory = true;
 
+            using (fileDialog)
             if (fileDialog.ShowDialog() == DialogResult.OK){
                 if (fileDialog.FileName != ""){
                     try{
@@ -150,6 +153,7 @@ namespace AuditTrail
             
             fileDialog.FilterIndex = 1;
             fileDialog.RestoreDirectory = true;
+            using (fileDialog)
             if (fileDialog.ShowDialog() == DialogResult.OK){
                 if (fileDialog.FileName != ""){
                     try{

@@ -87,6 +87,7 @@ namespace DorveRix
             // frmAnalysis.Width and Height.
             showBatchData();
             frmAnalysis.ShowDialog();
+            frmAnalysis.Dispose();
         }
 
         public void showBatchData()

@@ -114,6 +114,7 @@ namespace DorveRix
                   "Jpeg Format (*.jpg)|*.jpg|" +
                   "Tiff Format (*.tif)|*.tif|" +
                   "Bmp Format (*.bmp)|*.bmp";
+            using (saveFileDialog)
             if (saveFileDialog.ShowDialog() == DialogResult.OK)
             {
                 
@@ -154,12 +155,14 @@ namespace DorveRix
                     PageSetupDialog pageSetupDialog = new PageSetupDialog();
                     {
                         pageSetupDialog.Document = printDocument;
+                        using (pageSetupDialog)
                         if (pageSetupDialog.ShowDialog() == DialogResult.OK)
                         {
                             printDocument.PrinterSettings = pageSetupDialog.PrinterSettings;
                             printDocument.DefaultPageSettings = pageSetupDialog.PageSettings;
                             PrintDialog printDialog = new PrintDialog();
                             printDialog.Document = printDocument;
+                            using (printDialog)
                             if (printDialog.ShowDialog() == DialogResult.OK)
                                 printDocument.Print();
                         }
@@ -193,8 +196,8 @@ namespace DorveRix
 
         }
         /// <summary>
-        /// makeSeries must run first because it creates chart1 and chartArea1. Every record goes
-        /// into the temperature curve. Records coded O, C, M or B are also plotted as markers at
+        /// makeSeries must run first because it creates chart1 and chartArea1. Every reading (code
+        /// N) goes into the temperature curve. Records coded O, C, M or B are plotted as markers at
         /// the same temperature.
         /// </summary>
         public void chartLoad()
@@ -214,10 +217,11 @@ namespace DorveRix
                 x = new XDate(tmp);
 
                 y = allData[i].data;
-                dateTimebuffer.Add(x, y);
+                if (allData[i].code == 'N')
+                    dateTimebuffer.Add(x, y);
                 
-                // Each code check is independent. Codes other than these four appear only in the
-                // temperature curve.
+                // Each code check is independent. Codes other than these four and N are not
+                // plotted.
                 if(allData[i].code == 'O' )
                     doorOpenbuffer.Add(x, y);
                 if (allData[i].code == 'C')

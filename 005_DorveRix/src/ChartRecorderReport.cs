@@ -148,10 +148,10 @@ namespace DorveRix
 				printWriter.WriteLine("<td>Store Interval: </td>");
 				string StoreInterval;
 				double interval = this.ChartRecorderFileData.getInterval();
-				// Converts minutes to DateTime ticks: one minute is 60000 ms and one ms is 10000
-				// ticks. For example, 5 minutes gives 3,000,000,000 ticks. The DateTime only
+				// Converts seconds to DateTime ticks: one second is 1000 ms and one ms is 10000
+				// ticks. For example, 300 seconds gives 3,000,000,000 ticks. The DateTime only
 				// carries the span so it can be formatted with INTERVAL_FORMAT.
-				long Millisec = (long)(interval * 60000 * 10000);
+				long Millisec = (long)(interval * 1000 * 10000);
 				AuditTrail.IxveLixLog.WriteMsg("Interval In the Report Dialog = " + Millisec.ToString());
 				DateTime d1 = new DateTime(Millisec);
 				AuditTrail.IxveLixLog.WriteMsg("Interval In the Report Dialog = " + d1.ToString(Constants.INTERVAL_FORMAT));
@@ -161,8 +161,8 @@ namespace DorveRix
 
 				printWriter.WriteLine("<tr>");
 				printWriter.WriteLine("<td>Alarm Delay: </td>");
-				// Same minutes-to-ticks conversion as the store interval.
-				long alarmDelay = (long)(this.ChartRecorderFileData.getAlarmDelay() * 60000 * 10000);
+				// Same seconds-to-ticks conversion as the store interval.
+				long alarmDelay = (long)(this.ChartRecorderFileData.getAlarmDelay() * 1000 * 10000);
 				AuditTrail.IxveLixLog.WriteMsg("Interval In the Report Dialog = " + alarmDelay.ToString());
 				DateTime d2 = new DateTime(alarmDelay);
 				AuditTrail.IxveLixLog.WriteMsg("Interval In the Report Dialog = " + d2.ToString(Constants.INTERVAL_FORMAT));

@@ -147,7 +147,7 @@ namespace DorveRix
     }
 
     /// <summary>
-    /// Reloads from the file data on every call and keeps only the first batch. Any failure,
+    /// Reloads from the file data on every call and keeps only the normal readings. Any failure,
     /// including having no batches, gives 0 rows.
     /// </summary>
     public int getDataLength()
@@ -155,7 +155,7 @@ namespace DorveRix
       try
       {
         List<List<Constants.structData>> data = ChartRecorderFileData.getBatchData();
-          allData = data[0];   // only copy batch # 1
+          allData = data[1];   // only copy the normal readings
       }
       catch (Exception)
       {

@@ -257,6 +257,7 @@ namespace DorveRix
             frmConnectToLM = new ConnectToCCR(this);
             frmConnectToLM.StartPosition = FormStartPosition.CenterScreen;
             frmConnectToLM.ShowDialog(this);
+            frmConnectToLM.Dispose();
             // The connect dialog sets Constants.OFFLINE. On success live polling starts; otherwise
             // the port is closed.
             if (!Constants.OFFLINE)
@@ -271,6 +272,7 @@ namespace DorveRix
             frmDateFormats = new DateFormats(this);
             frmDateFormats.StartPosition = FormStartPosition.CenterScreen;
             frmDateFormats.ShowDialog();
+            frmDateFormats.Dispose();
         }
         #endregion
         #region exportMenuItem_Click
@@ -302,6 +304,7 @@ namespace DorveRix
                     saveFileDialog.Filter = "csv files (*.csv)|*.csv";
                     saveFileDialog.FilterIndex = 1;
                     saveFileDialog.RestoreDirectory = true;
+                    using (saveFileDialog)
                     if (saveFileDialog.ShowDialog() == DialogResult.OK)
                     {
                         // Nothing is written before a batch has been shown, because dt is still
@@ -326,6 +329,7 @@ namespace DorveRix
             frmPDFReport = new PDFReport(this);
             frmPDFReport.StartPosition = FormStartPosition.CenterScreen;
             frmPDFReport.ShowDialog(this);
+            frmPDFReport.Dispose();
         }
         #endregion
         #region viewGraphButton_Click
@@ -335,6 +339,7 @@ namespace DorveRix
             frmLMGraph = new CCRGraph(this.ChartRecorderTableModel);
             frmLMGraph.StartPosition = FormStartPosition.CenterScreen;
             frmLMGraph.ShowDialog(this);
+            frmLMGraph.Dispose();
         }
         #endregion
         #region filterTabularDataButton_Click
@@ -343,6 +348,7 @@ namespace DorveRix
             frmFilterTableData = new FilterTableData(this, this.ChartRecorderFileData, this.ChartRecorderTableModel);
             frmFilterTableData.StartPosition = FormStartPosition.CenterScreen;
             frmFilterTableData.ShowDialog(this);
+            frmFilterTableData.Dispose();
         }
         #endregion
         #region calculateMKTButton_Click
@@ -351,6 +357,7 @@ namespace DorveRix
             frmMKTCalculation = new MKTCalculation(this);
             frmMKTCalculation.StartPosition = FormStartPosition.CenterScreen;
             frmMKTCalculation.ShowDialog(this);
+            frmMKTCalculation.Dispose();
         }
         #endregion       
         #region unitConversionButton_Click
@@ -359,6 +366,7 @@ namespace DorveRix
             frmUnitConverter = new UnitConverter();
             frmUnitConverter.StartPosition = FormStartPosition.CenterScreen;
             frmUnitConverter.ShowDialog(this);
+            frmUnitConverter.Dispose();
         }
         #endregion
         #region exitLMButton_Click
@@ -402,6 +410,7 @@ namespace DorveRix
             frmHTMLReport = new HTMLReport(this);
             frmHTMLReport.StartPosition = FormStartPosition.CenterScreen;
             frmHTMLReport.ShowDialog(this);
+            frmHTMLReport.Dispose();
         }
         private void generatePDFToolStripMenuItem_Click(object sender, EventArgs e)
         {
@@ -415,6 +424,7 @@ namespace DorveRix
             frmSetupBatchOnLM.StartPosition = FormStartPosition.CenterScreen;
             frmSetupBatchOnLM.Text = "Setup Batch";
             frmSetupBatchOnLM.ShowDialog(this);
+            frmSetupBatchOnLM.Dispose();
         }
         #endregion
         #region LMDisp_FormClosed
@@ -464,6 +474,7 @@ namespace DorveRix
             saveFileDialog.Title = "Save CR File";
             saveFileDialog.FileName = "";
             saveFileDialog.Filter = "CR File|*.cr";
+            using (saveFileDialog)
             if (saveFileDialog.ShowDialog() == DialogResult.OK)
             {
                 if (saveFileDialog.FileName != "")
@@ -564,6 +575,7 @@ namespace DorveRix
             CCRAboutBox cCRAboutBox = new CCRAboutBox();
             cCRAboutBox.StartPosition = FormStartPosition.CenterScreen;
             cCRAboutBox.ShowDialog();
+            cCRAboutBox.Dispose();
         }
         #endregion
         #region lmHelpButton_Click
@@ -582,6 +594,7 @@ namespace DorveRix
             SetRTC objSetRTC = new SetRTC();
             objSetRTC.StartPosition = FormStartPosition.CenterScreen;
             objSetRTC.ShowDialog();
+            objSetRTC.Dispose();
         }
         #endregion
         #region clearMemoryMenuItem_Click
@@ -609,6 +622,7 @@ namespace DorveRix
             SetMEI objSetMEI = new SetMEI();
             objSetMEI.StartPosition = FormStartPosition.CenterScreen;
             objSetMEI.ShowDialog();
+            objSetMEI.Dispose();
         }
         #endregion
         #region unitConversionMenuItem_Click
@@ -1368,6 +1382,7 @@ namespace DorveRix
             AuditTrail.AuditTrail auditTrail = new AuditTrail.AuditTrail();
             auditTrail.StartPosition = FormStartPosition.CenterScreen;
             auditTrail.ShowDialog();
+            auditTrail.Dispose();
         }
         #endregion
 
@@ -1388,6 +1403,7 @@ namespace DorveRix
             ManageUser manageUser = new ManageUser();
             manageUser.StartPosition = FormStartPosition.CenterScreen;
             manageUser.ShowDialog();
+            manageUser.Dispose();
         }
 
         private void changePasswordMenuItem_Click(object sender, EventArgs e)
@@ -1395,6 +1411,7 @@ namespace DorveRix
             UpdatePassword updatePassword = new UpdatePassword();
             updatePassword.StartPosition = FormStartPosition.CenterScreen;
             updatePassword.ShowDialog();
+            updatePassword.Dispose();
         }
 
         private void logoutMenuItem_Click(object sender, EventArgs e)
@@ -1558,6 +1575,7 @@ namespace DorveRix
             {
                 ChannelConfiguration channelConfiguration = new ChannelConfiguration();
                 channelConfiguration.ShowDialog();
+                channelConfiguration.Dispose();
             }
             catch (Exception)
             {

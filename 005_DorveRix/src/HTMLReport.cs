@@ -68,6 +68,7 @@ namespace DorveRix
             saveFileDlg.FileName = "";
             saveFileDlg.Filter = "HTML File|*.html";
 
+            using (saveFileDlg)
             if (saveFileDlg.ShowDialog() == DialogResult.OK)
             {
                 // A cancelled dialog or an empty name keeps the earlier choice and the button

@@ -39,6 +39,7 @@ namespace DorveRix
             saveFileDlg.Title = "Save PDF File";
             saveFileDlg.FileName = "";
             saveFileDlg.Filter = "PDF File|*.pdf";
+            using (saveFileDlg)
             if (saveFileDlg.ShowDialog() == DialogResult.OK && saveFileDlg.FileName != "")
             {
                 pdfReportName = saveFileDlg.FileName;
@@ -88,8 +89,9 @@ namespace DorveRix
                     props["img_provider"] = this;
                     // The head holds only the title and page-break style, which would come out as text.
                     string body = Regex.Replace(Encoding.UTF8.GetString(html.ToArray()), "<head>.*</head>", "", RegexOptions.Singleline | RegexOptions.IgnoreCase);
-                    foreach (IElement element in HtmlWorker.ParseToList(new StringReader(body), null, props))
-                        pdfDoc.Add(element);
+                    ReportWorker worker = new ReportWorker(pdfDoc);
+                    worker.InterfaceProps = props;
+                    worker.Parse(new StringReader(body));
                     pdfDoc.Close();
                 }
 
@@ -103,12 +105,41 @@ namespace DorveRix
             }
         }
 
-        //The graph image that ChartRecorderReport saved beside the report
+        //The graph image that ChartRecorderReport saved beside the report, as wide as the page's text
         public iTextSharp.text.Image GetImage(string src, INullValueDictionary<string, string> h, ChainedProperties cprops, IDocListener doc)
         {
             iTextSharp.text.Image image = iTextSharp.text.Image.GetInstance(File.ReadAllBytes(getChartName()));
-            image.ScaleToFit(PageSize.A4.Width * 0.75f, PageSize.A4.Height / 2);
+            image.ScaleToFit(PageSize.A4.Width - 72, PageSize.A4.Height - 72);
             return image;
+        }
+
+        /// <summary>
+        /// Lays out the report as its HTML asks: each DIV of class page starts a new page, font and
+        /// heading sizes 1-7 are HTML sizes rather than points, headings get room for their size, a
+        /// rule spans the page and the graph is a block of its own.
+        /// </summary>
+        private class ReportWorker : HtmlWorker
+        {
+            public ReportWorker(IDocListener document) : base(document) { }
+
+            public override void StartElement(string tag, INullValueDictionary<string, string> h)
+            {
+                if (Regex.IsMatch(tag, "^h[1-6]$") && h["size"] == null)
+                {
+                    h["size"] = (7 - int.Parse(tag.Substring(1))).ToString();
+                    h["leading"] = "0,1.5";
+                }
+                int size;
+                if (tag != "hr" && h["size"] != null && int.TryParse(h["size"], out size))
+                    h["size"] = ChainedProperties.FontSizes[Math.Min(Math.Max(size, 1), 7) - 1] + "pt";
+                if (tag == "hr" && h["width"] == null)
+                    h["width"] = "100%";
+                if (tag == "img")
+                    h["align"] = "middle";
+                base.StartElement(tag, h);
+                if (tag == "div")
+                    Document.NewPage();
+            }
         }
 
         private string getChartName()

@@ -27,10 +27,10 @@ namespace AuditTrailExample
 
             switch (args[2])
             {
-                case "AuditTrail": new AuditTrail.AuditTrail().ShowDialog(); break;
-                case "ManageUser": new ManageUser().ShowDialog(); break;
-                case "UpdatePassword": new UpdatePassword().ShowDialog(); break;
-                case "UpdateConfiguration": new UpdateConfiguration().ShowDialog(); break;
+                case "AuditTrail": using (Form form = new AuditTrail.AuditTrail()) form.ShowDialog(); break;
+                case "ManageUser": using (Form form = new ManageUser()) form.ShowDialog(); break;
+                case "UpdatePassword": using (Form form = new UpdatePassword()) form.ShowDialog(); break;
+                case "UpdateConfiguration": using (Form form = new UpdateConfiguration()) form.ShowDialog(); break;
                 case "backup": new DatabaseADO().DatabaseBackup(); break;
                 case "restore": new DatabaseADO().DatabaseRestore(); break;
                 default: Console.WriteLine("unknown dialog: " + args[2]); return 2;

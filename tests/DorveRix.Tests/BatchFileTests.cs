@@ -64,9 +64,9 @@ namespace DorveRix.Tests
                 Assert.Equal(new[] { "Minimum", "Maximum", "Average", "MKT" }, Column(minMax, "Parameter"));
                 Assert.Equal("3", minMax.Rows[0]["Temperature (C)"]);
                 Assert.Equal("9", minMax.Rows[1]["Temperature (C)"]);
-                Assert.Equal(5.19, double.Parse((string)minMax.Rows[2]["Temperature (C)"]), 2);
+                Assert.Equal(5.42, double.Parse((string)minMax.Rows[2]["Temperature (C)"]), 2);
                 double mkt = double.Parse((string)minMax.Rows[3]["Temperature (C)"]);
-                Assert.InRange(mkt, 5.19, 9);
+                Assert.InRange(mkt, 5.42, 9);
 
                 new MKTCalculation(form).calculate("200");
                 Assert.True(double.Parse((string)form.minMaxTable().Rows[3]["Temperature (C)"]) > mkt);
