@@ -218,7 +218,7 @@ namespace com.dalrodor.util
 
                 try
                 {
-                    strList = objStreamReader.ReadToEnd();
+                    strList = objFtpWebResponse.LastModified.ToString();
                 }
                 catch (Exception)
                 {
@@ -265,10 +265,7 @@ namespace com.dalrodor.util
 
                 try
                 {
-                    while (objStreamReader.Peek() != -1)
-                    {
-                        strList = objStreamReader.ReadToEnd();
-                    }
+                    strList = objFtpWebResponse.ContentLength.ToString();
                 }
                 catch (Exception)
                 {

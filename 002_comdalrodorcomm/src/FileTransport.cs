@@ -59,8 +59,8 @@ namespace com.dalrodor.comm
         {
             if (null == objOutputStream)
             {
-                // The file stays open across calls, because a non-null stream is returned as it is
-                // and never reopened even when keep-alive is off.
+                // Opens the file on first use, and again after ReleaseOutputStream closed it
+                // with keep-alive off.
                 bConnected = Connect();
                 return objOutputStream;
             }
@@ -76,9 +76,8 @@ namespace com.dalrodor.comm
             {
                 GeneralUtility.TraceService("Aq_Sender.txt", "Relese Output string 2");
                 DisConnect();
-                // After this the stream is closed but not null, so the next GetOutputStream
-                // returns the closed stream rather than reopening the file.
                 objOutputStream.Close();
+                objOutputStream = null;
             }
         }
         public override void ReleaseConnection()

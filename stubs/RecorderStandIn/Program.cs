@@ -7,12 +7,12 @@ namespace RecorderStandIn
 {
     static class Program
     {
-        // RecorderStandIn PORT [READINGS.csv] [--current VALUE]
+        // RecorderStandIn PORT [READINGS.csv] [--current VALUE] [--status STATUS]
         static int Main(string[] args)
         {
             if (args.Length < 1)
             {
-                Console.WriteLine("usage: RecorderStandIn PORT [READINGS.csv] [--current VALUE]");
+                Console.WriteLine("usage: RecorderStandIn PORT [READINGS.csv] [--current VALUE] [--status STATUS]");
                 return 2;
             }
             using (Recorder recorder = new Recorder(int.Parse(args[0])))
@@ -21,6 +21,8 @@ namespace RecorderStandIn
                 {
                     if (args[i] == "--current")
                         recorder.CurrentReading = float.Parse(args[++i], System.Globalization.CultureInfo.InvariantCulture);
+                    else if (args[i] == "--status")
+                        recorder.CurrentStatus = ushort.Parse(args[++i]);
                     else
                         recorder.LoadReadings(File.ReadAllLines(args[i]));
                 }

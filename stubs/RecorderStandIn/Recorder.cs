@@ -1,7 +1,7 @@
 // Stand-in for the CCR chart recorder, a device that is not on this machine: a plain Modbus TCP
 // server on 127.0.0.1 that answers what DorveRix asks (function codes 0x2B/0x0E, 0x03, 0x10, 0x14),
-// keeps what is written to it and serves it back. Its stored readings and current reading are
-// the ones it is given.
+// keeps what is written to it and serves it back. Its stored readings and current reading and
+// status are the ones it is given.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -21,6 +21,7 @@ namespace RecorderStandIn
         private readonly ushort[] registers = new ushort[256];
         private readonly List<byte[]> records = new List<byte[]>();
         private float currentReading;
+        private ushort currentStatus = StatusOnMains;
 
         public string Company = "Stand-in Instruments", ProductCode = "CCR-T100", Version = "V1.0.0", SerialNumber = "SB000001";
         public byte MaxChannels = 1, BatteryVoltage = 36;
@@ -65,10 +66,13 @@ namespace RecorderStandIn
             {
                 records.Add(record);
                 currentReading = value;
+                currentStatus = status;
             }
         }
 
         public float CurrentReading { set { lock (state) currentReading = value; } }
+
+        public ushort CurrentStatus { set { lock (state) currentStatus = value; } }
 
         public int ReadingCount { get { lock (state) return records.Count; } }
 
@@ -179,7 +183,7 @@ namespace RecorderStandIn
         // Registers 176-182: status, counter, date and time, reading.
         private void RefreshCurrentData()
         {
-            ushort status = (ushort)(StatusOnMains | (registers[64] != 0 ? StatusBatchRunning : 0));
+            ushort status = (ushort)(currentStatus | (registers[64] != 0 ? StatusBatchRunning : 0));
             MemoryStream current = new MemoryStream();
             current.Write(BitConverter.GetBytes(status), 0, 2);
             current.Write(BitConverter.GetBytes((ushort)records.Count), 0, 2);
