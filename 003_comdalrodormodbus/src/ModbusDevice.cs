@@ -42,8 +42,8 @@ namespace com.dalrodor.modbus
             DalrodorModbusPDU objModbusPDU = new DalrodorModbusPDU();
             
             byte byteFunctionCode = 4;
-            // Only this read rejects a connection that is already Pending; the other request
-            // methods set Pending without checking it first.
+            // Only this read rejects a connection that is already BUSY; the other request
+            // methods set BUSY without checking it first.
             if (objConnectionInfo.GetState() == enumState.BUSY)
                 throw new Exception("Connection is busy");
             objModbusPDU.SetDeviceAddress(byteDeviceAddress);
@@ -69,7 +69,7 @@ namespace com.dalrodor.modbus
 
             objModbusPDU.SetData(byteArrData);
 
-            // The connection is marked Pending before submission so that a later ReadInputRegister
+            // The connection is marked BUSY before submission so that a later ReadInputRegister
             // on the same connection throws instead of queueing.
             objConnectionInfo.SetState(enumState.BUSY);
 

@@ -140,7 +140,7 @@ namespace com.dalrodor.modbus
         }
 
         /// <summary>
-        /// Second and last attempt to read a matching frame; a second mismatch throws ILLEGAL_MBAP
+        /// Second and last attempt to read a matching frame; a second mismatch throws TransactionIndentifierError
         /// with the payload.
         /// </summary>
         internal byte[] ReadDataExtra(Stream objOutputStream)

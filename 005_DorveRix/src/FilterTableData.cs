@@ -10,7 +10,6 @@ namespace DorveRix
     public class FilterTableData : Form
     {
         private DorveRix lmDisp;
-        private ChartRecorderFileData chartRecorderFileData;
         private ChartRecorderTableModel chartRecorderTableModel;
         private DateTimePicker dtpFrom;
         private DateTimePicker dtpTo;
@@ -18,7 +17,6 @@ namespace DorveRix
         public FilterTableData(DorveRix lmdisp, ChartRecorderFileData crFileData, ChartRecorderTableModel crTableModel)
         {
             lmDisp = lmdisp;
-            chartRecorderFileData = crFileData;
             chartRecorderTableModel = crTableModel;
             InitializeComponent();
             dtpFrom.Value = clip(chartRecorderTableModel.filterMinDateTime);
@@ -33,34 +31,19 @@ namespace DorveRix
         }
 
         /// <summary>
-        /// Shows only the records from fromTime to toTime, both included; refuses a window that
-        /// ends before it starts.
+        /// Shows only the records from fromTime to toTime, both included.
         /// </summary>
-        public bool setFilter(DateTime fromTime, DateTime toTime)
+        public void setFilter(DateTime fromTime, DateTime toTime)
         {
-            if (toTime < fromTime)
-            {
-                MyMessageBox.ShowBox("To date and time must not be earlier than From date and time.", "Filter Table Data",
-                    MyMessageBox.MyMessageButtons.OK, MyMessageBox.MyMessageIcon.Error);
-                return false;
-            }
             chartRecorderTableModel.filterMinDateTime = fromTime;
             chartRecorderTableModel.filterMaxDateTime = toTime;
             lmDisp.showBatchData();
-            return true;
         }
 
         private void btnOK_Click(object sender, EventArgs e)
         {
-            if (setFilter(dtpFrom.Value, dtpTo.Value))
-                Close();
-        }
-
-        //The whole batch again
-        private void btnReset_Click(object sender, EventArgs e)
-        {
-            dtpFrom.Value = clip(new DateTime(chartRecorderFileData.getStartTime()));
-            dtpTo.Value = clip(new DateTime(chartRecorderFileData.getStopTime()));
+            setFilter(dtpFrom.Value, dtpTo.Value);
+            Close();
         }
 
         private DateTimePicker addPicker(string caption, int y)
@@ -81,12 +64,10 @@ namespace DorveRix
         {
             this.dtpFrom = addPicker("From :", 15);
             this.dtpTo = addPicker("To :", 50);
-            Button btnReset = new Button { Text = "Reset", Location = new Point(12, 90), Size = new Size(75, 23) };
-            btnReset.Click += new EventHandler(btnReset_Click);
             Button btnOK = new Button { Text = "OK", Location = new Point(119, 90), Size = new Size(75, 23) };
             btnOK.Click += new EventHandler(btnOK_Click);
             Button btnCancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Location = new Point(200, 90), Size = new Size(75, 23) };
-            this.Controls.AddRange(new Control[] { btnReset, btnOK, btnCancel });
+            this.Controls.AddRange(new Control[] { btnOK, btnCancel });
             this.AcceptButton = btnOK;
             this.CancelButton = btnCancel;
             this.ClientSize = new Size(290, 125);

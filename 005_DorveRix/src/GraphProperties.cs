@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Linq;
 using System.Windows.Forms;
 using ZedGraph;
 
@@ -14,7 +13,6 @@ namespace DorveRix
     {
         private ZedGraphControl chart;
         private GraphPane pane;
-        private ChartRecorderTableModel chartRecorderTableModel;
         private TextBox txtTitle;
         private TextBox txtXTitle;
         private TextBox txtYTitle;
@@ -26,7 +24,6 @@ namespace DorveRix
         {
             this.chart = chart;
             this.pane = pane;
-            this.chartRecorderTableModel = chartRecorderTableModel;
             InitializeComponent();
             txtTitle.Text = pane.Title.Text;
             txtXTitle.Text = pane.XAxis.Title.Text;
@@ -56,16 +53,6 @@ namespace DorveRix
             chart.Invalidate();
         }
 
-        //Sets the temperature range back to the readings of the batch
-        private void btnDefault_Click(object sender, EventArgs e)
-        {
-            double[] readings = chartRecorderTableModel.getAllData().Select(x => x.data).Where(x => !double.IsNaN(x)).ToArray();
-            if (readings.Length == 0)
-                return;
-            txtYMin.Text = Math.Floor(readings.Min() - 5).ToString();
-            txtYMax.Text = Math.Ceiling(readings.Max() + 5).ToString();
-        }
-
         private TextBox addField(string caption, int y)
         {
             this.Controls.Add(new System.Windows.Forms.Label { Text = caption, Location = new Point(12, y + 3), Size = new Size(120, 20) });
@@ -82,13 +69,11 @@ namespace DorveRix
             this.txtYMin = addField("Temperature Min :", 102);
             this.txtYMax = addField("Temperature Max :", 132);
             this.chkGrid = new CheckBox { Text = "Show Grid", Location = new Point(135, 162), Size = new Size(150, 20) };
-            Button btnDefault = new Button { Text = "Default", Location = new Point(12, 195), Size = new Size(75, 23) };
-            btnDefault.Click += new EventHandler(btnDefault_Click);
             Button btnApply = new Button { Text = "Apply", Location = new Point(179, 195), Size = new Size(75, 23) };
             btnApply.Click += new EventHandler(btnApply_Click);
             Button btnClose = new Button { Text = "Close", Location = new Point(260, 195), Size = new Size(75, 23) };
             btnClose.Click += (s, e) => Close();
-            this.Controls.AddRange(new Control[] { chkGrid, btnDefault, btnApply, btnClose });
+            this.Controls.AddRange(new Control[] { chkGrid, btnApply, btnClose });
             this.AcceptButton = btnApply;
             this.ClientSize = new Size(347, 230);
             this.FormBorderStyle = FormBorderStyle.FixedDialog;

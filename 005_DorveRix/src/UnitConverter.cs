@@ -5,7 +5,7 @@ using System.Windows.Forms;
 namespace DorveRix
 {
     /// <summary>
-    /// Converts a temperature between Celsius, Fahrenheit and Kelvin.
+    /// Converts a temperature between Celsius and Fahrenheit.
     /// </summary>
     public class UnitConverter : Form
     {
@@ -19,15 +19,13 @@ namespace DorveRix
         }
 
         /// <summary>
-        /// The temperature given in the unit at unitIndex (0 C, 1 F, 2 K) in all three units.
+        /// The temperature given in the unit at unitIndex (0 C, 1 F) in both units.
         /// </summary>
         public static string convert(double value, int unitIndex)
         {
             double celsius = value;
             if (unitIndex == Constants.UNIT_FAREN_INDEX) celsius = (value - 32) * 5 / 9;
-            else if (unitIndex == 2) celsius = value - 273.15;
-            return celsius.ToString("0.00") + " C = " + (celsius * 9 / 5 + 32).ToString("0.00") + " F = "
-                + (celsius + 273.15).ToString("0.00") + " K";
+            return celsius.ToString("0.00") + " C = " + (celsius * 9 / 5 + 32).ToString("0.00") + " F";
         }
 
         private void btnConvert_Click(object sender, EventArgs e)
@@ -46,7 +44,7 @@ namespace DorveRix
             Label label = new Label { Text = "Temperature :", Location = new Point(12, 18), Size = new Size(90, 20) };
             this.txtValue = new TextBox { Location = new Point(105, 15), Size = new Size(90, 22) };
             this.cmbUnit = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Location = new Point(200, 15), Size = new Size(100, 22) };
-            this.cmbUnit.Items.AddRange(new object[] { "Celsius", "Fahrenheit", "Kelvin" });
+            this.cmbUnit.Items.AddRange(new object[] { "Celsius", "Fahrenheit" });
             this.cmbUnit.SelectedIndex = Constants.UNIT_CENT_INDEX;
             this.lblResult = new Label { Location = new Point(12, 50), Size = new Size(290, 20) };
             Button btnConvert = new Button { Text = "Convert", Location = new Point(144, 80), Size = new Size(75, 23) };

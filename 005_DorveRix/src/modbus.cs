@@ -199,7 +199,7 @@ namespace DorveRix
                     }
                     else
                     {
-                        // Reached for every state other than SUCCESSFUL, not only when the
+                        // Reached for every state other than SUCCESSFULL, not only when the
                         // response is null.
                         GeneralUtility.TraceService("CommTest_ModbusRequestResponse.txt", "exception : ModbusResponse Null");
                     }

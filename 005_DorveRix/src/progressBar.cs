@@ -41,7 +41,7 @@ namespace DorveRix
         public int Position
         {
             get { return position; }
-            set { position = System.Math.Max(0, System.Math.Min(100, value)); Invalidate(); }
+            set { position = value; Invalidate(); }
         }
 
         protected override void OnTextChanged(System.EventArgs e)

@@ -23,9 +23,9 @@ namespace RecorderStandIn
         private float currentReading;
         private ushort currentStatus = StatusOnMains;
 
-        public string Company = "Stand-in Instruments", ProductCode = "CCR-T100", Version = "V1.0.0", SerialNumber = "SB000001";
-        public byte MaxChannels = 1, BatteryVoltage = 36;
-        public ushort MemorySize = 1024;
+        private static readonly string Company = "Stand-in Instruments", ProductCode = "CCR-T100", Version = "V1.0.0", SerialNumber = "SB000001";
+        private static readonly byte MaxChannels = 1, BatteryVoltage = 36;
+        private static readonly ushort MemorySize = 1024;
 
         public Recorder(int port)
         {
@@ -77,16 +77,6 @@ namespace RecorderStandIn
         public int ReadingCount { get { lock (state) return records.Count; } }
 
         public bool BatchRunning { get { lock (state) return registers[64] != 0; } }
-
-        // The bytes as DorveRix sees a register range: each register low byte first.
-        public byte[] GetBytes(int register, int count)
-        {
-            byte[] bytes = new byte[count * 2];
-            lock (state)
-                for (int i = 0; i < count; i++)
-                    BitConverter.GetBytes(registers[register + i]).CopyTo(bytes, i * 2);
-            return bytes;
-        }
 
         private void SetBytes(int register, byte[] bytes)
         {

@@ -31,8 +31,6 @@ namespace usbGenericHidCommunications
         // The open stream of the device found; one stream serves both directions.
         public Stream getFileStream()
         {
-            if (device == null)
-                findTargetDevice();
             if (stream == null)
                 stream = device.Open();
             return stream;

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
 using AuditTrail;
 using com.dalrodor.audittrail;
 using Xunit;
@@ -97,6 +99,33 @@ namespace DorveRix.Tests
             Assert.Equal(new[] { "Administrator", "Operator" }, updated.getRoles());
             Assert.Equal("new@example.com", updated.getEmail());
             Assert.False(updated.is_Active());
+        }
+
+        [Fact]
+        public void ManageUserSavesANewUserWithTwoRoles()
+        {
+            string login = "t" + Guid.NewGuid().ToString("N").Substring(0, 12);
+            Assert.Equal(UserADO.AuthenticationResult.OK, ApplicationSystem.login("admin", "Admin@123"));
+            using (ManageUser form = new ManageUser())
+            using (DialogDriver driver = new DialogDriver())
+            {
+                form.Show();
+                ((Button)DialogDriver.Field(form, "btnNew")).PerformClick();
+                ((TextBox)DialogDriver.Field(form, "txtLoginID")).Text = login;
+                ((TextBox)DialogDriver.Field(form, "txtUserName")).Text = "New User";
+                ((TextBox)DialogDriver.Field(form, "txtPassword")).Text = "Passw0rd!";
+                ((TextBox)DialogDriver.Field(form, "txtConfirmPassword")).Text = "Passw0rd!";
+                CheckedListBox roles = (CheckedListBox)DialogDriver.Field(form, "clbRoles");
+                roles.SetItemChecked(roles.Items.IndexOf("Supervisor"), true);
+                roles.SetItemChecked(roles.Items.IndexOf("Operator"), true);
+                ((Button)DialogDriver.Field(form, "btnSave")).PerformClick();
+                Assert.Equal(new[] { "User saved successfully." }, driver.Texts);
+            }
+            ApplicationSystem.logoff();
+
+            User saved = UserADO.getInstance().getUser(login);
+            Assert.Equal(new[] { "Operator", "Supervisor" }, saved.getRoles().OrderBy(r => r));
+            Assert.Equal("New User", saved.getUserName());
         }
 
         [Fact]

@@ -23,7 +23,7 @@ namespace DorveRix.Tests
 
         private static object Field(object owner, string name)
         {
-            return owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+            return DialogDriver.Field(owner, name);
         }
 
         private static string[] Column(DataTable table, string column)
@@ -79,12 +79,51 @@ namespace DorveRix.Tests
             using (Disp form = Open(CrFile.Sample()))
             {
                 FilterTableData filter = new FilterTableData(form, form.getChartRecorderFileData(), form.getChartRecorderTableModel());
-                Assert.True(filter.setFilter(CrFile.Start.AddMinutes(20), CrFile.Start.AddMinutes(40)));
+                filter.setFilter(CrFile.Start.AddMinutes(20), CrFile.Start.AddMinutes(40));
                 Assert.Equal(new[] { "3", "6", "9" }, Column(form.ChartRecorderTable(), "Temperature (C)"));
                 Assert.Equal(new[] { "Open" }, Column(form.doorChartRecorderTable(), "Activity"));
+            }
+        }
 
-                using (new DialogDriver())
-                    Assert.False(filter.setFilter(CrFile.Start.AddMinutes(40), CrFile.Start));
+        [Fact]
+        public void TheGraphHasOnePointPerReadingAndTakesANewTemperatureRange()
+        {
+            using (Disp form = Open(CrFile.Sample()))
+            {
+                CCRGraph graph = new CCRGraph(form.getChartRecorderTableModel());
+                graph.chartLoad();
+                ZedGraph.ZedGraphControl chart = graph.getChart();
+                ZedGraph.IPointList readings = chart.GraphPane.CurveList["Temperature (C)"].Points;
+                Assert.Equal(new[] { 4, 5.5, 3, 6, 9, 5 }, Enumerable.Range(0, readings.Count).Select(i => readings[i].Y));
+                Assert.Equal(new ZedGraph.XDate(CrFile.Start.AddMinutes(50)).XLDate, readings[5].X);
+
+                GraphProperties properties = new GraphProperties(chart, chart.GraphPane, form.getChartRecorderTableModel());
+                properties.Show();
+                ((TextBox)Field(properties, "txtYMin")).Text = "-10";
+                ((TextBox)Field(properties, "txtYMax")).Text = "30";
+                ((Button)properties.AcceptButton).PerformClick();
+                Assert.Equal(new[] { -10.0, 30 }, new[] { chart.GraphPane.YAxis.Scale.Min, chart.GraphPane.YAxis.Scale.Max });
+                properties.Close();
+            }
+        }
+
+        [Fact]
+        public void UnitConversionTurnsCelsiusIntoFahrenheitAndRefusesText()
+        {
+            using (UnitConverter converter = new UnitConverter())
+            using (DialogDriver driver = new DialogDriver())
+            {
+                converter.Show();
+                TextBox value = (TextBox)Field(converter, "txtValue");
+                Label result = (Label)Field(converter, "lblResult");
+                value.Text = "100";
+                ((Button)converter.AcceptButton).PerformClick();
+                Assert.Equal("100.00 C = 212.00 F", result.Text);
+
+                value.Text = "hot";
+                ((Button)converter.AcceptButton).PerformClick();
+                Assert.Equal(new[] { "Unit Conversion" }, driver.Closed);
+                Assert.Equal("100.00 C = 212.00 F", result.Text);
             }
         }
 
@@ -128,8 +167,12 @@ namespace DorveRix.Tests
             string text = File.ReadAllText(html);
             Assert.Contains("<h2>Cold Room</h2>", text);
             Assert.Contains("SN000042", text);
-            Assert.StartsWith("%PDF", File.ReadAllText(pdf));
-            Assert.True(new FileInfo(pdf).Length > 2000);
+            // Store interval 600 s and alarm delay 60 s, as the batch file holds them.
+            Assert.Contains("<td>00:10:00</td>", text);
+            Assert.Contains("<td>00:01:00</td>", text);
+            // One PDF page for each page of the report: "Page -N of 6".
+            Assert.Contains(" of 6<", text);
+            Assert.Equal(6, new iTextSharp.text.pdf.PdfReader(pdf).NumberOfPages);
         }
 
         [Fact]

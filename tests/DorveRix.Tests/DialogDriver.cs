@@ -54,6 +54,12 @@ namespace DorveRix.Tests
             }
         }
 
+        // A private field of a form under test.
+        public static object Field(object owner, string name)
+        {
+            return owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
         public void Dispose()
         {
             timer.Stop();

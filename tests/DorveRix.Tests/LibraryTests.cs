@@ -58,14 +58,15 @@ namespace DorveRix.Tests
         }
 
         [Fact]
-        public void TheFileTransportAnswersFromTheRequestResponseFile()
+        public void TheFileTransportAnswersEveryRequestWithKeepAliveOff()
         {
             string file = Path.GetTempFileName();
             File.WriteAllText(file, "0103000A0001,0103020064\r\n010300B00002,01030412340102\r\n");
             ModbusDeviceTests.UseSender(enumCommunicationType.FILE);
 
-            Response response = Read(ConnectionInfo.GetInstance(enumCommunicationType.FILE, file, 1, 300, 500, true));
-            Assert.Equal(new[] { 0x1234, 0x0102 }, Assert.IsType<ReadMultipleRegisterResponse>(response).GetRegisterValues());
+            ModbusDevice device = new ModbusDevice(1, ConnectionInfo.GetInstance(enumCommunicationType.FILE, file, 1, 300, 500, false));
+            for (int i = 0; i < 2; i++)
+                Assert.Equal(new[] { 0x1234, 0x0102 }, Assert.IsType<ReadMultipleRegisterResponse>(device.ReadMultipleRegister(176, 2).GetModbusResponseWithTimeout(5000)).GetRegisterValues());
         }
 
         [Fact]
@@ -95,7 +96,7 @@ namespace DorveRix.Tests
         [Fact]
         public void FtpClientUploadsListsRenamesDownloadsAndDeletes()
         {
-            // The FTP server that .ci/run starts: 127.0.0.1:21, user dorverix, serving /tmp/dorverix-ftp.
+            // The FTP server that .ci/run starts (ftp-server.py): 127.0.0.1:21, user dorverix, serving /tmp/dorverix-ftp.
             string root = "/tmp/dorverix-ftp", name = Guid.NewGuid().ToString("N");
             FtpClient ftp = new FtpClient("ftp://127.0.0.1", "dorverix", "ftp-pass");
             string local = Path.GetTempFileName();
@@ -104,6 +105,8 @@ namespace DorveRix.Tests
             ftp.CreateDirectory(name);
             ftp.UploadFile(name + "/a.cr", local);
             Assert.Equal("batch data", File.ReadAllText(Path.Combine(root, name, "a.cr")));
+            Assert.Equal("10", ftp.GetFileSize(name + "/a.cr"));
+            Assert.Equal(File.GetLastWriteTimeUtc(Path.Combine(root, name, "a.cr")).ToString(), ftp.GetFileCreatedDateTime(name + "/a.cr"));
             Assert.Contains("a.cr", ftp.GetDirectoryListSimple(name).Select(x => x.Trim()));
             Assert.Equal(new[] { "a.cr" }, ftp.GetFtpListItemArr(name).Select(x => x.Name));
 

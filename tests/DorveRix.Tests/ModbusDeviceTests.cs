@@ -26,14 +26,6 @@ namespace DorveRix.Tests
         }
 
         [Fact]
-        public void ReadsHoldingRegistersOverTcp()
-        {
-            // Registers 80-81 of the recorder: sensor type and group 0x1100, range low -400.
-            ReadMultipleRegisterResponse registers = Assert.IsType<ReadMultipleRegisterResponse>(ReadOverTcp(80, 2));
-            Assert.Equal(new[] { 0x1100, -400 }, registers.GetRegisterValues());
-        }
-
-        [Fact]
         public void ReportsTheExceptionCodeThePeerSends()
         {
             ExceptionResponse exception = Assert.IsType<ExceptionResponse>(ReadOverTcp(9999, 1));

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -35,9 +36,23 @@ namespace DorveRix.Tests
 
         private static ChartRecorderDevice Device { get { return refObject.objChartRecorderDevice; } }
 
+        // Runs the message loop until the condition holds; the polling worker sleeps 10 s a pass.
+        private static void Pump(Func<bool> condition)
+        {
+            for (DateTime end = DateTime.Now.AddSeconds(30); !condition() && DateTime.Now < end; System.Threading.Thread.Sleep(20))
+                Application.DoEvents();
+            Assert.True(condition());
+        }
+
+        private static string[] Texts(Control parent)
+        {
+            return parent.Controls.Cast<Control>().SelectMany(c => new[] { c.Text }.Concat(Texts(c))).ToArray();
+        }
+
         public void Dispose()
         {
             form.goOffline();
+            Pump(() => Disp.bw == null || !Disp.bw.IsBusy);
             form.Close();
             driver.Dispose();
             recorder.Dispose();
@@ -54,6 +69,50 @@ namespace DorveRix.Tests
             Assert.Equal(new object[] { "Stand-in Instruments", "CCR-T100", "V1.0.0", "SB000001", 1, 1024, 36 },
                 new object[] { id.CompanyName, id.ProductCode, id.Version, id.SerialNumber, id.MaxChannel, id.MemorySize, id.BatteryVoltage });
             Assert.Equal(600, Device.getBatchConfiguration().getInterval());
+        }
+
+        [Fact]
+        public void TheMEIPanelShowsWhatTheRecorderReports()
+        {
+            Connect();
+
+            string[] shown = Texts(form.Controls.OfType<SplitContainer>().Single().Panel1.Controls.OfType<MEIPanel>().Single());
+            Assert.Subset(new HashSet<string>(shown), new HashSet<string> { "CCR-T100", "SB000001", "V1.0.0", "1024" });
+        }
+
+        [Fact]
+        public void UsbConnectWithNoDeviceReportsTheRecorderNotFound()
+        {
+            Assert.True(new clsConnectToCCR().connectToCCR());
+            Assert.True(Constants.OFFLINE);
+            Assert.Equal("ChartRecorder Not found", driver.Texts.Single());
+        }
+
+        [Fact]
+        public void OnePollShowsTheCurrentReadingAndStatus()
+        {
+            recorder.CurrentStatus = Recorder.StatusOnMains | Recorder.StatusDoorOpen | Recorder.StatusAlarmHigh;
+            Connect();
+            form.showCurrentData();
+
+            CurrentDataPanel panel = refObject.objChartRecorderMain.currentDataPanel;
+            Pump(() => ((Label)DialogDriver.Field(panel, "lblBatchStatus")).Text != "---");
+            Assert.Equal(new[] { "7.5", "High", "Open", "Mains", "Stopped" },
+                new[] { "lblChData", "lblAlarmStatus", "lblDoorStatus", "lblBetteryStatus", "lblBatchStatus" }.Select(name => ((Label)DialogDriver.Field(panel, name)).Text));
+        }
+
+        [Fact]
+        public void GoingOfflineStopsPollingAndDisablesTheRecorderButtons()
+        {
+            Connect();
+            form.showCurrentData();
+            form.goOfflineButton_Click(null, EventArgs.Empty);
+
+            Pump(() => !Disp.bw.IsBusy);
+            Assert.True(Constants.OFFLINE);
+            Assert.All(new[] { "goOfflineButton", "currentDataButton", "setupBatchButton", "setChannelConfigButton", "downloadStoredBatchFromLMButton" },
+                name => Assert.False(((ToolStripItem)DialogDriver.Field(form, name)).Enabled));
+            Assert.True(((ToolStripItem)DialogDriver.Field(form, "connectToLMButton")).Enabled);
         }
 
         [Fact]

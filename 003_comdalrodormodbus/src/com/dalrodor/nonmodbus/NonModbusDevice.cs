@@ -9,7 +9,7 @@ namespace com.dalrodor.nonmodbus {
 	/// <summary>
 	/// Builds request PDUs for one device address and hands them to NonModbusTransportService,
 	/// which queues them for the background sender. Every request method marks the connection BUSY
-	/// before submitting, and the sender sets it back to IDEAL after the reply is handled.
+	/// before submitting, and the sender sets it back to FREE after the reply is handled.
 	/// </summary>
 	public class NonModbusDevice {
 		private ConnectionInfo objConnectionInfo;
@@ -60,7 +60,7 @@ namespace com.dalrodor.nonmodbus {
 			objDalrodorModbusPDU.SetData (byteArrRequestData);
 
             // BUSY is set just before submitting, so the sender thread, which puts it back to
-            // IDEAL, always sees a BUSY connection.
+            // FREE, always sees a BUSY connection.
             objConnectionInfo.SetState(enumState.BUSY);
             modbus.FutureResponse objFutureResponse = NonModbusTransportService.Submit(objDalrodorModbusPDU, objConnectionInfo);
 			return objFutureResponse;
