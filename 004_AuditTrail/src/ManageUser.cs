@@ -69,7 +69,7 @@ namespace AuditTrail
         {
             if (usersDataGridView.CurrentRow == null || usersDataGridView.CurrentRow.Index >= usersTableModel.getRowCount())
                 return;
-            User user = usersTableModel.getUser(usersDataGridView.CurrentRow.Index);
+            User user = UserADO.getInstance().getUser((String)usersDataGridView.CurrentRow.Cells[UsersTableModel.LOGIN_ID].Value);
             txtLoginID.Text = user.getLoginID();
             txtLoginID.ReadOnly = true;
             txtUserName.Text = user.getUserName();
@@ -238,7 +238,6 @@ namespace AuditTrail
             this.usersDataGridView.RowHeadersVisible = false;
             this.usersDataGridView.MultiSelect = false;
             this.usersDataGridView.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
-            this.usersDataGridView.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
             this.usersDataGridView.SelectionChanged += new EventHandler(this.usersDataGridView_SelectionChanged);
             this.Controls.Add(this.usersDataGridView);
 

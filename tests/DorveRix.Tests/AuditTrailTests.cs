@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using AuditTrail;
 using com.dalrodor.audittrail;
@@ -102,27 +104,45 @@ namespace DorveRix.Tests
         }
 
         [Fact]
-        public void ManageUserSavesANewUserWithTwoRoles()
+        public void ManageUserOpensWithItsGridJustFilledSelectsASortedRowAndSavesANewUser()
         {
-            string login = "t" + Guid.NewGuid().ToString("N").Substring(0, 12);
+            string login = "t" + Guid.NewGuid().ToString("N").Substring(0, 12), selected = null, shown = null;
+            List<string> texts = null;
             Assert.Equal(UserADO.AuthenticationResult.OK, ApplicationSystem.login("admin", "Admin@123"));
-            using (ManageUser form = new ManageUser())
-            using (DialogDriver driver = new DialogDriver())
+            // On its own thread: a form that lays itself out for ever fails the Join below.
+            Thread ui = new Thread(() =>
             {
-                form.Show();
-                ((Button)DialogDriver.Field(form, "btnNew")).PerformClick();
-                ((TextBox)DialogDriver.Field(form, "txtLoginID")).Text = login;
-                ((TextBox)DialogDriver.Field(form, "txtUserName")).Text = "New User";
-                ((TextBox)DialogDriver.Field(form, "txtPassword")).Text = "Passw0rd!";
-                ((TextBox)DialogDriver.Field(form, "txtConfirmPassword")).Text = "Passw0rd!";
-                CheckedListBox roles = (CheckedListBox)DialogDriver.Field(form, "clbRoles");
-                roles.SetItemChecked(roles.Items.IndexOf("Supervisor"), true);
-                roles.SetItemChecked(roles.Items.IndexOf("Operator"), true);
-                ((Button)DialogDriver.Field(form, "btnSave")).PerformClick();
-                Assert.Equal(new[] { "User saved successfully." }, driver.Texts);
-            }
+                using (ManageUser form = new ManageUser())
+                using (DialogDriver driver = new DialogDriver())
+                {
+                    form.Show();
+                    DataGridView grid = (DataGridView)DialogDriver.Field(form, "usersDataGridView");
+                    grid.Height = grid.ColumnHeadersHeight + grid.RowCount * grid.RowTemplate.Height + 2;
+                    Application.DoEvents();
+                    grid.Sort(grid.Columns[UsersTableModel.NAME], ListSortDirection.Descending);
+                    grid.CurrentCell = grid.Rows[0].Cells[0];
+                    selected = (string)grid.Rows[0].Cells[UsersTableModel.LOGIN_ID].Value;
+                    shown = ((TextBox)DialogDriver.Field(form, "txtLoginID")).Text;
+
+                    ((Button)DialogDriver.Field(form, "btnNew")).PerformClick();
+                    ((TextBox)DialogDriver.Field(form, "txtLoginID")).Text = login;
+                    ((TextBox)DialogDriver.Field(form, "txtUserName")).Text = "New User";
+                    ((TextBox)DialogDriver.Field(form, "txtPassword")).Text = "Passw0rd!";
+                    ((TextBox)DialogDriver.Field(form, "txtConfirmPassword")).Text = "Passw0rd!";
+                    CheckedListBox roles = (CheckedListBox)DialogDriver.Field(form, "clbRoles");
+                    roles.SetItemChecked(roles.Items.IndexOf("Supervisor"), true);
+                    roles.SetItemChecked(roles.Items.IndexOf("Operator"), true);
+                    ((Button)DialogDriver.Field(form, "btnSave")).PerformClick();
+                    texts = driver.Texts;
+                }
+            }) { IsBackground = true };
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.Start();
+            Assert.True(ui.Join(TimeSpan.FromSeconds(60)), "ManageUser kept laying out its grid");
             ApplicationSystem.logoff();
 
+            Assert.Equal(selected, shown);
+            Assert.Equal(new[] { "User saved successfully." }, texts);
             User saved = UserADO.getInstance().getUser(login);
             Assert.Equal(new[] { "Operator", "Supervisor" }, saved.getRoles().OrderBy(r => r));
             Assert.Equal("New User", saved.getUserName());
