@@ -67,7 +67,7 @@ namespace AuditTrail
 
         private void usersDataGridView_SelectionChanged(object sender, EventArgs e)
         {
-            if (usersDataGridView.CurrentRow == null || usersDataGridView.CurrentRow.Index >= usersTableModel.getRowCount())
+            if (usersDataGridView.CurrentRow == null)
                 return;
             User user = UserADO.getInstance().getUser((String)usersDataGridView.CurrentRow.Cells[UsersTableModel.LOGIN_ID].Value);
             txtLoginID.Text = user.getLoginID();
