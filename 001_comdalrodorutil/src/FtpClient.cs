@@ -64,6 +64,9 @@ namespace com.dalrodor.util
                 }
                 catch (Exception)
                 {
+                    objFileStream.Close();
+                    objFtpStream.Close();
+                    throw;
                 }
 
                 objFileStream.Close();
@@ -73,6 +76,7 @@ namespace com.dalrodor.util
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
@@ -111,6 +115,9 @@ namespace com.dalrodor.util
                 }
                 catch (Exception)
                 {
+                    objFileStream.Close();
+                    objFtpStream.Close();
+                    throw;
                 }
 
                 objFileStream.Close();
@@ -119,6 +126,7 @@ namespace com.dalrodor.util
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
@@ -198,7 +206,7 @@ namespace com.dalrodor.util
         public String GetFileCreatedDateTime(String fileName)
         {
             //
-            // Get File Created Date Time
+            // Get the file's last-modified date time
             //
             try
             {

@@ -68,9 +68,10 @@ namespace com.dalrodor.util
 
         public static void WriteSerializeFile(string strFilePath, object objValue)
         {
+            FileStream fsWrite = null;
             try
             {
-                FileStream fsWrite = System.IO.File.Open(strFilePath, FileMode.Create);
+                fsWrite = System.IO.File.Open(strFilePath, FileMode.Create);
                 BinaryFormatter bfWriter = new BinaryFormatter();
 
                 bfWriter.Serialize(fsWrite, objValue);
@@ -79,6 +80,9 @@ namespace com.dalrodor.util
             }
             catch (Exception)
             {
+                if (fsWrite != null)
+                    fsWrite.Close();
+                throw;
             }
         }
 

@@ -117,6 +117,17 @@ namespace DorveRix.Tests
 
             ftp.DeleteFile(name + "/b.cr");
             Assert.Empty(Directory.GetFiles(Path.Combine(root, name)));
+
+            // A download whose local writes fail part way reports it.
+            File.WriteAllBytes(local, new byte[20000]);
+            ftp.UploadFile(name + "/big.cr", local);
+            Assert.ThrowsAny<IOException>(() => ftp.DownloadFile(name + "/big.cr", "/dev/full"));
+        }
+
+        [Fact]
+        public void WriteSerializeFileReportsAnObjectItCannotWrite()
+        {
+            Assert.ThrowsAny<System.Runtime.Serialization.SerializationException>(() => com.dalrodor.util.GeneralUtility.WriteSerializeFile(Path.GetTempFileName(), new LibraryTests()));
         }
 
         [Fact]
