@@ -176,16 +176,16 @@ namespace AuditTrail
 
             int iActivity = -1;
 
-            if (cmbActivity.Text != "All Activites")
-            {
-                // Activity items are enum values, so their text parses back to the enum name. Free
-                // text typed into the combo would make Enum.Parse throw outside the try block.
-                enumActivity enumActivity = (enumActivity)Enum.Parse(typeof(enumActivity), cmbActivity.Text);
-                iActivity = (int)enumActivity;
-            }
-
             try
             {
+                if (cmbActivity.Text != "All Activites")
+                {
+                    // Activity items are enum values, so their text parses back to the enum name.
+                    // Free text typed into the combo makes Enum.Parse throw, which is shown below.
+                    enumActivity enumActivity = (enumActivity)Enum.Parse(typeof(enumActivity), cmbActivity.Text);
+                    iActivity = (int)enumActivity;
+                }
+
                 // Query errors are shown to the user, and the model then keeps its previous rows.
                 List<AuditTrailEntry> atList = AuditTrailADO.getInstance().getAuditTrails(start, end, iActivity, strUser);
                 this.auditTrailTableModel.setActivities(atList);

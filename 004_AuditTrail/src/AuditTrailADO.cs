@@ -42,9 +42,8 @@ namespace AuditTrail
                 sqlConnection = new MySqlConnection("SERVER=localhost; DATABASE=audittrail; UID=audittrail; PASSWORD=DB_PASSWORD;");
                 Uri u = new Uri(Assembly.GetExecutingAssembly().CodeBase);
            
-                String dir   = System.IO.Path.GetDirectoryName(u.AbsolutePath);
-                // CodeBase is a URI, so spaces come through as %20. They are turned back into
-                // spaces before the file path is built.
+                String dir   = System.IO.Path.GetDirectoryName(u.LocalPath);
+                // CodeBase is a URI; LocalPath undoes its escapes, such as %20 for a space.
                 dir=  dir.Replace("%20", " ");
 
                 Assembly ass = Assembly.LoadFile(System.IO.Path.Combine(dir, "MySql.Data.dll"));

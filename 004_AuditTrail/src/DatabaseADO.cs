@@ -29,7 +29,9 @@ namespace AuditTrail
 
                         ProcessStartInfo startInfo = new ProcessStartInfo();
                         string arguments = "";
-                        arguments = @"-uaudittrail -pDB_PASSWORD audittrail";
+                        // The password goes in the environment, not on the command line that others can read.
+                        arguments = @"-uaudittrail audittrail";
+                        startInfo.EnvironmentVariables["MYSQL_PWD"] = "DB_PASSWORD";
                         startInfo.FileName = "mysqldump";
                         startInfo.RedirectStandardInput = false;
                         startInfo.RedirectStandardOutput = true;
@@ -42,6 +44,8 @@ namespace AuditTrail
                             file.WriteLine(result);
                             process.WaitForExit();
                             file.Close();
+                            if (process.ExitCode != 0)
+                                throw new Exception("mysqldump exited with " + process.ExitCode);
                             process.Close();
                         }
 
@@ -53,6 +57,7 @@ namespace AuditTrail
                     catch (Exception ex){
                         MessageBox.Show("Database backup not completed!!", "Database Backup", MessageBoxButtons.OK, 
                                         MessageBoxIcon.Error);
+                        return;
                     }
                 }
                 
@@ -81,7 +86,8 @@ namespace AuditTrail
                         startInfo.UseShellExecute = false;
                         startInfo.FileName = "cmd.exe";
                         startInfo.WindowStyle = ProcessWindowStyle.Hidden;
-                        startInfo.Arguments = "/C \"\"" + getProgramFilesPath() + "\\MySQL\\MySQL Server 5.0\\bin\\mysqldump\" -uroot -pDB_PASSWORD audittrail > \"" + fileDialog.FileName + "\"\"";
+                        startInfo.Arguments = "/C \"\"" + getProgramFilesPath() + "\\MySQL\\MySQL Server 5.0\\bin\\mysqldump\" -uroot audittrail > \"" + fileDialog.FileName + "\"\"";
+                        startInfo.EnvironmentVariables["MYSQL_PWD"] = "DB_PASSWORD";
 
                         using (Process process = Process.Start(startInfo)){
                             process.WaitForExit();
@@ -93,6 +99,7 @@ namespace AuditTrail
                     }
                     catch (Exception ex){
                         MessageBox.Show("Database backup not completed!!", "Database Backup", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        return;
                     }
                 }
                 MessageBox.Show("Database backup completed!!", "Database Backup", MessageBoxButtons.OK, MessageBoxIcon.Information);
@@ -117,7 +124,8 @@ namespace AuditTrail
                         ProcessStartInfo info = new ProcessStartInfo();
 
                         string args = "";
-                        args = @"-uaudittrail -pDB_PASSWORD audittrail";
+                        args = @"-uaudittrail audittrail";
+                        info.EnvironmentVariables["MYSQL_PWD"] = "DB_PASSWORD";
                         
                         info.FileName = "mysql";
                         info.RedirectStandardInput = true;
@@ -131,6 +139,8 @@ namespace AuditTrail
                             process.StandardInput.Close();
                             string result = process.StandardOutput.ReadToEnd();
                             process.WaitForExit();
+                            if (process.ExitCode != 0)
+                                throw new Exception("mysql exited with " + process.ExitCode);
                             process.Close();
                         }
 
@@ -140,6 +150,7 @@ namespace AuditTrail
                     catch (Exception ex)
                     {
                         MessageBox.Show("Database restore not completed!!\r\n" + ex.ToString(), "Database Restore", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        return;
                     }
                 }
                 MessageBox.Show("Database restore completed!!", "Database Restore", MessageBoxButtons.OK, MessageBoxIcon.Information);
@@ -162,7 +173,8 @@ namespace AuditTrail
                         startInfo.UseShellExecute = false;
                         startInfo.FileName = "cmd.exe";
                         startInfo.WindowStyle = ProcessWindowStyle.Hidden;
-                        startInfo.Arguments = "/C \"\"" + getProgramFilesPath() + "\\MySQL\\MySQL Server 5.0\\bin\\mysql\" -uroot -pDB_PASSWORD audittrail < \"" + fileDialog.FileName + "\"\"";
+                        startInfo.Arguments = "/C \"\"" + getProgramFilesPath() + "\\MySQL\\MySQL Server 5.0\\bin\\mysql\" -uroot audittrail < \"" + fileDialog.FileName + "\"\"";
+                        startInfo.EnvironmentVariables["MYSQL_PWD"] = "DB_PASSWORD";
 
                         using (Process process = Process.Start(startInfo)){
                             process.WaitForExit();
@@ -174,6 +186,7 @@ namespace AuditTrail
                     }
                     catch (Exception ex){
                         MessageBox.Show("Database restore not completed!!\r\n" + ex.ToString(), "Database Restore", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        return;
                     }
                 }
                 MessageBox.Show("Database restore completed!!", "Database Restore", MessageBoxButtons.OK, MessageBoxIcon.Information);

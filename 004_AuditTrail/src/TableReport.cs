@@ -25,23 +25,32 @@ namespace AuditTrail
                     bw.Write(auditTrailTableModel.getColumnName(index));
                     if (index == columnCount - 1)
                         break;
-                    bw.Write(", ");
+                    bw.Write(",");
                 }
             }
             for (int index = 0; index < rowCount; index++)
             {
                 bw.Write(bw.NewLine);
-                bw.Write(auditTrailTableModel.getValueAt(index, 0));
+                bw.Write(csvField(auditTrailTableModel.getValueAt(index, 0)));
                 for (int i = 1; i < columnCount; i++)
                 {
-                    bw.Write(", ");
-                    bw.Write(auditTrailTableModel.getValueAt(index, i));
+                    bw.Write(",");
+                    bw.Write(csvField(auditTrailTableModel.getValueAt(index, i)));
                 }
             }
             bw.Flush();
             bw.Close();
 
             MessageBox.Show("Exported to " + fileName, "Report", MessageBoxButtons.OK);
+        }
+
+        // A value holding a comma, quote or line break is quoted, its quotes doubled.
+        private static String csvField(Object value)
+        {
+            String text = Convert.ToString(value);
+            if (text.IndexOfAny(new char[] { ',', '"', '\r', '\n' }) >= 0)
+                text = "\"" + text.Replace("\"", "\"\"") + "\"";
+            return text;
         }
 
         public static  void exportToPDF(AuditTrailDataTable auditTrailDataTable, AuditTrailTableModel auditTrailTableModel, String pdfFileName)

@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Globalization;
 using System.Windows.Forms;
 
 namespace AuditTrail
@@ -81,9 +82,9 @@ namespace AuditTrail
                 return false;
             }
 
-            // Converts to Int32 although the stored value is Int64, so a value past Int32 range
-            // throws here instead of failing validation.
-            if (Convert.ToInt32(txtboxPassExpiryDays.Text) <= 1)
+            // Read the way IsNumeric reads it, so a decimal or a value past Int32 range passes on
+            // to the conversion in btnSave_Click, which shows it as an update error.
+            if (Double.Parse(txtboxPassExpiryDays.Text, NumberStyles.Any, NumberFormatInfo.InvariantInfo) <= 1)
             {
                 errorMessage = "Password expiry days must be greater than 1 days!!";
                 return false;

@@ -87,7 +87,7 @@ namespace AuditTrail
 					// With no roles the builder is empty, so this skips the trim and an empty
 					// string is returned.
 					if(sb.Length >= 2)
-						sb.Remove(sb.Length-2,1);
+						sb.Remove(sb.Length-2,2);
 					return sb.ToString();
 				}
 				case UsersTableModel.EMAIL: return users[row].getEmail();

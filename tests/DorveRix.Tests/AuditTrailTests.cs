@@ -69,6 +69,7 @@ namespace DorveRix.Tests
             int admin = UserADO.getInstance().getUser("admin").getUid();
             DateTime day = new DateTime(2000, 6, 1);
             AuditTrailADO.getInstance().saveAuditActivity(day.AddHours(1).Ticks, admin, (int)enumActivity.GENERATE_REPORT, "report", "-", "x");
+            AuditTrailADO.getInstance().saveAuditActivity(day.AddHours(2).Ticks, admin, (int)enumActivity.GENERATE_REPORT, "for:All, \"May\"", "-", "");
             AuditTrailTableModel model = new AuditTrailTableModel();
             model.setActivities(AuditTrailADO.getInstance().getAuditTrails(day, day.AddHours(23), (int)enumActivity.GENERATE_REPORT, "All Users"));
             string csv = Path.GetTempFileName(), pdf = Path.GetTempFileName();
@@ -78,8 +79,25 @@ namespace DorveRix.Tests
                 TableReport.exportToPDF(new AuditTrailDataTable(model), model, pdf);
             }
 
-            Assert.Contains("Administrator, GENERATE_REPORT, report, -, x", File.ReadAllText(csv));
+            Assert.Contains("Administrator,GENERATE_REPORT,report,-,x", File.ReadAllText(csv));
+            Assert.Contains("Administrator,GENERATE_REPORT,\"for:All, \"\"May\"\"\",-,", File.ReadAllText(csv));
             Assert.StartsWith("%PDF", File.ReadAllText(pdf));
+        }
+
+        [Fact]
+        public void TheViewerShowsAnActivityTypedThatIsNotInItsList()
+        {
+            Assert.Equal(UserADO.AuthenticationResult.OK, ApplicationSystem.login("admin", "Admin@123"));
+            using (AuditTrail.AuditTrail form = new AuditTrail.AuditTrail())
+            using (DialogDriver driver = new DialogDriver())
+            {
+                form.Show();
+                Application.DoEvents();
+                ((ComboBox)DialogDriver.Field(form, "cmbActivity")).Text = "no such activity";
+                ((DateTimePicker)DialogDriver.Field(form, "startDateTimePicker")).Value = DateTime.Now.AddDays(-2);
+                Assert.StartsWith("E : ", driver.Texts.Single());
+            }
+            ApplicationSystem.logoff();
         }
 
         [Fact]
@@ -179,14 +197,27 @@ namespace DorveRix.Tests
             Assert.Equal(45, read.PasswordExpiryDays);
             Assert.Equal(7, read.MaxPasswordFailCount);
             Assert.Equal(12, read.AutoLogoutTimeInterval);
+
+            // A decimal expiry passes the numeric check and is refused when it is saved.
+            using (UpdateConfiguration form = new UpdateConfiguration())
+            using (DialogDriver driver = new DialogDriver())
+            {
+                form.Show();
+                ((TextBox)DialogDriver.Field(form, "txtboxPassExpiryDays")).Text = "12.5";
+                ((Button)DialogDriver.Field(form, "btnSave")).PerformClick();
+                Assert.StartsWith("Error during update configuration.", driver.Texts.Single());
+            }
+            Assert.Equal(saved.PasswordExpiryDays, ConfigurationADO.getInstance().GetConfiguration().PasswordExpiryDays);
         }
 
         [Fact]
         public void BackupIsWrittenAndRestored()
         {
             string file = Path.Combine(Path.GetTempPath(), "audittrail-" + Guid.NewGuid().ToString("N") + ".sql");
+            string notSql = Path.GetTempFileName();
+            File.WriteAllText(notSql, "this is not SQL");
             Assert.Equal(UserADO.AuthenticationResult.OK, ApplicationSystem.login("admin", "Admin@123"));
-            using (DialogDriver driver = new DialogDriver(file, file))
+            using (DialogDriver driver = new DialogDriver(file, file, notSql, "/no-such-dir/backup.sql"))
             {
                 new DatabaseADO().DatabaseBackup();
                 Assert.Contains("CREATE TABLE `users`", File.ReadAllText(file));
@@ -195,6 +226,11 @@ namespace DorveRix.Tests
                 new DatabaseADO().DatabaseRestore();
                 Assert.Null(UserADO.getInstance().getUser(added.getLoginID()));
                 Assert.Equal(new[] { "Database Backup", "Database Restore" }, driver.Closed);
+
+                // A restore that the database refuses, or a backup that cannot be written, says so, and only so.
+                new DatabaseADO().DatabaseRestore();
+                new DatabaseADO().DatabaseBackup();
+                Assert.Equal(new[] { "Database restore not completed!!", "Database backup not completed!!" }, driver.Texts.Skip(2).Select(t => t.Split('\r')[0]));
             }
             ApplicationSystem.logoff();
         }
