@@ -83,12 +83,12 @@ namespace com.dalrodor.comm
         public override void ReleaseConnection()
         {
             DisConnect();
-            objOutputStream.Close();
+            if (objOutputStream != null)
+                objOutputStream.Close();
         }
         /// <summary>
-        /// If writing the log fails, this calls itself again with a longer message;
-        /// GeneralUtility.TraceService swallows its own exceptions, so the catch is normally not
-        /// reached.
+        /// If writing the log fails, the error goes to the console; GeneralUtility.TraceService
+        /// swallows its own write exceptions, so the catch is normally not reached.
         /// </summary>
         private void TraceService(string content)
         {
@@ -98,7 +98,7 @@ namespace com.dalrodor.comm
             }
             catch (Exception e)
             {
-                TraceService("Error writing file : " + e.ToString());
+                Console.WriteLine("Error writing file : " + e.ToString());
             }
         }
         public override bool GetConnectionStatus()

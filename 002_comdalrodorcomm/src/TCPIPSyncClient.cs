@@ -23,7 +23,10 @@ namespace com.dalrodor.comm
         //Array to read the received buffer data in ASYNC Mode from the device and 
         //get back to an object
         private byte[] byteArrSocketAsynReceived = null;
-        private bool bDataReceived = false;
+        // Set by the receive callback on another thread, so every read sees its latest value.
+        private volatile bool bDataReceived = false;
+        // Set when the connect callback has finished.
+        private ManualResetEvent connectDone = new ManualResetEvent(false);
 
         private bool bConnected = false;
         /// <summary>
@@ -93,7 +96,10 @@ namespace com.dalrodor.comm
 
                 //BeginConnect with the device using the end point created
                 //and connect completed method with its object state
+                connectDone.Reset();
                 objSocketAsyn.BeginConnect(objIPEndPoint, objConnectCompletedCB, objSocketAsyn);
+                // Waits at most 5000 ms for OnConnectCompleted, as TcpIpTransportSync does.
+                connectDone.WaitOne(5000);
             }
             catch (Exception ex)
             {
@@ -128,6 +134,7 @@ namespace com.dalrodor.comm
             {
                 TraceService(strIpAddress + " OnConnectCompleted => Exception : " + ex.ToString());
             }
+            connectDone.Set();
         }
         public override bool GetConnectionStatus()
         {
@@ -137,6 +144,7 @@ namespace com.dalrodor.comm
         // Writes the data into the device
         public byte[] WriteData(byte[] byteArrDataToWrite)
         {
+            byteArrSocketAsynReceived = null;
             try
             {
                 //Checks the socket status
@@ -168,11 +176,11 @@ namespace com.dalrodor.comm
                                                     SocketFlags.None,
                                                     objDataReceivedCB,
                                                     null);
-                    // A busy wait with no timeout: if the socket drops, OnDataReceive leaves
-                    // bDataReceived false and this loop never ends.
+                    // Waits for OnDataReceive, which also ends the wait when the socket is gone or
+                    // the receive fails.
                     while (!bDataReceived)
                     {
-
+                        Thread.Sleep(1);
                     }
                     bDataReceived = false;
                 }
@@ -181,8 +189,8 @@ namespace com.dalrodor.comm
             {
                 TraceService(strIpAddress + " WriteAsyncData => Exception : " + ex.ToString());
             }
-            // A reply of 0 bytes, meaning the peer closed, returns an empty array; on an exception
-            // the last reply is returned again.
+            // A reply of 0 bytes, meaning the peer closed, returns an empty array; on an exception,
+            // or with no connection, null is returned.
             return byteArrSocketAsynReceived;
         }
 
@@ -218,22 +226,24 @@ namespace com.dalrodor.comm
                 }
                 else
                 {
-                    // When the socket is gone it clears the reply and marks the transport
-                    // disconnected.
+                    // When the socket is gone it clears the reply, marks the transport
+                    // disconnected and ends the wait in WriteData.
                     byteArrSocketAsynReceived = null;
                     bConnected = false;
-                    bDataReceived = false;
+                    bDataReceived = true;
                 }
             }
             catch (Exception ex)
             {
+                byteArrSocketAsynReceived = null;
+                bDataReceived = true;
                 TraceService(strIpAddress + " OnDataReceive => Exception : " + ex.ToString());
             }
         }
 
         /// <summary>
-        /// Writes to the same log file as the other transports and retries by calling itself if
-        /// that throws.
+        /// Writes to the same log file as the other transports; if that throws, the error goes to
+        /// the console.
         /// </summary>
         private void TraceService(string content)
         {
@@ -243,7 +253,7 @@ namespace com.dalrodor.comm
             }
             catch (Exception e)
             {
-                TraceService("Error writing file : " + e.ToString());
+                Console.WriteLine("Error writing file : " + e.ToString());
             }
         }
 
@@ -277,8 +287,8 @@ namespace com.dalrodor.comm
             }
             else if (!GetKeepAlive())
             {
-                // Each call without keep-alive starts a new socket even if the old one is still
-                // open.
+                // Each call without keep-alive closes the old socket and starts a new one.
+                DisConnect();
                 bConnected = Connect();
                 //Introduced this delay for sing secure connection with TetherCell
                 Thread.Sleep(3000);
@@ -292,15 +302,18 @@ namespace com.dalrodor.comm
         }
         public override void ReleaseOutputStream()
         {
-            if (!GetKeepAlive())
+            if (!GetKeepAlive() && objOutputStream != null)
             {
-                // Only the stream is closed; the socket and the input stream stay open.
+                // The stream does not own the socket, so the socket is closed too.
                 objOutputStream.Close();
+                DisConnect();
             }
         }
         public override void ReleaseConnection()
         {
-            objOutputStream.Close();
+            if (objOutputStream != null)
+                objOutputStream.Close();
+            DisConnect();
         }
         public string GetIPAddress()
         {
@@ -413,6 +426,7 @@ namespace com.dalrodor.comm
         }
         public byte[] WriteData(byte[] byteArrDataToWrite)
         {
+            byteArrSocketSynReceived = null;
             try
             {
                 if (objSocketSyn.Connected)
@@ -432,7 +446,8 @@ namespace com.dalrodor.comm
             {
                 tcpIpTransportSyncLogger.Error("@WriteData = Exception[" + strIpAddress + "] : " + ex.ToString());
             }
-            // On an exception the reply from the previous call is returned, not null.
+            // On an exception, or with no connection, null is returned, not the reply from the
+            // previous call.
             return byteArrSocketSynReceived;
         }
 
@@ -511,13 +526,16 @@ namespace com.dalrodor.comm
             {
                 bConnected = false;
                 // Setting the field to null makes the next GetOutputStream take the first branch
-                // and reconnect.
-                objOutputStream.Close();
+                // and reconnect. After a failed Connect the stream or the socket may be missing.
+                if (objOutputStream != null)
+                    objOutputStream.Close();
                 objOutputStream = null;
                 // Disconnect(true) before Close; objInputStream is left as it was and still wraps
                 // this socket.
-                objSocketSyn.Disconnect(true);
-                objSocketSyn.Close();
+                if (objSocketSyn != null && objSocketSyn.Connected)
+                    objSocketSyn.Disconnect(true);
+                if (objSocketSyn != null)
+                    objSocketSyn.Close();
                 tcpIpTransportSyncLogger.Info("@ReleaseOutputStream = ReleaseOutputStream(inside if keepalive==false");
             }
         }

@@ -91,16 +91,17 @@ namespace com.dalrodor.comm
         }
         public override void ReleaseOutputStream()
         {
-            if (!GetKeepAlive())
+            if (!GetKeepAlive() && objOutputStream != null)
             {
-                // Only the output stream is closed; the input stream from the same device stays
-                // open.
+                // Both streams are closed, as the next GetOutputStream fetches new ones.
                 objOutputStream.Close();
+                objInputStream.Close();
             }
         }
         public override void ReleaseConnection()
         {
-            objOutputStream.Close();
+            if (objOutputStream != null)
+                objOutputStream.Close();
         }
         private void TraceService(string content)
         {
@@ -110,7 +111,7 @@ namespace com.dalrodor.comm
             }
             catch (Exception e)
             {
-                TraceService("Error writing file : " + e.ToString());
+                Console.WriteLine("Error writing file : " + e.ToString());
             }
         }
         /// <summary>

@@ -2,6 +2,9 @@ using System;
 using System.IO;
 using System.IO.Ports;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
 using com.dalrodor.comm;
 using com.dalrodor.modbus;
 using com.dalrodor.nonmodbus;
@@ -64,9 +67,67 @@ namespace DorveRix.Tests
             File.WriteAllText(file, "0103000A0001,0103020064\r\n010300B00002,01030412340102\r\n");
             ModbusDeviceTests.UseSender(enumCommunicationType.FILE);
 
-            ModbusDevice device = new ModbusDevice(1, ConnectionInfo.GetInstance(enumCommunicationType.FILE, file, 1, 300, 500, false));
+            ConnectionInfo connection = ConnectionInfo.GetInstance(enumCommunicationType.FILE, file, 1, 300, 500, false);
+            ModbusDevice device = new ModbusDevice(1, connection);
             for (int i = 0; i < 2; i++)
                 Assert.Equal(new[] { 0x1234, 0x0102 }, Assert.IsType<ReadMultipleRegisterResponse>(device.ReadMultipleRegister(176, 2).GetModbusResponseWithTimeout(5000)).GetRegisterValues());
+            connection.ReleaseConnection();
+        }
+
+        private static byte[] Exchange(TcpClient peer, Func<byte[]> write, byte[] reply)
+        {
+            Task<byte[]> exchange = Task.Run(write);
+            peer.GetStream().Read(new byte[16], 0, 16);
+            if (reply != null) peer.GetStream().Write(reply, 0, reply.Length);
+            Assert.True(exchange.Wait(5000), "WriteData did not return");
+            return exchange.Result;
+        }
+
+        private static void AssertClosed(TcpClient peer)
+        {
+            peer.ReceiveTimeout = 3000;
+            Assert.Equal(0, peer.GetStream().Read(new byte[16], 0, 16));
+        }
+
+        [Fact]
+        public void TheTcpTransportsConnectReplyAndReleaseTheirSockets()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            byte[] request = { 0, 1, 0, 0, 0, 2, 1, 3 }, reply = { 9, 8, 7 };
+
+            TcpIpTransportAsync async = new TcpIpTransportAsync(enumCommunicationType.TCPIP, "127.0.0.1", port, 1, 3000, 3000, false);
+            Assert.NotNull(async.GetOutputStream());
+            TcpClient first = listener.AcceptTcpClient();
+            Assert.Equal(reply, Exchange(first, () => async.WriteData(request), reply));
+            Assert.NotNull(async.GetOutputStream());
+            AssertClosed(first);
+            TcpClient second = listener.AcceptTcpClient();
+            async.ReleaseOutputStream();
+            AssertClosed(second);
+            Assert.NotNull(async.GetOutputStream());
+            TcpClient third = listener.AcceptTcpClient();
+            third.Client.LingerState = new LingerOption(true, 0);
+            third.Close();
+            // A peer that drops ends the exchange, with no stale reply.
+            Task<byte[]> dropped = Task.Run(() => async.WriteData(request));
+            Assert.True(dropped.Wait(5000), "WriteData did not return");
+            Assert.NotEqual(reply, dropped.Result);
+            async.ReleaseOutputStream();
+
+            TcpIpTransportSync sync = (TcpIpTransportSync)ConnectionInfo.GetInstance(enumCommunicationType.TCPIP, "127.0.0.1", port, 1, 300, 300, false);
+            sync.GetOutputStream();
+            TcpClient fourth = listener.AcceptTcpClient();
+            Assert.Equal(reply, Exchange(fourth, () => sync.WriteData(request), reply));
+            Assert.Null(Exchange(fourth, () => sync.WriteData(request), null));
+            sync.ReleaseOutputStream();
+            AssertClosed(fourth);
+
+            listener.Stop();
+            ConnectionInfo refused = ConnectionInfo.GetInstance(enumCommunicationType.TCPIP, "127.0.0.1", port, 1, 300, 300, false);
+            Assert.Null(refused.GetOutputStream());
+            refused.ReleaseOutputStream();
         }
 
         [Fact]
