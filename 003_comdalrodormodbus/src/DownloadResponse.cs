@@ -112,8 +112,7 @@ namespace com.dalrodor.modbus {
         }
 
         /// <summary>
-        /// Unlike SetFrame, this copies from the whole frame at iOffset, so an offset of 0 includes
-        /// the address and function bytes.
+        /// The data that SetFrame took from the frame, from iOffset on.
         /// </summary>
         public byte[] GetData(int iOffset)
         {
@@ -122,7 +121,7 @@ namespace com.dalrodor.modbus {
                 throw new Exception("OutofBounds");
             }
             byte[] byteArrFrameData = new byte[iDataLength - iOffset];
-            Array.Copy(byteArrResponseFrame, iOffset, byteArrFrameData, 0, iDataLength - iOffset);
+            Array.Copy(this.byteArrFrameData, iOffset, byteArrFrameData, 0, iDataLength - iOffset);
             return byteArrFrameData;
         }
 

@@ -18,6 +18,8 @@ namespace com.dalrodor.modbus
 		byte[] byteArrColon = new byte[]{0x3A}; 
 		byte[] byteArrNewLine = new byte[]{0x0D,0x0A}; 
 		long lOffset = 0;
+		// Kept while the stream stays the same, so lines it has read ahead are not lost.
+		StreamReader objReader = null;
 		
 		internal ModbusAsciiSender(int iSenderId, BlockingCollection<ModbusRequestConnectionResponseInfo> objRequestBlockingCollection, int iCharDelay, int iLineDelay):base(iSenderId,objRequestBlockingCollection)
 		{
@@ -56,7 +58,8 @@ namespace com.dalrodor.modbus
 		
 		internal override byte[] ReadData(Stream objOutputStream,ConnectionInfo objConnectionInfo)
 		{
-			StreamReader objReader = new StreamReader(objOutputStream);
+			if(objReader == null || objReader.BaseStream != objOutputStream)
+				objReader = new StreamReader(objOutputStream);
 			string strInputLine = objReader.ReadLine();
 			string strDataLine = strInputLine.Substring(1); // Remove start char ':'
 			modbusAsciiSenderLogger.Info("@ReadData = Data Read(String) : " + strDataLine);
@@ -106,6 +109,9 @@ namespace com.dalrodor.modbus
 				}
 				iPreviousValue = iReadStatus;
 			}
+			// No line tagged ASCII before the end of the stream.
+			if(strResponse.Split(',')[0] != "ASCII")
+				return "";
 			string strAsciiHeader = strResponse.Split(',')[2];
 			string strAsciiHexData = strResponse.Split(',')[3];
 			string strAsciiFooter = strResponse.Split(',')[4];

@@ -121,9 +121,9 @@ namespace com.dalrodor.modbus
                 byteArrRegisterAddress = ByteUtility.ReverseBytes(byteArrRegisterAddress);
                 byteArrRegisterCount = ByteUtility.ReverseBytes(byteArrRegisterCount); 
             }
-            // Register values are swapped only for bBigEndian, unlike the address and count, which
-            // are also swapped for TCP/IP.
-            if (ModbusConstants.bBigEndian)
+            // Register values are swapped under the same rule as the address and count, as
+            // WriteSingleRegister does.
+            if (ModbusConstants.bBigEndian || objConnectionInfo.GetCommunicationType() == enumCommunicationType.TCPIP)
             {
                 byteArrRegisterValues = ByteUtility.ReverseBytesRegisterWise(byteArrRegisterValues);
             }

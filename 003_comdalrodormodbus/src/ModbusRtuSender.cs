@@ -55,6 +55,9 @@ namespace com.dalrodor.modbus
 			}
 			catch(Exception){}   
 			byte[] byteArrRespones = objReceiveStream.ToArray();
+			// Fewer bytes than a CRC is no answer.
+			if(byteArrRespones.Length < 2)
+				return null;
 			byte[] byteArrDataWithoutCrc = new byte[byteArrRespones.Length - 2];
 			Buffer.BlockCopy(byteArrRespones, 0, byteArrDataWithoutCrc, 0, byteArrDataWithoutCrc.Length);
 			
@@ -118,6 +121,9 @@ namespace com.dalrodor.modbus
 				}
 				iPreviousValue = iReadStatus;
 			}
+			// No line tagged RTU before the end of the stream.
+			if(strResponse.Split(',')[0] != "RTU")
+				return null;
 			string strRtuHeader = strResponse.Split(',')[2];
 			string strRtuHexData = strResponse.Split(',')[3];
 			string strRtuFooter = strResponse.Split(',')[4];

@@ -26,7 +26,7 @@ namespace com.dalrodor.modbus
         private bool bThreadRunning = true;
 
         /// <summary>
-        /// Counters are static, shared by every sender instance, and incremented without locking.
+        /// Counters are static, shared by every sender instance, and incremented atomically.
         /// </summary>
         private static int queryTotalCounter = 0;
         private static int queryPassCounter = 0;
@@ -115,8 +115,7 @@ namespace com.dalrodor.modbus
 
                         senderLogger.Info("@ThreadRunFunction = ReqData : " + ByteUtility.ByteArrayToString(byteArrData));
 
-                        // With no connection no data is sent and the response is marked failed;
-                        // the SetState call below then throws and is only logged.
+                        // With no connection no data is sent and the response is marked failed.
                         if (objConnectionInfo != null)
                             byteArrReceivedData = SendData(objModbusFutureResponse, objConnectionInfo, byteArrData);
 
@@ -127,14 +126,19 @@ namespace com.dalrodor.modbus
 
                         // The connection is marked FREE before the response is set so a caller
                         // woken by the response sees a free connection.
-                        objConnectionInfo.SetState(enumState.FREE);
+                        if (objConnectionInfo != null)
+                            objConnectionInfo.SetState(enumState.FREE);
                         UpdateFutureResponse(objModbusFutureResponse, byteArrReceivedData);
 
-                        objConnectionInfo.SetState(enumState.FREE);
+                        if (objConnectionInfo != null)
+                            objConnectionInfo.SetState(enumState.FREE);
                     }
                     catch (Exception ex)
                     {
                         senderLogger.Error("@ThreadRunFunction = Exception(InsideWhile) : " + ex.ToString());
+                        // A request that failed before its reply was set still gets a failed one.
+                        if (objModbusRequestConnectionResponseInfo != null && !objModbusRequestConnectionResponseInfo.GetModbusFutureResponse().IsCompleted())
+                            UpdateFutureResponse(objModbusRequestConnectionResponseInfo.GetModbusFutureResponse(), null);
                     }
                 }
             }
@@ -202,7 +206,7 @@ namespace com.dalrodor.modbus
                                 senderLogger.Info("@SendData = ReqData[Retry(" + iRetry + ")] : " + ByteUtility.ByteArrayToString(byteArrData));
                                 queryResponseLogger.Info("@ThreadRunFunction = ReqData[Retry(" + iRetry + ")] : ," + comment + "," + ByteUtility.ByteArrayToString(byteArrData));
                             
-                                queryTotalCounter++;
+                                Interlocked.Increment(ref queryTotalCounter);
                                 WriteData(objOutputStream, byteArrData);
 
                                 byteArrReceivedData = ReadData(objOutputStream, objConnectionInfo);
@@ -222,13 +226,13 @@ namespace com.dalrodor.modbus
                                 // again; a non-empty one ends it as a success.
                                 if (byteArrReceivedData == null || byteArrReceivedData.Length == 0)
                                 {
-                                    queryFailCounter++;
+                                    Interlocked.Increment(ref queryFailCounter);
 
                                     objConnectionInfo.ReleaseOutputStream();
                                 }
                                 else
                                 {
-                                    queryPassCounter++;
+                                    Interlocked.Increment(ref queryPassCounter);
 
                                     objConnectionInfo.ReleaseOutputStream();
                                     objModbusFutureResponse.SetState(enumResponseState.SUCCESSFULL);
@@ -314,7 +318,13 @@ namespace com.dalrodor.modbus
             }
             catch (Exception ex)
             {
-                senderLogger.Info("@UpdateFutureResponse = Exception : " + ex.ToString());
+                senderLogger.Error("@UpdateFutureResponse = Exception : " + ex.ToString());
+                // The waiting caller still gets a reply, marked failed.
+                ModbusResponse objFailedResponse = new ModbusResponse();
+                objFailedResponse.SetState(enumResponseState.FAILED);
+                if (!objModbusFutureResponse.IsCompleted())
+                    objModbusFutureResponse.SetResponse(objFailedResponse);
+                objModbusFutureResponse.SetState(enumResponseState.FAILED);
             }
         }
 

@@ -11,6 +11,8 @@ namespace com.dalrodor.modbus
 	internal class ModbusTcpIpSender: ModbusSender
 	{
 		private static ushort usTransactionIdentifier = 0;
+		// Guards the shared counter for every instance.
+		private static readonly object objTransactionIdentifierLock = new object();
 		
 		private static ILog modbusTcpIpSenderLogger = LogManager.GetLogger("ModbusTcpIpSenderLogger");
 		private ushort usThisTransactionIdentifier = 0;		
@@ -45,9 +47,9 @@ namespace com.dalrodor.modbus
 			byte[] byteArrMBAPHeader = new byte[6];
 			try
 			{
-				int iBytesRead = objOutputStream.Read(byteArrMBAPHeader, 0, byteArrMBAPHeader.Length);
+				int iBytesRead = NonModbusTcpIpSender.ReadFully(objOutputStream, byteArrMBAPHeader);
 				modbusTcpIpSenderLogger.Info("@ReadData = MBAP Read Length : " + iBytesRead.ToString());
-				if(!(iBytesRead > 0))
+				if(iBytesRead < byteArrMBAPHeader.Length)
 				{
 					return null;
 				}
@@ -71,12 +73,14 @@ namespace com.dalrodor.modbus
 			byte[] byteArrDataBlock = new byte[usMessageLength];
 			try
 			{
-				objOutputStream.Read(byteArrDataBlock,0, byteArrDataBlock.Length);
+				if(NonModbusTcpIpSender.ReadFully(objOutputStream, byteArrDataBlock) < byteArrDataBlock.Length)
+					return null;
 				modbusTcpIpSenderLogger.Info("@ReadData = Read ByteArray : " + ByteUtility.ByteArrayToString(byteArrDataBlock));
 			}
 			catch(Exception ex)
 			{
 				modbusTcpIpSenderLogger.Error("@ReadData = Exception(DataRead) : " + ex.ToString());
+				return null;
 			}
 			byte[] byteArrFrame = ByteUtility.Combine(byteArrMBAPHeader,byteArrDataBlock);
 			ushort usTransactionIdentifierTemp = GetTransactionIdentifier();
@@ -108,8 +112,9 @@ namespace com.dalrodor.modbus
 						return null;
 					}
 					int iIdentifierTemp = byteArrData[1];
-					if(iIdentifier == iIdentifierTemp)
-						ReadData(objOutputStream,objConnectionInfo);
+					// A reply for another identifier is skipped for the next one.
+					if(iIdentifier != iIdentifierTemp)
+						return ReadData(objOutputStream,objConnectionInfo);
 					
 					byte[] byteArrSerialNumber = ByteUtility.GetTruncatedBytesStartFrom(byteArrData,2,8);
 					string strSerialNumberTemp = System.Text.Encoding.ASCII.GetString(byteArrSerialNumber);
@@ -132,9 +137,9 @@ namespace com.dalrodor.modbus
 			byte[] byteArrMBAPHeader = new byte[6];
 			try
 			{
-				int iBytesRead = objOutputStream.Read(byteArrMBAPHeader, 0, byteArrMBAPHeader.Length);
+				int iBytesRead = NonModbusTcpIpSender.ReadFully(objOutputStream, byteArrMBAPHeader);
 				modbusTcpIpSenderLogger.Info("@ReadDataExtra = MBAP Read Length : " + iBytesRead.ToString());
-				if(!(iBytesRead > 0))
+				if(iBytesRead < byteArrMBAPHeader.Length)
 				{
 					return null;
 				}
@@ -158,12 +163,14 @@ namespace com.dalrodor.modbus
 			byte[] byteArrDataBlock = new byte[usMessageLength];
 			try
 			{
-				objOutputStream.Read(byteArrDataBlock,0, byteArrDataBlock.Length);
+				if(NonModbusTcpIpSender.ReadFully(objOutputStream, byteArrDataBlock) < byteArrDataBlock.Length)
+					return null;
 				modbusTcpIpSenderLogger.Info("@ReadDataExtra = Read ByteArray : " + ByteUtility.ByteArrayToString(byteArrDataBlock));
 			}
 			catch(Exception ex)
 			{
 				modbusTcpIpSenderLogger.Error("@ReadDataExtra = Exception(DataRead) : " + ex.ToString());
+				return null;
 			}
 			byte[] byteArrFrame = ByteUtility.Combine(byteArrMBAPHeader,byteArrDataBlock);
 			ushort usTransactionIdentifierTemp = GetTransactionIdentifier();
@@ -184,7 +191,7 @@ namespace com.dalrodor.modbus
 		{
 			byte[] byteArrData = objDalrodorModbusPDU.GetRequestFrame();
 			ushort usCurrentTransactionIdentifier = 0;
-			lock(this)
+			lock(objTransactionIdentifierLock)
 			{
 				usTransactionIdentifier += 1;
 				usCurrentTransactionIdentifier = usTransactionIdentifier;
@@ -262,6 +269,9 @@ namespace com.dalrodor.modbus
 				}
 				iPreviousValue = iReadStatus;
 			}
+			// No line tagged TCPIP before the end of the stream.
+			if(strResponse.Split(',')[0] != "TCPIP")
+				return null;
 			string strTcpIpHeader = strResponse.Split(',')[2];
 			string strTcpIpHexData = strResponse.Split(',')[3];
 			string strTcpIpFooter = strResponse.Split(',')[4];

@@ -64,15 +64,16 @@ namespace com.dalrodor.modbus
         //Method to generate full Usb message
         internal byte[] GetUsbRequest(byte[] byteArrData)
         {
-            // The report is always 65 bytes: report ID, command byte, then up to 63 data bytes; a
-            // longer payload overruns the array.
-            byte[] byteArrFinal = new byte[65];
+            // Report ID, command byte, then the data, in as many 65-byte reports as the command
+            // byte announces (0x81 one, up to 0x84 four).
+            byte byteUsbCommand = GetUsbCommand(byteArrData);
+            byte[] byteArrFinal = new byte[65 * (byteUsbCommand - 0x80)];
 
             //Update Report ID
             byteArrFinal[0] = 0x00;
 
             //Create Usb Command
-            byteArrFinal[1] = GetUsbCommand(byteArrData);
+            byteArrFinal[1] = byteUsbCommand;
 
             //Copy Data
             for (int i = 0; i < byteArrData.Length; i++)
@@ -132,8 +133,10 @@ namespace com.dalrodor.modbus
                 }
                 ib = iData;
             }
-            // Fields 2, 3 and 4 are joined and hex-decoded; if no "USB" line was found strResponse
-            // is empty and indexing field 2 throws.
+            // No line tagged USB before the end of the stream.
+            if (strResponse.Split(',')[0] != "USB")
+                return null;
+            // Fields 2, 3 and 4 are joined and hex-decoded.
             string str0 = strResponse.Split(',')[2];
             string str1 = strResponse.Split(',')[3];
             string str2 = strResponse.Split(',')[4];

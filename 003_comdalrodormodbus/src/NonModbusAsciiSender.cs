@@ -19,6 +19,8 @@ namespace com.dalrodor.modbus
         byte[] byteArrColon = new byte[] { 0x3A };        //Hex ':'
         byte[] byteArrNewLine = new byte[] { 0x0D, 0x0A };
         long lOffset = 0;
+        // Kept while the stream stays the same, so lines it has read ahead are not lost.
+        StreamReader srAsciiStreamReader = null;
 
         //Constructor
         internal NonModbusAsciiSender(int iSenderId, BlockingCollection<ModbusRequestConnectionResponseInfo> objRequestBlockingCollection, int iCharDelay, int iLineDelay) : base(iSenderId, objRequestBlockingCollection)
@@ -67,7 +69,8 @@ namespace com.dalrodor.modbus
         //Implemetation of ReadData given in ModbusSender
         internal override byte[] ReadData(Stream objOutputStream)
         {
-            StreamReader srAsciiStreamReader = new StreamReader(objOutputStream);
+            if (srAsciiStreamReader == null || srAsciiStreamReader.BaseStream != objOutputStream)
+                srAsciiStreamReader = new StreamReader(objOutputStream);
             string strResponse = srAsciiStreamReader.ReadLine();
 
             // The download check runs before the ':' test because download lines do not start with
@@ -112,9 +115,8 @@ namespace com.dalrodor.modbus
             if (strResponse.Equals("EOF"))
                 return true;
 
-            // Substring(3, 1) throws on lines shorter than 4 characters, which escapes the check
-            // as an exception.
-            if ((strResponse.Substring(3, 1).Equals("<") || strResponse.StartsWith("<")) && strResponse.EndsWith(">"))
+            // Lines shorter than 4 characters have no prefix to look at.
+            if ((strResponse.Length > 3 && strResponse.Substring(3, 1).Equals("<") || strResponse.StartsWith("<")) && strResponse.EndsWith(">"))
                 return true;
 
             return false;
@@ -165,6 +167,9 @@ namespace com.dalrodor.modbus
                 }
                 ib = iData;
             }
+            // No line tagged ASCII before the end of the stream.
+            if (strResponse.Split(',')[0] != "ASCII")
+                return "";
             string str0 = strResponse.Split(',')[2];
             string str1 = strResponse.Split(',')[3];
             string str2 = strResponse.Split(',')[4];

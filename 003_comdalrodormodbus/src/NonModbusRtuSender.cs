@@ -143,6 +143,9 @@ namespace com.dalrodor.modbus
                 }
                 ib = iData;
             }
+            // No line tagged RTU before the end of the stream.
+            if (strResponse.Split(',')[0] != "RTU")
+                return null;
             string str0 = strResponse.Split(',')[2];
             string str1 = strResponse.Split(',')[3];
             string str2 = strResponse.Split(',')[4];

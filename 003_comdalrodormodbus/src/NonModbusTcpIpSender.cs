@@ -18,6 +18,8 @@ namespace com.dalrodor.modbus
         /// value used for this sender's latest request.
         /// </summary>
         private static UInt16 usTransactionIdentifier = 0;
+        // Guards the shared counter for every instance.
+        private static readonly object objTransactionIdentifierLock = new object();
         private UInt16 usThisTransactionIdentifier = 0;
         long lOffset = 0;
 
@@ -212,7 +214,7 @@ namespace com.dalrodor.modbus
         }
 
         //Reads until the buffer is full or the stream ends; returns the number of bytes read
-        private static int ReadFully(Stream objStream, byte[] byteArrBuffer)
+        internal static int ReadFully(Stream objStream, byte[] byteArrBuffer)
         {
             int iTotal = 0;
             while (iTotal < byteArrBuffer.Length)
@@ -229,9 +231,8 @@ namespace com.dalrodor.modbus
         internal byte[] GetTcpIpRequest(byte[] byteArrData)
         {
             ushort usCurrentTransactionIdentifier = 0;
-            // Locking on this does not stop two instances from racing on the shared static
-            // counter. The ushort wraps from 65535 to 0.
-            lock (this)
+            // The ushort wraps from 65535 to 0.
+            lock (objTransactionIdentifierLock)
             {
                 usTransactionIdentifier++;
                 usCurrentTransactionIdentifier = usTransactionIdentifier;
@@ -289,6 +290,9 @@ namespace com.dalrodor.modbus
                 }
                 ib = iData;
             }
+            // No line tagged TCPIP before the end of the stream.
+            if (strResponse.Split(',')[0] != "TCPIP")
+                return null;
             string str0 = strResponse.Split(',')[2];
             string str1 = strResponse.Split(',')[3];
             string str2 = strResponse.Split(',')[4];
@@ -304,8 +308,8 @@ namespace com.dalrodor.modbus
             // "454F46" is the hex text of "EOF".
             if (strResponse.Equals("454F46")) return true; // 's a ASCII value for EOF
 
-            // Substring(4, 2) throws on strings shorter than 6 characters.
-            if ((strResponse.Substring(4, 2).Equals("3C") || strResponse.StartsWith("3C")) && strResponse.EndsWith("3E"))
+            // Shorter strings, down to an empty payload, have no prefix to look at.
+            if ((strResponse.Length > 5 && strResponse.Substring(4, 2).Equals("3C") || strResponse.StartsWith("3C")) && strResponse.EndsWith("3E"))
                 return true; // 's a ASCII value for "<" and ">"
             
             return false;

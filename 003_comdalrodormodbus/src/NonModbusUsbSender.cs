@@ -64,21 +64,21 @@ namespace com.dalrodor.modbus
         }
 
         /// <summary>
-        /// Packet layout is byte 0 = 0, byte 1 = size command, then the frame from byte 2. Only 63
-        /// frame bytes fit in the 65-byte packet, so a longer frame throws
-        /// IndexOutOfRangeException.
+        /// Packet layout is byte 0 = 0, byte 1 = size command, then the frame from byte 2, in as
+        /// many 65-byte packets as the command announces (129 one, up to 132 four).
         /// </summary>
         internal byte[] GetUsbRequest(byte[] byteArrData)
         {
             //Usb request need first byte 0. if we ignore 0 value usb driver will not accept value
             //Usb request need second byte Command for define frame size.
-            byte[] byteArrUsbFrame = new byte[65];
+            byte byteCommand = GetUsbCommand(byteArrData);
+            byte[] byteArrUsbFrame = new byte[65 * (byteCommand - 128)];
 
             //First bit always zero
             byteArrUsbFrame[0] = 0;
 
             //Get Command
-            byteArrUsbFrame[1] = GetUsbCommand(byteArrData);
+            byteArrUsbFrame[1] = byteCommand;
 
             //Add Modbus Frame
             for (int i = 0; i < byteArrData.Length; i++)
@@ -153,6 +153,9 @@ namespace com.dalrodor.modbus
                 iTempValue = iValue;
             }
 
+            // No line tagged USB before the end of the stream.
+            if (strLogEntry.Split(',')[0] != "USB")
+                return null;
             //Temprory Solution
             String strDigitalFrame = strLogEntry.Split(',')[2];
             String strAnalogFrame = strLogEntry.Split(',')[3];

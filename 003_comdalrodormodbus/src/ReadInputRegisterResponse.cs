@@ -39,6 +39,8 @@ namespace com.dalrodor.modbus
             // An odd byte count drops its last byte from the register values; for example 5 gives
             // 2 registers.
             iArrRegisterValue = new int[iByteCount / 2];
+            // Position 0 of the data is the byte count; the registers follow it.
+            this.dataStream.Position = 1;
             for (int i = 0; i < iArrRegisterValue.Length; i++)
             {
                 iArrRegisterValue[i] = this.dataStream.ReadShort();

@@ -73,7 +73,7 @@ namespace com.dalrodor.modbus
 				throw new Exception("OutofBounds");
 			}
 			byte[] byteArrData = new byte[iDataLength-iOffset];
-			Array.Copy(byteArrResponseFrame, iOffset,byteArrData,0,iDataLength-iOffset);
+			Array.Copy(byteArrFrameData, iOffset,byteArrData,0,iDataLength-iOffset);
 			return byteArrData;
 		}
 		
@@ -95,14 +95,14 @@ namespace com.dalrodor.modbus
 			{
 				if(strResponse.Equals("EOF"))
 					return true;
-				if((strResponse.Substring(3, 1).Equals("<") || strResponse.StartsWith("<")) && strResponse.EndsWith(">"))
+				if((strResponse.Length > 3 && strResponse.Substring(3, 1).Equals("<") || strResponse.StartsWith("<")) && strResponse.EndsWith(">"))
 					return true;
 			}
 			if(objConnectionInfo.GetCommunicationType() == enumCommunicationType.RTU)
 			{
 				if(strResponse.Equals("454F46"))
 					return true;
-				if((strResponse.Substring(4, 2).Equals("3C") || strResponse.StartsWith("3C")) && strResponse.EndsWith("3E"))
+				if((strResponse.Length > 5 && strResponse.Substring(4, 2).Equals("3C") || strResponse.StartsWith("3C")) && strResponse.EndsWith("3E"))
 					return true;
 			}
 			return false;

@@ -20,6 +20,8 @@ namespace com.dalrodor.modbus
 				SetFrame(byteArrResponseFrame);
 				
 				iArrRegisterValue = new int[iByteCount/2];
+				// Position 0 of the data is the byte count; the registers follow it.
+				dataStream.Position = 1;
 				for(int i = 0; i < iArrRegisterValue.Length;i++)
 				{
 					iArrRegisterValue[i] = dataStream.ReadShort();

@@ -41,8 +41,21 @@ namespace DorveRix.Tests
         {
             using (SerialPeer peer = new SerialPeer(false, request => TwoRegisters))
             {
-                Assert.Equal(new[] { 0x1234, 0x0102 }, Assert.IsType<ReadMultipleRegisterResponse>(Read(Serial(enumCommunicationType.RTU, peer))).GetRegisterValues());
+                ReadMultipleRegisterResponse read = Assert.IsType<ReadMultipleRegisterResponse>(Read(Serial(enumCommunicationType.RTU, peer)));
+                Assert.Equal(new[] { 0x1234, 0x0102 }, read.GetRegisterValues());
                 Assert.Equal(new byte[] { 1, 3, 0, 176, 0, 2 }, peer.LastRequest.Take(6));
+                Assert.Equal(read.GetData().Skip(1), read.GetData(1));
+            }
+            // Function 4 and a user-defined function carry the same byte count and registers; a
+            // reply too short to hold them fails.
+            using (SerialPeer peer = new SerialPeer(false, request => request[3] == 9 ? new byte[] { 1, 4 } : new byte[] { 1, request[1], 4, 0x12, 0x34, 0x01, 0x02 }))
+            {
+                ConnectionInfo connection = Serial(enumCommunicationType.RTU, peer);
+                ModbusDevice device = new ModbusDevice(1, connection);
+                Assert.Equal(new[] { 0x1234, 0x0102 }, Assert.IsType<ReadInputRegisterResponse>(device.ReadInputRegister(176, 2).GetModbusResponseWithTimeout(5000)).GetRegisterValues());
+                Assert.Equal(new[] { 0x3412, 0x0201 }, Assert.IsType<UserDefinedFunctionResponse>(device.UserDefinedFunction(65, new byte[] { 0, 176, 0, 2 }).GetModbusResponseWithTimeout(5000)).GetRegisterValues());
+                Assert.Equal(enumResponseState.FAILED, device.ReadInputRegister(9, 2).GetModbusResponseWithTimeout(5000).GetState());
+                connection.ReleaseConnection();
             }
             using (SerialPeer peer = new SerialPeer(false, request => TwoRegisters, corruptCheck: true))
                 Assert.Equal(ModbusConstants.ExceptionCode.CRCError, Assert.IsType<ExceptionResponse>(Read(Serial(enumCommunicationType.RTU, peer))).GetEnumExceptionCode());
@@ -131,7 +144,7 @@ namespace DorveRix.Tests
         }
 
         [Fact]
-        public void NonModbusDeviceReadsOverTcpAndRtu()
+        public void NonModbusDeviceReadsOverTcpRtuAndAscii()
         {
             NonModbusTransportService.GetInstance(enumCommunicationType.TCPIP, 0, 0).FlushInstance();
             NonModbusTransportService service = NonModbusTransportService.GetInstance(enumCommunicationType.TCPIP, 0, 0);
@@ -144,12 +157,27 @@ namespace DorveRix.Tests
             }
             service.FlushInstance();
             service = NonModbusTransportService.GetInstance(enumCommunicationType.RTU, 0, 0);
-            using (SerialPeer peer = new SerialPeer(false, request => TwoRegisters))
+            using (SerialPeer peer = new SerialPeer(false, request => request[1] == 4 ? new byte[] { 1, 4 } : TwoRegisters))
             {
                 ConnectionInfo rtu = ConnectionInfo.GetInstance(enumCommunicationType.RTU, peer.Port, 9600, Parity.None, Handshake.None, 1, 300, 500, true);
                 Response response = new NonModbusDevice(1, rtu).ReadMultipleRegister(176, 2).GetModbusResponseWithTimeout(5000);
+                // A reply too short to hold the registers fails.
+                Response tooShort = new NonModbusDevice(1, rtu).ReadInputRegister(176, 2).GetModbusResponseWithTimeout(5000);
                 rtu.ReleaseConnection();
                 Assert.Equal(new[] { 0x1234, 0x0102 }, Assert.IsType<ReadMultipleRegisterResponse>(response).GetRegisterValues());
+                Assert.Equal(enumResponseState.FAILED, tooShort.GetState());
+            }
+            service.FlushInstance();
+            service = NonModbusTransportService.GetInstance(enumCommunicationType.ASCII, 0, 0);
+            // The peer answers the first request twice at once and the second not at all.
+            int asked = 0;
+            using (SerialPeer peer = new SerialPeer(true, request => asked++ == 0 ? TwoRegisters : null, copies: 2))
+            {
+                ConnectionInfo ascii = ConnectionInfo.GetInstance(enumCommunicationType.ASCII, peer.Port, 9600, Parity.None, Handshake.None, 1, 300, 500, true);
+                NonModbusDevice device = new NonModbusDevice(1, ascii);
+                for (int i = 0; i < 2; i++)
+                    Assert.Equal(new[] { 0x1234, 0x0102 }, Assert.IsType<ReadMultipleRegisterResponse>(device.ReadMultipleRegister(176, 2).GetModbusResponseWithTimeout(5000)).GetRegisterValues());
+                ascii.ReleaseConnection();
             }
             service.FlushInstance();
         }

@@ -1,5 +1,11 @@
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Threading.Tasks;
 using com.dalrodor.comm;
 using com.dalrodor.modbus;
+using com.dalrodor.modbus.util;
 using RecorderStandIn;
 using Xunit;
 
@@ -30,6 +36,51 @@ namespace DorveRix.Tests
         {
             ExceptionResponse exception = Assert.IsType<ExceptionResponse>(ReadOverTcp(9999, 1));
             Assert.Equal(ModbusConstants.ExceptionCode.IllegalDataAddress, exception.GetEnumExceptionCode());
+        }
+
+        [Fact]
+        public void AReplyInPiecesIsJoinedAndAReplyCutShortFails()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            UseSender(enumCommunicationType.TCPIP);
+            ConnectionInfo connection = ConnectionInfo.GetInstance(enumCommunicationType.TCPIP, "127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port, 1, 500, 500, true);
+            ModbusDevice device = new ModbusDevice(1, connection);
+
+            FutureResponse future = device.ReadMultipleRegister(176, 2);
+            using (NetworkStream peer = listener.AcceptTcpClient().GetStream())
+            {
+                peer.ReadTimeout = 5000;
+                byte[] request = new byte[12];
+                peer.Read(request, 0, 12);
+                byte[] reply = { request[0], request[1], 0, 0, 0, 7, 1, 3, 4, 0x12, 0x34, 0x01, 0x02 };
+                foreach (int[] piece in new[] { new[] { 0, 3 }, new[] { 3, 6 }, new[] { 9, 4 } })
+                {
+                    peer.Write(reply, piece[0], piece[1]);
+                    Thread.Sleep(100);
+                }
+                // The reply is set before the caller waits for it without a timeout.
+                for (int i = 0; i < 500 && !future.IsCompleted(); i++) Thread.Sleep(10);
+                Task<Response> waiting = Task.Run(() => future.GetModbusResponseWithoutTimeout());
+                Assert.True(waiting.Wait(5000), "the set reply was waited for");
+                Assert.Equal(new[] { 0x1234, 0x0102 }, Assert.IsType<ReadMultipleRegisterResponse>(waiting.Result).GetRegisterValues());
+
+                future = device.ReadMultipleRegister(176, 2);
+                peer.Read(request, 0, 12);
+                peer.Write(new byte[] { request[0], request[1], 0, 0, 0, 7 }, 0, 6);
+                Response cut = future.GetModbusResponseWithTimeout(5000);
+                Assert.IsNotType<ExceptionResponse>(cut);
+                Assert.Equal(enumResponseState.FAILED, cut.GetState());
+            }
+            connection.ReleaseConnection();
+            listener.Stop();
+        }
+
+        [Fact]
+        public void EveryAddressHasAFileAndOffset()
+        {
+            Assert.Equal(new ushort[] { 2, 3456 }, ModbusUtility.GetFileNoAndOffset(23456));
+            Assert.Equal(new ushort[] { 6, 5535 }, ModbusUtility.GetFileNoAndOffset(65535));
         }
     }
 }

@@ -8,7 +8,8 @@ using com.dalrodor.modbus.util;
 namespace DorveRix.Tests
 {
     // A pseudo-terminal pair made by socat: the code under test opens Port, the peer answers on
-    // the other end, framing each reply as RTU (CRC) or ASCII (':' hex LRC CRLF).
+    // the other end, framing each reply as RTU (CRC) or ASCII (':' hex LRC CRLF), sent `copies`
+    // times at once; a null reply sends nothing.
     public sealed class SerialPeer : IDisposable
     {
         private readonly Process socat;
@@ -16,7 +17,7 @@ namespace DorveRix.Tests
         public string Port { get { return Path.Combine(dir, "a"); } }
         public byte[] LastRequest;
 
-        public SerialPeer(bool ascii, Func<byte[], byte[]> answer, bool corruptCheck = false)
+        public SerialPeer(bool ascii, Func<byte[], byte[]> answer, bool corruptCheck = false, int copies = 1)
         {
             Directory.CreateDirectory(dir);
             socat = Process.Start(new ProcessStartInfo("socat", "pty,raw,echo=0,link=" + Port + " pty,raw,echo=0,link=" + Path.Combine(dir, "b")) { UseShellExecute = false });
@@ -31,8 +32,9 @@ namespace DorveRix.Tests
                         byte[] request = ascii ? FromAscii(ReadLine(peer)) : ReadExactly(peer, 8);
                         LastRequest = request;
                         byte[] frame = answer(request);
+                        if (frame == null) continue;
                         byte[] wire = ascii ? ToAscii(frame, corruptCheck) : WithCrc(frame, corruptCheck);
-                        peer.Write(wire, 0, wire.Length);
+                        for (int i = 0; i < copies; i++) peer.Write(wire, 0, wire.Length);
                         peer.Flush();
                     }
                 }

@@ -591,8 +591,9 @@ namespace com.dalrodor.modbus.util
             UInt16[] usArrFileValue = new UInt16[2];
             UInt16 usRecordNo = 1;
             UInt16 nthRecordNo = 10000;
-            UInt16 usInitialRecordNo = 0;
-            UInt16 usFinalRecordNo = 9999;
+            // Ints, so the bounds of the last block (60000 to 69999) do not overflow.
+            int usInitialRecordNo = 0;
+            int usFinalRecordNo = 9999;
 
             int iFileNo = 0;
 
@@ -604,10 +605,8 @@ namespace com.dalrodor.modbus.util
                 {
                     break;
                 }
-                usInitialRecordNo = Convert.ToUInt16(Convert.ToInt32(usFinalRecordNo) + Convert.ToInt32(usRecordNo));
-                // At 60000 and above, the next upper bound would be 69999. That exceeds UInt16, so
-                // Convert.ToUInt16 throws OverflowException, and those addresses never return.
-                usFinalRecordNo = Convert.ToUInt16(Convert.ToInt32(usFinalRecordNo) + Convert.ToInt32(nthRecordNo));
+                usInitialRecordNo = usFinalRecordNo + usRecordNo;
+                usFinalRecordNo = usFinalRecordNo + nthRecordNo;
                 iFileNo++;
             }
 

@@ -113,9 +113,9 @@ namespace com.dalrodor.nonmodbus {
 				byteArrRegisterCount = ByteUtility.ReverseBytes (byteArrRegisterCount);
 			}
 
-			// Unlike the address and count, the values are swapped only by the big-endian setting;
-			// a local file link alone does not swap them.
-			if (modbus.ModbusConstants.bBigEndian) {
+			// The values are swapped under the same rule as the address and count, as
+			// WriteSingleRegister does.
+			if (modbus.ModbusConstants.bBigEndian || enumCommunicationType.FILE == objConnectionInfo.GetCommunicationType()) {
 				byteArrRegisterValues = ByteUtility.ReverseBytesRegisterWise (byteArrRegisterValues);
 			}
 

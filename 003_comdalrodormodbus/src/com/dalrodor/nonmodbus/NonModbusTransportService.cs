@@ -78,8 +78,8 @@ namespace com.dalrodor.nonmodbus {
 	/// </summary>
 	internal abstract class NonModbusSender {
 		/// <summary>
-		/// The counters are static, so they add up across every sender and are updated without
-		/// synchronisation.
+		/// The counters are static, so they add up across every sender, and are updated
+		/// atomically.
 		/// </summary>
 		private static int queryTotalCounter = 0;
 		private static int queryPassCounter = 0;
@@ -165,8 +165,7 @@ namespace com.dalrodor.nonmodbus {
 						// Logs : (Data Frame for Non Modbus Client)
 						senderLogger.Info("@ThreadRunFunction = ReqData : " + ByteUtility.ByteArrayToString(byteArrData));
 						#endregion
-                        // With no connection nothing is sent, and the next line throws on the null
-                        // connection; the catch then logs it and skips this request.
+                        // With no connection nothing is sent and the reply is marked failed.
                         if (objConnectionInfo != null)
                             byteArrReceivedData = SendData(objModbusFutureResponse, objConnectionInfo, byteArrData);
 
@@ -176,12 +175,17 @@ namespace com.dalrodor.nonmodbus {
 						else senderLogger.Info("@ThreadRunFunction = ResData : null data");
 						#endregion
 
-                        objConnectionInfo.SetState(enumState.FREE);
+                        if (objConnectionInfo != null)
+                            objConnectionInfo.SetState(enumState.FREE);
 						UpdateFutureResponse (objModbusFutureResponse, byteArrReceivedData);
 
-						objConnectionInfo.SetState (enumState.FREE);
+						if (objConnectionInfo != null)
+							objConnectionInfo.SetState (enumState.FREE);
                     } catch(Exception e) {
                         senderLogger.Error ("@ThreadRunFunction = Exception(InsideWhile) : " + e.ToString ());
+                        // A request that failed before its reply was set still gets a failed one.
+                        if (objModbusRequestConnectionResponseInfo != null && !objModbusRequestConnectionResponseInfo.GetModbusFutureResponse().IsCompleted())
+                            UpdateFutureResponse(objModbusRequestConnectionResponseInfo.GetModbusFutureResponse(), null);
                     }
                 }
             } catch(Exception e) {
@@ -232,7 +236,7 @@ namespace com.dalrodor.nonmodbus {
 								senderLogger.Info("@SendData = ReqData[Retry(" + i + ")] : " + ByteUtility.ByteArrayToString (byteArrData));
 								queryResponseLogger.Info ("@ThreadRunFunction = ReqData[Retry(" + i + ")] : ," + cType + "," + ByteUtility.ByteArrayToString (byteArrData));
 								
-								queryTotalCounter++;
+								Interlocked.Increment(ref queryTotalCounter);
 								#endregion
 
 								// Write data on streams
@@ -259,12 +263,12 @@ namespace com.dalrodor.nonmodbus {
 								// An empty array counts as a failed attempt just like null, so the
 								// loop retries.
 								if (byteArrReceivedData != null && byteArrReceivedData.Length > 0) {
-									queryPassCounter++;
+									Interlocked.Increment(ref queryPassCounter);
 									objConnectionInfo.ReleaseOutputStream ();
 									objModbusFutureResponse.SetState (enumResponseState.SUCCESSFULL);
                                     break;
                                 }
-								queryFailCounter++;
+								Interlocked.Increment(ref queryFailCounter);
 								objConnectionInfo.ReleaseOutputStream ();
 							}
 						}
@@ -329,7 +333,13 @@ namespace com.dalrodor.nonmodbus {
 					objModbusFutureResponse.SetState (enumResponseState.FAILED);
 				}
 			} catch (Exception e) {
-				senderLogger.Info ("@UpdateFutureResponse = Exception : " + e.ToString());
+				senderLogger.Error ("@UpdateFutureResponse = Exception : " + e.ToString());
+				// The waiting caller still gets a reply, marked failed.
+				ModbusResponse objFailedResponse = new ModbusResponse();
+				objFailedResponse.SetState(enumResponseState.FAILED);
+				if (!objModbusFutureResponse.IsCompleted())
+					objModbusFutureResponse.SetResponse(objFailedResponse);
+				objModbusFutureResponse.SetState(enumResponseState.FAILED);
 			}
 		}
         #region Non_Modbus_Implement_Abstract_method
