@@ -327,6 +327,13 @@ namespace DorveRix
 
                         if (strCurStatus == "Min" || strCurStatus == "Max")
                         {
+                            // A jump from one limit straight past the other ends the open entry
+                            // here, before the new one starts.
+                            if (strPrevStatus != "In" && iSrNo != 1)
+                            {
+                                arrAnalysis_Data[iIdx].endTime = dtDate;
+                                arrAnalysis_Data[iIdx].Intervel = new DateTime(dtDate.Ticks - arrAnalysis_Data[iIdx].startTime.Ticks).ToString(Constants.INTERVAL_FORMAT);
+                            }
                             // The array grows by one for each new excursion, and iIdx always
                             // points at the newest entry.
                             Array.Resize(ref arrAnalysis_Data, arrAnalysis_Data.Length + 1);

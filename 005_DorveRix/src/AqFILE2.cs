@@ -769,7 +769,7 @@ public class ChartRecorderFile{
         fs.Seek(0, SeekOrigin.Begin);
         br.Read(md5, 0, md5.Length);
         fs.Seek(16, SeekOrigin.Begin);
-        br.Read(chdp, 0, chdp.Length - 1);
+        br.Read(chdp, 0, chdp.Length);
         md5cbk = mdQ.ComputeHash(chdp);
         for(int i=0; i < md5cbk.Length && i < md5.Length; i++)
         {
@@ -800,7 +800,7 @@ public class ChartRecorderFile{
             MessageBox.Show(exc.StackTrace);
         }
         fs.Seek(16, SeekOrigin.Begin);
-        br.Read(chdp, 0, chdp.Length - 1);
+        br.Read(chdp, 0, chdp.Length);
 
         md5 = mdQ.ComputeHash(chdp);
         this.seek(0);

@@ -430,8 +430,9 @@ namespace DorveRix
             double tempMaxValX = maxvalX - (0.25 * (maxvalX - minvalX));
             minvalX = tempMinValX;
             maxvalX = tempMaxValX;
-            chartArea1.XAxis.Scale.Min = minvalX;
-            chartArea1.XAxis.Scale.Max = (maxvalX);
+            // Records newest first give minvalX above maxvalX; the axis takes them in order.
+            chartArea1.XAxis.Scale.Min = Math.Min(minvalX, maxvalX);
+            chartArea1.XAxis.Scale.Max = Math.Max(minvalX, maxvalX);
             chart1.Refresh();
            
         }
@@ -451,8 +452,11 @@ namespace DorveRix
         }
         private void xAxisZoomOutToolStripMenuItem1_Click(object sender, EventArgs e)
         {
-            chartArea1.XAxis.Scale.Min = orgMinX;
-            chartArea1.XAxis.Scale.Max = (orgMaxX);
+            // The next zoom in starts again from the whole range.
+            minvalX = orgMinX;
+            maxvalX = orgMaxX;
+            chartArea1.XAxis.Scale.Min = Math.Min(orgMinX, orgMaxX);
+            chartArea1.XAxis.Scale.Max = Math.Max(orgMinX, orgMaxX);
             chart1.Refresh();
         }
         /// <summary>

@@ -157,7 +157,7 @@ namespace DorveRix
 		}
 		public int getRowOffset()
 		{
-			return (int)((filterStartTime - firstEntryTime + interval * 1000 - 1L) / (interval * 60000L)); // 60x1000
+			return (int)((filterStartTime - firstEntryTime + interval * 60000L - 1L) / (interval * 60000L)); // 60x1000
 		}
 		public char getUnit()
 		{
@@ -538,7 +538,8 @@ namespace DorveRix
 
 			}
 
-			if (!dateTimeWentBack)
+			// Only a valid first record seeds them; with none they stay unset and are not added.
+			if (!dateTimeWentBack && !doorStatus)
 			{
 				arrDoor.Add(openStatus);
 				arrBattery.Add(closeStatus);

@@ -524,28 +524,28 @@ namespace DorveRix
 		{
 			this.ChartRecorderTable = ChartRecorderTable;
             if (importGraph)
-                totalPages = (ChartRecorderTable.Rows.Count + 1) / maxEntriesPerPage + 4;
+                totalPages = (ChartRecorderTable.Rows.Count - 1) / (maxEntriesPerPage - 1) + 4;
             else
-                totalPages = (ChartRecorderTable.Rows.Count + 1) / maxEntriesPerPage + 3;
+                totalPages = (ChartRecorderTable.Rows.Count - 1) / (maxEntriesPerPage - 1) + 3;
 		}
 
 		public void setDoorChartRecorderTable(DataTable doorChartRecorderTable)
 		{
 			this.DoorChartRecorderTable = doorChartRecorderTable;
-            // Adds the table's first page plus one page per 31 rows, counting one extra row.
-            totalPages += (DoorChartRecorderTable.Rows.Count + 1) / maxEntriesPerPage + 1;
+            // Adds one page per 30 rows, and one page for an empty table.
+            totalPages += (DoorChartRecorderTable.Rows.Count - 1) / (maxEntriesPerPage - 1) + 1;
 		}
 
 		public void setAlarmChartRecorderTable(DataTable alarmChartRecorderTable)
 		{
 			this.AlarmChartRecorderTable = alarmChartRecorderTable;
-			totalPages += (AlarmChartRecorderTable.Rows.Count + 1) / maxEntriesPerPage + 1;
+			totalPages += (AlarmChartRecorderTable.Rows.Count - 1) / (maxEntriesPerPage - 1) + 1;
 		}
 
 		public void setSupplyChartRecorderTable(DataTable supplyChartRecorderTable)
 		{
 			this.SupplyChartRecorderTable = supplyChartRecorderTable;
-            totalPages += (SupplyChartRecorderTable.Rows.Count + 1) / maxEntriesPerPage + 1;
+            totalPages += (SupplyChartRecorderTable.Rows.Count - 1) / (maxEntriesPerPage - 1) + 1;
 		}
 
 		public void setMinMaxTable(DataTable minMaxTable)

@@ -38,13 +38,15 @@ namespace DorveRix
 		/// <summary>
 		/// Writes each table as a titled section. The batch table has no header row; the others
 		/// start with their column names. Fields are written with ToString and are not quoted, so a
-		/// value containing a comma spans two columns. Only IOException is caught.
+		/// value containing a comma spans two columns. Only IOException is caught; the file is
+		/// closed whatever happens.
 		/// </summary>
 		public void exportToCSV(DataTable batchTable, DataTable normalDataTable, DataTable doorDataTable, DataTable alarmDataTable, DataTable supplyDataTable, DataTable minmaxTable, double activationEnergy, string csvFileName)
 		{
+			StreamWriter sw = null;
 			try
 			{
-				StreamWriter sw = new StreamWriter(csvFileName, false);
+				sw = new StreamWriter(csvFileName, false);
 
 				sw.Write("Batch Info :");  sw.Write(sw.NewLine);
 				int col = batchTable.Columns.Count;
@@ -216,6 +218,11 @@ namespace DorveRix
 			{
 				AuditTrail.IxveLixLog.WriteMsg(ie.Message);
 				MyMessageBox.ShowBox("Error: Could not generate CSV report.", "Error", MyMessageBox.MyMessageButtons.OK, MyMessageBox.MyMessageIcon.Error);
+			}
+			finally
+			{
+				if (sw != null)
+					sw.Close();
 			}
 		}
 

@@ -130,8 +130,7 @@ namespace DorveRix
           return double.Parse(String.Format("{0:F}", allData[row].data));
 
         case DATA_FIELD:
-          // The humidity column returns the code field, not data.
-          return allData[row].code;
+          return allData[row].data;
       }
       return null;
     }

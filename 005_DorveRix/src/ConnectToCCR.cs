@@ -124,7 +124,12 @@ namespace DorveRix
             }
             else
             {
-                if (IsValidIP(txtIPAddress.Text.Trim()))
+                int iDeviceAddr, iPortNumber;
+                if (IsValidIP(txtIPAddress.Text.Trim()) && !(int.TryParse(txtDeviceAddress.Text, out iDeviceAddr) && int.TryParse(txtPortNumber.Text, out iPortNumber)))
+                {
+                    MyMessageBox.ShowBox("Invalid Port Number or Device Address.", "ConnectDevice", MyMessageBox.MyMessageButtons.OK, MyMessageBox.MyMessageIcon.Error);
+                }
+                else if (IsValidIP(txtIPAddress.Text.Trim()))
                 {
                     List<String> _lstdevice = lstDevice.Where(i => i.IPaddress == txtIPAddress.Text).Select(i => i.DeviceName).ToList<String>();
 
@@ -132,8 +137,6 @@ namespace DorveRix
                     if (_lstdevice.Count == 0)
                     {
                         IPAddress = txtIPAddress.Text;
-                        // Only the IP is validated; an empty or non-numeric device address or port
-                        // throws FormatException here.
                         DeviceAddr = Convert.ToInt32(txtDeviceAddress.Text);
                         portNumber = Convert.ToInt32(txtPortNumber.Text);
                         _strkey = IPAddress + "|" + DeviceAddr.ToString() + "|" + portNumber.ToString();
@@ -150,7 +153,7 @@ namespace DorveRix
                         this.Close();
                     }
 
-                    if (cmbDeviceType.SelectedIndex == 0)
+                    if (cmbDeviceType.SelectedIndex == 1)
                         Constants.communicationType = Constants.enumCommunicatioinType.TCPIP;
                     else
                         Constants.communicationType = Constants.enumCommunicatioinType.RS232_WIFI;
@@ -158,10 +161,10 @@ namespace DorveRix
                     bool ret = objConnectToLM.connectToCCR(IPAddress, portNumber, DeviceAddr);
 
                     // Saves the address only when the probe reached the device (false means
-                    // connected) and the IP was not already saved. The key is the loaded count
-                    // plus one, so with three saved entries the new key is "4".
+                    // connected) and the IP was not already saved. The key is one above the
+                    // highest loaded key, so with keys 1, 2 and 4 the new key is "5".
                     if (ret == false && _lstdevice.Count == 0)
-                        AddValue(Convert.ToString(mlstkey.Count + 1), _strkey);
+                        AddValue(Convert.ToString(mlstkey.DefaultIfEmpty(0).Max() + 1), _strkey);
 
                 }
                 else

@@ -171,7 +171,7 @@ namespace DorveRix
             byte[] byteArrReversed = new byte[byteArr.Length];
             Array.Copy(byteArr, 0, byteArrReversed, 0, byteArrReversed.Length);
             byteArrReversed = ByteUtility.ReverseBytesRegisterWise(byteArrReversed);
-            Array.Copy(byteArrReversed, 0, byteArr, 2, byteArrReversed.Length);
+            Array.Copy(byteArrReversed, 0, byteArr, 0, byteArrReversed.Length);
 
             return byteArr;
         }

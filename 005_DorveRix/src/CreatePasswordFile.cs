@@ -51,6 +51,11 @@ namespace DorveRix
             {
                 AuditTrail.IxveLixLog.WriteMsg(exp.Message);
             }
+            finally
+            {
+                if (chartRecorderFile != null)
+                    chartRecorderFile.close();
+            }
         }
         public static void main(String[] args)
         {

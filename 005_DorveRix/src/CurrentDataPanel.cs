@@ -846,7 +846,7 @@ namespace DorveRix
             
             string strChUnit = objChannelConfig.GetUnits();
 
-            if (objCurrentData.ChannelData != double.NaN)
+            if (!double.IsNaN(objCurrentData.ChannelData))
             {
 
                 // Resolution is the number of decimals shown. A reading of 23.456 gives "23" for

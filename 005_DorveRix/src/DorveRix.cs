@@ -313,7 +313,7 @@ namespace DorveRix
                         {
                             DataTable dataTable = this.ChartRecorderFileData.BatchConfigurationDataTable();
                             ChartRecorderTableGridView ChartRecorderTableGridView = new ChartRecorderTableGridView();
-                            ChartRecorderTableGridView.exportToCSV(dataTable, dt, ddt, adt, sdt, mmdt, defaultEnergy, saveFileDialog.FileName);
+                            ChartRecorderTableGridView.exportToCSV(dataTable, dt, ddt, adt, sdt, mmdt, double.Parse(s.Text), saveFileDialog.FileName);
                         }
                     }
                     #endregion
@@ -606,6 +606,9 @@ namespace DorveRix
             try
             {
                 bool stat = this.ChartRecorderMain.ClearMemory();
+                // A clear that did not complete is reported, and handled, as a failure.
+                if (!stat)
+                    throw new Exception("Clear memory not completed");
                 MyMessageBox.ShowBox("Cleared memory successfully.", "ChartRecorder", MyMessageBox.MyMessageButtons.OK, MyMessageBox.MyMessageIcon.Information);
             }
             catch (Exception)
@@ -613,6 +616,7 @@ namespace DorveRix
                 MyMessageBox.ShowBox("Error : C0007\nError Communicating With Device....\nSwitching To Offline Mode", "ChartRecorder",
                         MyMessageBox.MyMessageButtons.OK,
                         MyMessageBox.MyMessageIcon.Warning);
+                goOffline();
             }
         }
         #endregion

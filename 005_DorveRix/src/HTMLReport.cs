@@ -84,9 +84,9 @@ namespace DorveRix
 
         private void btnReport_Click(object sender, System.EventArgs e)
         {
-            // The old file is removed first, so the OpenOrCreate stream in exportToHTML starts on
-            // an empty file instead of writing into old content.
-            if (File.Exists(htmlReportName))
+            // The old file is removed first, once the report will be written, so the OpenOrCreate
+            // stream in exportToHTML starts on an empty file instead of writing into old content.
+            if (File.Exists(htmlReportName) && this.txtBoxReportTitle.Text != "" && this.txtBoxCompanyName.Text != "")
                 File.Delete(htmlReportName);
 
             if (this.txtBoxReportTitle.Text == "")

@@ -51,7 +51,7 @@ namespace DorveRix
                 {
                     CCRNotFoundDialog.ShowBox("ChartRecorder Not found");
                 }
-                return Constants.OFFLINE;
+                return false;
             }
         }
 

@@ -145,8 +145,9 @@ namespace DorveRix
         {
             try
             {
+                // The register goes back to 0 once the clear has finished.
                 byte[] value = readHoldingRegisters(66, 1);
-                if (value != null)
+                if (value != null && value[0] == 0 && value[1] == 0)
                     return true;
             }
             catch (Exception e)
@@ -426,14 +427,12 @@ namespace DorveRix
                         for (int j = 0; j < ObjectLength; j++)
                             memory[j] = byteArray[index++];
 
-                        Array.Reverse(memory);
+                        Array.Reverse(memory, 0, ObjectLength);
                         byte[] dataBytes = new byte[4] { 0x00, 0x00, 0x00, 0x00 };
                         for (int k = 0; k < ObjectLength; k++)
                             dataBytes[k] = memory[k];
                         objDeviceInfo.MemorySize = BitConverter.ToInt32(dataBytes, 0);
-                        // The copy loop has already moved index past the value. With the usual
-                        // length of 2 this adjustment adds nothing.
-                        index = index + (ObjectLength - 2);
+                        // The copy loop has already moved index past the value.
                         break;
                     case 131:
                         EnsureAvailable(byteArray, index, 2);

@@ -41,6 +41,12 @@ namespace DorveRix.Tests
             bytes[61 + 10] ^= 0x40;
             File.WriteAllBytes(file, bytes);
             Assert.False(new ChartRecorderFile(file, "r").checkMD5());
+            // The last byte counts too.
+            string lastAltered = CrFile.Sample();
+            bytes = File.ReadAllBytes(lastAltered);
+            bytes[bytes.Length - 1] ^= 0x01;
+            File.WriteAllBytes(lastAltered, bytes);
+            Assert.False(new ChartRecorderFile(lastAltered, "r").checkMD5());
             using (DialogDriver driver = new DialogDriver())
             using (Disp form = Open(file))
             {
@@ -74,6 +80,30 @@ namespace DorveRix.Tests
         }
 
         [Fact]
+        public void AnExcursionThatJumpsPastTheOtherLimitEndsWhereTheNextBegins()
+        {
+            // Alarm band 2..8: low at 10:10, in at 10:20, low at 10:30, high at 10:40, in at 10:50.
+            using (Disp form = Open(CrFile.Write(new ushort[6], new[] { 4.0f, 1, 4, 1, 9, 4 })))
+            {
+                form.getChartRecorderTableModel().setColumnList(2);
+                Analysis.Analysis_Data[] excursions = new Analysis(form.getChartRecorderTableModel(), form.getChartRecorderFileData()).AnalysisData_();
+                Assert.Equal(new[] { "Min", "Min", "Max" }, excursions.Select(x => x.OutOfLimit));
+                Assert.Equal(new[] { 20, 40, 50 }, excursions.Select(x => (int)(x.endTime - CrFile.Start).TotalMinutes));
+                Assert.Equal(new[] { 1.0, 1, 9 }, excursions.Select(x => x.dHum));
+            }
+        }
+
+        [Fact]
+        public void ABatchWithNoReadingsHasEmptyTables()
+        {
+            using (Disp form = Open(CrFile.Write(new ushort[0], new float[0])))
+            {
+                Assert.Empty(form.doorChartRecorderTable().Rows);
+                Assert.Empty(form.supplyChartRecorderTable().Rows);
+            }
+        }
+
+        [Fact]
         public void TheFilterWindowLimitsEveryTable()
         {
             using (Disp form = Open(CrFile.Sample()))
@@ -96,6 +126,13 @@ namespace DorveRix.Tests
                 ZedGraph.IPointList readings = chart.GraphPane.CurveList["Temperature (C)"].Points;
                 Assert.Equal(new[] { 4, 5.5, 3, 6, 9, 5 }, Enumerable.Range(0, readings.Count).Select(i => readings[i].Y));
                 Assert.Equal(new ZedGraph.XDate(CrFile.Start.AddMinutes(50)).XLDate, readings[5].X);
+
+                // Zoom in, out and in again shows the middle half of the whole range each time.
+                ZedGraph.Scale x = chart.GraphPane.XAxis.Scale;
+                double min = x.Min, max = x.Max;
+                foreach (string zoom in new[] { "xAxisZoomInToolStripMenuItem_Click", "xAxisZoomOutToolStripMenuItem1_Click", "xAxisZoomInToolStripMenuItem_Click" })
+                    graph.GetType().GetMethod(zoom, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(graph, new object[] { null, EventArgs.Empty });
+                Assert.Equal(new[] { min + (max - min) / 4, max - (max - min) / 4 }, new[] { x.Min, x.Max });
 
                 GraphProperties properties = new GraphProperties(chart, chart.GraphPane, form.getChartRecorderTableModel());
                 properties.Show();
@@ -173,6 +210,33 @@ namespace DorveRix.Tests
             // One PDF page for each page of the report: "Page -N of 6".
             Assert.Contains(" of 6<", text);
             Assert.Equal(6, new iTextSharp.text.pdf.PdfReader(pdf).NumberOfPages);
+        }
+
+        [Fact]
+        public void AnHtmlReportKeepsTheOldFileUntilItCanBeWrittenAndCountsEveryPage()
+        {
+            string html = Path.GetTempFileName();
+            File.WriteAllText(html, "earlier report");
+            using (Disp form = Open(CrFile.Write(new ushort[91], Enumerable.Repeat(5f, 91).ToArray())))
+            using (DialogDriver driver = new DialogDriver())
+            {
+                HTMLReport report = new HTMLReport(form);
+                typeof(HTMLReport).GetField("htmlReportName", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(report, html);
+                ((TextBox)Field(report, "txtBoxCompanyName")).Text = "Acme";
+                MethodInfo click = typeof(HTMLReport).GetMethod("btnReport_Click", BindingFlags.NonPublic | BindingFlags.Instance);
+                click.Invoke(report, new object[] { null, EventArgs.Empty });
+                Assert.Equal(new[] { "Report Title can not be blank." }, driver.Texts);
+                Assert.Equal("earlier report", File.ReadAllText(html));
+
+                ((TextBox)Field(report, "txtBoxReportTitle")).Text = "Cold Room";
+                click.Invoke(report, new object[] { null, EventArgs.Empty });
+            }
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            // 91 readings take four pages of 30.
+            string text = File.ReadAllText(html);
+            int pages = text.Split(new[] { "Page -" }, StringSplitOptions.None).Length - 1;
+            Assert.Contains("Page -" + pages + " of " + pages + "<", text);
         }
 
         [Fact]

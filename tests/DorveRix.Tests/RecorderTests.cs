@@ -81,6 +81,21 @@ namespace DorveRix.Tests
         }
 
         [Fact]
+        public void TheConnectDialogRefusesAnEmptyPortNumber()
+        {
+            using (ConnectToCCR dialog = new ConnectToCCR(form))
+            {
+                dialog.Show();
+                ((ComboBox)DialogDriver.Field(dialog, "cmbDeviceType")).SelectedIndex = 1;
+                ((TextBox)DialogDriver.Field(dialog, "txtIPAddress")).Text = "127.0.0.1";
+                ((TextBox)DialogDriver.Field(dialog, "txtDeviceAddress")).Text = "1";
+                ((Button)DialogDriver.Field(dialog, "btnConnectTCP")).PerformClick();
+                Assert.Equal(new[] { "Invalid Port Number or Device Address." }, driver.Texts);
+                Assert.True(Constants.OFFLINE);
+            }
+        }
+
+        [Fact]
         public void UsbConnectWithNoDeviceReportsTheRecorderNotFound()
         {
             Assert.True(new clsConnectToCCR().connectToCCR());
