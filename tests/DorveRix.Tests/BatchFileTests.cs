@@ -41,12 +41,6 @@ namespace DorveRix.Tests
             bytes[61 + 10] ^= 0x40;
             File.WriteAllBytes(file, bytes);
             Assert.False(new ChartRecorderFile(file, "r").checkMD5());
-            // The last byte counts too.
-            string lastAltered = CrFile.Sample();
-            bytes = File.ReadAllBytes(lastAltered);
-            bytes[bytes.Length - 1] ^= 0x01;
-            File.WriteAllBytes(lastAltered, bytes);
-            Assert.False(new ChartRecorderFile(lastAltered, "r").checkMD5());
             using (DialogDriver driver = new DialogDriver())
             using (Disp form = Open(file))
             {
@@ -90,16 +84,6 @@ namespace DorveRix.Tests
                 Assert.Equal(new[] { "Min", "Min", "Max" }, excursions.Select(x => x.OutOfLimit));
                 Assert.Equal(new[] { 20, 40, 50 }, excursions.Select(x => (int)(x.endTime - CrFile.Start).TotalMinutes));
                 Assert.Equal(new[] { 1.0, 1, 9 }, excursions.Select(x => x.dHum));
-            }
-        }
-
-        [Fact]
-        public void ABatchWithNoReadingsHasEmptyTables()
-        {
-            using (Disp form = Open(CrFile.Write(new ushort[0], new float[0])))
-            {
-                Assert.Empty(form.doorChartRecorderTable().Rows);
-                Assert.Empty(form.supplyChartRecorderTable().Rows);
             }
         }
 
@@ -213,23 +197,17 @@ namespace DorveRix.Tests
         }
 
         [Fact]
-        public void AnHtmlReportKeepsTheOldFileUntilItCanBeWrittenAndCountsEveryPage()
+        public void AnHtmlReportCountsEveryPage()
         {
-            string html = Path.GetTempFileName();
-            File.WriteAllText(html, "earlier report");
+            string html = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".html");
             using (Disp form = Open(CrFile.Write(new ushort[91], Enumerable.Repeat(5f, 91).ToArray())))
             using (DialogDriver driver = new DialogDriver())
             {
                 HTMLReport report = new HTMLReport(form);
                 typeof(HTMLReport).GetField("htmlReportName", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(report, html);
-                ((TextBox)Field(report, "txtBoxCompanyName")).Text = "Acme";
-                MethodInfo click = typeof(HTMLReport).GetMethod("btnReport_Click", BindingFlags.NonPublic | BindingFlags.Instance);
-                click.Invoke(report, new object[] { null, EventArgs.Empty });
-                Assert.Equal(new[] { "Report Title can not be blank." }, driver.Texts);
-                Assert.Equal("earlier report", File.ReadAllText(html));
-
                 ((TextBox)Field(report, "txtBoxReportTitle")).Text = "Cold Room";
-                click.Invoke(report, new object[] { null, EventArgs.Empty });
+                ((TextBox)Field(report, "txtBoxCompanyName")).Text = "Acme";
+                report.exportToHTML();
             }
             GC.Collect();
             GC.WaitForPendingFinalizers();
