@@ -74,6 +74,19 @@ namespace com.dalrodor.modbus
             }
         } // end SetModbusResponse
 
+        /// <summary>
+        /// Completes a request that no reply could be made for: a failed response, unless one was
+        /// already set, and the failed state.
+        /// </summary>
+        internal void SetFailedResponse()
+        {
+            ModbusResponse objFailedResponse = new ModbusResponse();
+            objFailedResponse.SetState(enumResponseState.FAILED);
+            if (!IsCompleted())
+                SetResponse(objFailedResponse);
+            SetState(enumResponseState.FAILED);
+        }
+
         public Response GetModbusResponseWithoutTimeout()
         {
             modbusFutureResponseLogger.Info("@GetModbusResponseWithoutTimeout = Before Wait On FutureResponse(outside Lock)" + GetHashCode());

@@ -138,7 +138,7 @@ namespace com.dalrodor.modbus
                         senderLogger.Error("@ThreadRunFunction = Exception(InsideWhile) : " + ex.ToString());
                         // A request that failed before its reply was set still gets a failed one.
                         if (objModbusRequestConnectionResponseInfo != null && !objModbusRequestConnectionResponseInfo.GetModbusFutureResponse().IsCompleted())
-                            UpdateFutureResponse(objModbusRequestConnectionResponseInfo.GetModbusFutureResponse(), null);
+                            objModbusRequestConnectionResponseInfo.GetModbusFutureResponse().SetFailedResponse();
                     }
                 }
             }
@@ -320,11 +320,7 @@ namespace com.dalrodor.modbus
             {
                 senderLogger.Error("@UpdateFutureResponse = Exception : " + ex.ToString());
                 // The waiting caller still gets a reply, marked failed.
-                ModbusResponse objFailedResponse = new ModbusResponse();
-                objFailedResponse.SetState(enumResponseState.FAILED);
-                if (!objModbusFutureResponse.IsCompleted())
-                    objModbusFutureResponse.SetResponse(objFailedResponse);
-                objModbusFutureResponse.SetState(enumResponseState.FAILED);
+                objModbusFutureResponse.SetFailedResponse();
             }
         }
 

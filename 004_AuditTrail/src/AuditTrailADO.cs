@@ -44,7 +44,6 @@ namespace AuditTrail
            
                 String dir   = System.IO.Path.GetDirectoryName(u.LocalPath);
                 // CodeBase is a URI; LocalPath undoes its escapes, such as %20 for a space.
-                dir=  dir.Replace("%20", " ");
 
                 Assembly ass = Assembly.LoadFile(System.IO.Path.Combine(dir, "MySql.Data.dll"));
                 Type t = ass.GetType("MySql.Data.MySqlClient.MySqlConnection");

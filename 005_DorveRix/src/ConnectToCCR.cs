@@ -124,13 +124,15 @@ namespace DorveRix
             }
             else
             {
-                int iDeviceAddr, iPortNumber;
-                if (IsValidIP(txtIPAddress.Text.Trim()) && !(int.TryParse(txtDeviceAddress.Text, out iDeviceAddr) && int.TryParse(txtPortNumber.Text, out iPortNumber)))
+                if (IsValidIP(txtIPAddress.Text.Trim()))
                 {
-                    MyMessageBox.ShowBox("Invalid Port Number or Device Address.", "ConnectDevice", MyMessageBox.MyMessageButtons.OK, MyMessageBox.MyMessageIcon.Error);
-                }
-                else if (IsValidIP(txtIPAddress.Text.Trim()))
-                {
+                    // The dialog stays open so that the numbers can be corrected.
+                    int iDeviceAddr, iPortNumber;
+                    if (!int.TryParse(txtDeviceAddress.Text, out iDeviceAddr) || !int.TryParse(txtPortNumber.Text, out iPortNumber))
+                    {
+                        MyMessageBox.ShowBox("Invalid Port Number or Device Address.", "ConnectDevice", MyMessageBox.MyMessageButtons.OK, MyMessageBox.MyMessageIcon.Error);
+                        return;
+                    }
                     List<String> _lstdevice = lstDevice.Where(i => i.IPaddress == txtIPAddress.Text).Select(i => i.DeviceName).ToList<String>();
 
                     string _strkey = "";

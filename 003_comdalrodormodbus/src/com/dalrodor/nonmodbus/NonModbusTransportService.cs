@@ -185,7 +185,7 @@ namespace com.dalrodor.nonmodbus {
                         senderLogger.Error ("@ThreadRunFunction = Exception(InsideWhile) : " + e.ToString ());
                         // A request that failed before its reply was set still gets a failed one.
                         if (objModbusRequestConnectionResponseInfo != null && !objModbusRequestConnectionResponseInfo.GetModbusFutureResponse().IsCompleted())
-                            UpdateFutureResponse(objModbusRequestConnectionResponseInfo.GetModbusFutureResponse(), null);
+                            objModbusRequestConnectionResponseInfo.GetModbusFutureResponse().SetFailedResponse();
                     }
                 }
             } catch(Exception e) {
@@ -335,11 +335,7 @@ namespace com.dalrodor.nonmodbus {
 			} catch (Exception e) {
 				senderLogger.Error ("@UpdateFutureResponse = Exception : " + e.ToString());
 				// The waiting caller still gets a reply, marked failed.
-				ModbusResponse objFailedResponse = new ModbusResponse();
-				objFailedResponse.SetState(enumResponseState.FAILED);
-				if (!objModbusFutureResponse.IsCompleted())
-					objModbusFutureResponse.SetResponse(objFailedResponse);
-				objModbusFutureResponse.SetState(enumResponseState.FAILED);
+				objModbusFutureResponse.SetFailedResponse();
 			}
 		}
         #region Non_Modbus_Implement_Abstract_method
