@@ -220,24 +220,22 @@ namespace com.dalrodor.util
 
                 objFtpWebResponse = (FtpWebResponse)objFtpWebRequest.GetResponse();
                 objFtpStream = objFtpWebResponse.GetResponseStream();
-                StreamReader objStreamReader = new StreamReader(objFtpStream);
 
-                String strList = null;
+                String strDateTime = null;
 
                 try
                 {
-                    strList = objFtpWebResponse.LastModified.ToString();
+                    strDateTime = objFtpWebResponse.LastModified.ToString();
                 }
                 catch (Exception)
                 {
                 }
 
-                objStreamReader.Close();
                 objFtpStream.Close();
                 objFtpWebResponse.Close();
                 objFtpWebRequest = null;
 
-                return strList;
+                return strDateTime;
             }
             catch (Exception)
             {
@@ -264,27 +262,25 @@ namespace com.dalrodor.util
 
                 objFtpWebResponse = (FtpWebResponse)objFtpWebRequest.GetResponse();
                 objFtpStream = objFtpWebResponse.GetResponseStream();
-                StreamReader objStreamReader = new StreamReader(objFtpStream);
 
-                String strList = null;
+                String strSize = null;
                 //
                 // Read the Data
                 // 
 
                 try
                 {
-                    strList = objFtpWebResponse.ContentLength.ToString();
+                    strSize = objFtpWebResponse.ContentLength.ToString();
                 }
                 catch (Exception)
                 {
                 }
 
-                objStreamReader.Close();
                 objFtpStream.Close();
                 objFtpWebResponse.Close();
                 objFtpWebRequest = null;
 
-                return strList;
+                return strSize;
             }
             catch (Exception)
             {

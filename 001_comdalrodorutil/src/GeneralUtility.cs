@@ -53,9 +53,9 @@ namespace com.dalrodor.util
             }
             // Return the start of the week for the given week number of the year
             // (Add the days minus three because we want to get back to the monday of the given week - Because the First Thursday Will always be in the first week)
-            DateTime dtLastDayOfTheWeek = firstThursday.AddDays(weekNum * 7).AddDays(-3);
+            DateTime dtFirstDayOfTheWeek = firstThursday.AddDays(weekNum * 7).AddDays(-3);
 
-            return dtLastDayOfTheWeek;
+            return dtFirstDayOfTheWeek;
         }
 
         public static int GetOsVersion()
