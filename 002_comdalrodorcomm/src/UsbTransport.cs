@@ -119,12 +119,12 @@ namespace com.dalrodor.comm
         /// </summary>
         public int getNumberOfReports(byte bCommand)
         {
-            int interval = 0;
-            if (bCommand == 0x81) interval = 1;
-            if (bCommand == 0x82) interval = 2;
-            if (bCommand == 0x83) interval = 3;
-            if (bCommand == 0x84) interval = 4;
-            return interval;
+            int iNumberOfReports = 0;
+            if (bCommand == 0x81) iNumberOfReports = 1;
+            if (bCommand == 0x82) iNumberOfReports = 2;
+            if (bCommand == 0x83) iNumberOfReports = 3;
+            if (bCommand == 0x84) iNumberOfReports = 4;
+            return iNumberOfReports;
         }
     }
 }
