@@ -41,7 +41,7 @@ namespace com.dalrodor.modbus
         {
             DalrodorModbusPDU objModbusPDU = new DalrodorModbusPDU();
             
-            byte byteFunctionCode = 4;
+            byte byteFunctionCode = (byte)ModbusConstants.FunctionCode.ReadInputRegisters;
             // Only this read rejects a connection that is already BUSY; the other request
             // methods set BUSY without checking it first.
             if (objConnectionInfo.GetState() == enumState.BUSY)
@@ -80,7 +80,7 @@ namespace com.dalrodor.modbus
         {
             DalrodorModbusPDU objModbusPDU = new DalrodorModbusPDU();
 
-            byte byteFunctionCode = 3;
+            byte byteFunctionCode = (byte)ModbusConstants.FunctionCode.ReadMultipleRegister;
             
             objModbusPDU.SetDeviceAddress(byteDeviceAddress);
             objModbusPDU.SetFunctionCode(byteFunctionCode);
@@ -107,7 +107,7 @@ namespace com.dalrodor.modbus
         {
             DalrodorModbusPDU objModbusPDU = new DalrodorModbusPDU();
 
-            byte byteFunctionCode = 16;
+            byte byteFunctionCode = (byte)ModbusConstants.FunctionCode.WriteMultipleRegister;
             
             objModbusPDU.SetDeviceAddress(byteDeviceAddress);
             objModbusPDU.SetFunctionCode(byteFunctionCode);
@@ -148,7 +148,7 @@ namespace com.dalrodor.modbus
         {
             DalrodorModbusPDU objModbusPDU = new DalrodorModbusPDU();
 
-            byte byteFunctionCode = 6;
+            byte byteFunctionCode = (byte)ModbusConstants.FunctionCode.WriteSingleRegister;
             objModbusPDU.SetDeviceAddress(byteDeviceAddress);
             objModbusPDU.SetFunctionCode(byteFunctionCode);
             objModbusPDU.SetSerialNumber(strDeviceSerialNumber);
@@ -174,7 +174,7 @@ namespace com.dalrodor.modbus
         {
             DalrodorModbusPDU objModbusPDU = new DalrodorModbusPDU();
 
-            byte byteFunctionCode = 43;
+            byte byteFunctionCode = (byte)ModbusConstants.FunctionCode.ReadEncapsulatedInterfaceTransport;
 
             objModbusPDU.SetDeviceAddress(byteDeviceAddress);
             objModbusPDU.SetFunctionCode(byteFunctionCode);
@@ -200,7 +200,7 @@ namespace com.dalrodor.modbus
         {
             DalrodorModbusPDU objModbusPDU = new DalrodorModbusPDU();
 
-            byte byteFunctionCode = 20;
+            byte byteFunctionCode = (byte)ModbusConstants.FunctionCode.ReadFileRecord;
 
             objModbusPDU.SetDeviceAddress(byteDeviceAddress);
             objModbusPDU.SetFunctionCode(byteFunctionCode);
@@ -236,7 +236,7 @@ namespace com.dalrodor.modbus
         {
             DalrodorModbusPDU objModbusPDU = new DalrodorModbusPDU();
 
-            byte byteFunctionCode = 20;
+            byte byteFunctionCode = (byte)ModbusConstants.FunctionCode.ReadFileRecord;
 
             objModbusPDU.SetDeviceAddress(byteDeviceAddress);
             objModbusPDU.SetFunctionCode(byteFunctionCode);

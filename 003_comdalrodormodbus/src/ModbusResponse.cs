@@ -37,13 +37,13 @@ namespace com.dalrodor.modbus
                 if (byteFunctionCode != objDalrodorModbusPDU.GetFunctionCode())
                 {
                     // A reply for some other function is rewritten in place to carry exception
-                    // code 0x55 in byte 2, which changes the caller's array.
-                    byteArrResponseFrame[2] = 0x55;
+                    // code WrongFunctionCode in byte 2, which changes the caller's array.
+                    byteArrResponseFrame[2] = (byte)ModbusConstants.ExceptionCode.WrongFunctionCode;
                     return new ExceptionResponse(byteArrResponseFrame);
                 }
                 //Response Belongs to UserDefined Group
-                if (byteFunctionCode >= 65 && byteFunctionCode <= 72
-                    || (byteFunctionCode >= 100 && byteFunctionCode <= 110))
+                if (byteFunctionCode >= ModbusConstants.bUserDefinedFunctionStartFrom_0 && byteFunctionCode <= ModbusConstants.bUserDefinedFunctionEndTo_0
+                    || (byteFunctionCode >= ModbusConstants.bUserDefinedFunctionStartFrom_1 && byteFunctionCode <= ModbusConstants.bUserDefinedFunctionEndTo_1))
                 {
                     return new UserDefinedFunctionResponse(byteArrResponseFrame);
                 }
@@ -52,17 +52,17 @@ namespace com.dalrodor.modbus
                 {
                     switch (byteFunctionCode)
                     {
-                        case 3:
+                        case (byte)ModbusConstants.FunctionCode.ReadMultipleRegister:
                             return new ReadMultipleRegisterResponse(byteArrResponseFrame);
-                        case 4:
+                        case (byte)ModbusConstants.FunctionCode.ReadInputRegisters:
                             return new ReadInputRegisterResponse(byteArrResponseFrame);
-                        case 6:
+                        case (byte)ModbusConstants.FunctionCode.WriteSingleRegister:
                             return new WriteSingleRegisterResponse(byteArrResponseFrame);
-                        case 16:
+                        case (byte)ModbusConstants.FunctionCode.WriteMultipleRegister:
                             return new WriteMultipleRegisterResponse(byteArrResponseFrame);
-                        case 43:
+                        case (byte)ModbusConstants.FunctionCode.ReadEncapsulatedInterfaceTransport:
                             return new ReadEncapsulatedInterfaceTransportResponse(byteArrResponseFrame);
-                        case 20:
+                        case (byte)ModbusConstants.FunctionCode.ReadFileRecord:
                             return new ReadFileRecordResponse(byteArrResponseFrame);
                         default:
                             objModbusResponse = new ModbusResponse();
