@@ -90,16 +90,16 @@ namespace com.dalrodor.modbus
         /// </summary>
         internal byte GetUsbCommand(byte[] byteArrData)
         {
-            byte jarrayLength = 0x81;
+            byte byteUsbCommand = 0x81;
             
             if ((byteArrData.Length > 0x3F) && (byteArrData.Length <= 0x7F))
-                  jarrayLength= 0x82;
+                  byteUsbCommand= 0x82;
             else if ((byteArrData.Length > 0x7F) && (byteArrData.Length <= 0xBF))
-                  jarrayLength= 0x83;
+                  byteUsbCommand= 0x83;
             else if ((byteArrData.Length > 0xBF) && (byteArrData.Length <= 0xFF))
-                  jarrayLength = 0x84;
+                  byteUsbCommand = 0x84;
 
-            return jarrayLength;
+            return byteUsbCommand;
         }
 
         internal byte[] GetResponse(Stream objOutputStream)
@@ -109,13 +109,13 @@ namespace com.dalrodor.modbus
             objOutputStream.Seek(lOffset, SeekOrigin.Begin);
             int iData;
 
-            int ib = 0;
+            int iPreviousData = 0;
             while ((iData = objOutputStream.ReadByte()) != -1)
             {
                 byteArrResponse.Add((byte)iData);
                 // A line ends only where byte 13 is directly followed by byte 10; a lone CR or LF
                 // stays inside the line.
-                if (ib == 13 && iData == 10)
+                if (iPreviousData == 13 && iData == 10)
                 {
                     byte[] byteArrTemp = byteArrResponse.ToArray();
                     lOffset += byteArrTemp.Length;
@@ -131,7 +131,7 @@ namespace com.dalrodor.modbus
                         byteArrResponse.Clear();
                     }
                 }
-                ib = iData;
+                iPreviousData = iData;
             }
             // No line tagged USB before the end of the stream.
             if (strResponse.Split(',')[0] != "USB")

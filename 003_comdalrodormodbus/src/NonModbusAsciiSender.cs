@@ -147,11 +147,11 @@ namespace com.dalrodor.modbus
             objOutputStream.Seek(lOffset, SeekOrigin.Begin);
             int iData;
 
-            int ib = 0;
+            int iPreviousData = 0;
             while ((iData = objOutputStream.ReadByte()) != -1)
             {
                 byteArrResponse.Add((byte)iData);
-                if (ib == 13 && iData == 10)
+                if (iPreviousData == 13 && iData == 10)
                 {
                     byte[] byteArrTemp = byteArrResponse.ToArray();
                     lOffset += byteArrTemp.Length;
@@ -165,7 +165,7 @@ namespace com.dalrodor.modbus
                         byteArrResponse.Clear();
                     }
                 }
-                ib = iData;
+                iPreviousData = iData;
             }
             // No line tagged ASCII before the end of the stream.
             if (strResponse.Split(',')[0] != "ASCII")

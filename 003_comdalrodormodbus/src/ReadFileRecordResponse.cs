@@ -101,7 +101,7 @@ namespace com.dalrodor.modbus
             // 2 for the byte of the whole FileRecord  - iByteCountTemp.
             while (i + 1 < byteArrResponseFrame.Length)
             {
-                Int32 iRecordByteCount = (int)byteArrResponseFrame[i];
+                Int32 iRecordByteCount = byteArrResponseFrame[i];
                 byteArrTemp[i] = byteArrResponseFrame[i];
                 i++;
 

@@ -566,14 +566,12 @@ namespace com.dalrodor.modbus.util
         /// <returns></returns>
         public static byte CalculateLrc(byte[] data)
         {
-            // This string is not used in the result.
-            string strData = HexEncoding.ToString(data);
             // Assign
             byte bChecksum = 0;
 
             // Compute
             foreach (byte bData in data)
-            bChecksum += (byte)bData;
+            bChecksum += bData;
 
             // XOR with 0xFF plus one equals negation mod 256. The cast drops the carry when the
             // sum is 0, so 0xFF + 1 becomes 0.
@@ -638,8 +636,8 @@ namespace com.dalrodor.modbus.util
         /// </summary>
         public static UInt16 GetRecordNumber(Int32 iRegisterAddress)
         {
-            UInt16 usFileNumber = (UInt16)(iRegisterAddress % ModbusConstants.usNoOfRegisterPerFile);
-            return usFileNumber;
+            UInt16 usRecordNumber = (UInt16)(iRegisterAddress % ModbusConstants.usNoOfRegisterPerFile);
+            return usRecordNumber;
         }
     }
 }
