@@ -104,13 +104,9 @@ namespace AuditTrail
                 dataGridViewCellStyle.SelectionBackColor = Color.LightGoldenrodYellow;
                 dataGridViewCellStyle.SelectionForeColor = Color.Maroon;
 
-                // This check-box column is replaced on the first loop pass and is never added to
-                // the grid.
-                DataGridViewColumn column = new DataGridViewCheckBoxColumn();
-
                 for (int i = 0; i < auditTrailTableModel.getColumnCount(); i++)
                 {
-                    column = new DataGridViewTextBoxColumn();
+                    DataGridViewColumn column = new DataGridViewTextBoxColumn();
                     // DataPropertyName must match the DataTable column name, which
                     // AuditTrailDataTable also takes from getColumnName.
                     column.DataPropertyName = auditTrailTableModel.getColumnName(i);

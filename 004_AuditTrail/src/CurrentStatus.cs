@@ -52,7 +52,7 @@ namespace AuditTrail
             {
                 return false;
             }
-            if ((activityTime - lastActivityTime.Ticks) > (Convert.ToInt64(ConfigurationADO.getInstance().GetConfiguration().AutoLogoutTimeInterval) * Convert.ToInt64(Constants.INACTIVE_TIME_INTERVAL)))
+            if ((activityTime - lastActivityTime.Ticks) > (ConfigurationADO.getInstance().GetConfiguration().AutoLogoutTimeInterval * Constants.INACTIVE_TIME_INTERVAL))
             {
                 // The user is kept before logoff clears it so the audit entry can name who was
                 // logged out.
