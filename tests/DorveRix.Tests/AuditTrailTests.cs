@@ -11,7 +11,7 @@ using Xunit;
 
 namespace DorveRix.Tests
 {
-    // Against the MariaDB database that 004_AuditTrail/db/setup.sh loads (admin / Admin@123).
+    // Against the MariaDB database that AuditTrail/db/setup.sh loads (admin / Admin@123).
     public class AuditTrailTests
     {
         private static User NewUser(string password, bool active = true, string role = "Operator")

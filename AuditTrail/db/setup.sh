@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
 # Installs MariaDB (Debian's mariadb-server) if missing, starts it and loads the AuditTrail
-# database: bash 004_AuditTrail/db/setup.sh (as root).
+# database: bash AuditTrail/db/setup.sh (as root).
 set -euo pipefail
 cd "$(dirname "$0")"
 if ! command -v mariadbd >/dev/null && ! command -v mysqld >/dev/null; then
