@@ -458,31 +458,31 @@ public class ChartRecorderDevice:refObject
 
             //Write File Header
             AuditTrail.IxveLixLog.WriteMsg("Writing file headers Start Time :" + DateTime.Now.ToString("HH:mm:ss"));
-            logBatchFile.setLength(61);        //setLength
+            logBatchFile.setLength(Constants.FILE_HEADER_SIZE);        //setLength
             
-            logBatchFile.seek(16);                           //Seek(16)
-            logBatchFile.seek(16);                           //Seek(16)
+            logBatchFile.seek(Constants.INTERVAL_OFFSET);                           //Seek(16)
+            logBatchFile.seek(Constants.INTERVAL_OFFSET);                           //Seek(16)
             logBatchFile.writeShort((short)config.getInterval());         //writeShort
-            logBatchFile.seek(18);                           //Seek(18)
+            logBatchFile.seek(Constants.ALARM_TEMP_HIGH_OFFSET);                           //Seek(18)
             logBatchFile.writeDouble(objChartRecorderDevice.GetChannelConfig().GetAlarmHigh());      //writeDouble
-            logBatchFile.seek(26);                           //Seek(26)
+            logBatchFile.seek(Constants.ALARM_TEMP_LOW_OFFSET);                           //Seek(26)
             logBatchFile.writeDouble(objChartRecorderDevice.GetChannelConfig().GetAlarmLow());       //writeDouble
-            logBatchFile.seek(34);                           //Seek(34)
+            logBatchFile.seek(Constants.ALARM_DELAY);                           //Seek(34)
             logBatchFile.writeShort((short)objChartRecorderDevice.GetChannelConfig().GetAlarmDealy());    //writeShort
-            logBatchFile.seek(36);                           //Seek(36)
+            logBatchFile.seek(Constants.PRODUCT_CODE_OFFSET);                           //Seek(36)
             String productId = this.getProductCode();
             byte[] outProductCodeBytes = enc.GetBytes(productId);
             logBatchFile.write(outProductCodeBytes);                    //writebytes
-            logBatchFile.seek(36);                           //Seek(36)
-            logBatchFile.seek(47);                           //Seek(47)
+            logBatchFile.seek(Constants.PRODUCT_CODE_OFFSET);                           //Seek(36)
+            logBatchFile.seek(Constants.SERIAL_NUMBER_OFFSET);                           //Seek(47)
             String serialNum = this.getSerialNumber();
             byte[] serialNumBytes = enc.GetBytes(serialNum);
             logBatchFile.write(serialNumBytes);                //writebytes
-            logBatchFile.seek(55);                           //Seek(55)
+            logBatchFile.seek(Constants.VERSION_NUMBER_OFFSET);                           //Seek(55)
             String version = this.getVersion();
             byte[] versionBytes = enc.GetBytes(version);
             logBatchFile.write(versionBytes);                   //writebytes
-            logBatchFile.seek(61);                          //Seek(61)
+            logBatchFile.seek(Constants.FILE_HEADER_SIZE);                          //Seek(61)
 
             //Get file records from modbus
             ushort current_file = 1;
@@ -492,20 +492,20 @@ public class ChartRecorderDevice:refObject
 
                 AuditTrail.IxveLixLog.WriteMsg("DownloadData.log", "File download start------------ " + DateTime.Now.ToString());
 
-                while (current_file <= 155)
+                while (current_file <= Constants.MaxFileNumber)
                 {
                     AuditTrail.IxveLixLog.WriteMsg("@GetBatchUsingFtp = FileNumber START : *********** " + current_file + " ***************");
                     ushort current_record = 0;
-                    while (current_record < 5000)
+                    while (current_record < Constants.MaxRecordNumber)
                     {
                         AuditTrail.IxveLixLog.WriteMsg("@WriteByteArrToFile = RecordNumber : " + current_record);
-                        if (current_record + 16 > 5000)
+                        if (current_record + Constants.MAX_REGISTERS_PER_REQUEST > Constants.MaxRecordNumber)
                         {
-                            usLastRemainingByteCount = (ushort)(5000 - current_record);
+                            usLastRemainingByteCount = (ushort)(Constants.MaxRecordNumber - current_record);
                             AuditTrail.IxveLixLog.WriteMsg("@WriteByteArrToFile = usLastRemainingByteCount : " + usLastRemainingByteCount);
                             byte[] b = modbus.GetInstance().readFileRecord(current_file, current_record, usLastRemainingByteCount);
-                            byte[] buffer = new byte[usLastRemainingByteCount * 2];
-                            Array.Copy(b, 3, buffer, 0, usLastRemainingByteCount * 2);
+                            byte[] buffer = new byte[usLastRemainingByteCount * Constants.DATA_LENGTH_IN_BYTES];
+                            Array.Copy(b, 3, buffer, 0, usLastRemainingByteCount * Constants.DATA_LENGTH_IN_BYTES);
 
                             string strByteArr = ByteUtility.ByteArrayToString(buffer);
                             AuditTrail.IxveLixLog.WriteMsg("DownloadData.log", strByteArr);
@@ -514,8 +514,8 @@ public class ChartRecorderDevice:refObject
                             {
                                 iNaNDataCount++;
                                 AuditTrail.IxveLixLog.WriteMsg("@WriteByteArrToFile INSIDE if = NaNDataCount : " + iNaNDataCount);
-                                if (iNaNDataCount >= 10) { break; }
-                                else { current_record = (ushort)(current_record + 16); continue; }
+                                if (iNaNDataCount >= Constants.MaxNaNDataCount) { break; }
+                                else { current_record = (ushort)(current_record + Constants.RecordNumberRegisterIncr); continue; }
                             }
                             else
                             {
@@ -523,16 +523,16 @@ public class ChartRecorderDevice:refObject
                                 iNaNDataCount = 0;
                                 AuditTrail.IxveLixLog.WriteMsg("@WriteByteArrToFile INSIDE else = NaNDataCount : " + iNaNDataCount);
                             }
-                            current_record = (ushort)(current_record + 16);
+                            current_record = (ushort)(current_record + Constants.RecordNumberRegisterIncr);
                         }
                         else
                             if (usLastRemainingByteCount > 0 && current_file > 1)
                             {
-                                usFirstRemainingByteCount = (ushort)(16 - usLastRemainingByteCount);
+                                usFirstRemainingByteCount = (ushort)(Constants.MAX_REGISTERS_PER_REQUEST - usLastRemainingByteCount);
                                 AuditTrail.IxveLixLog.WriteMsg("@WriteByteArrToFile = usFirstRemainingByteCount : " + usFirstRemainingByteCount);
                                 byte[] b = modbus.GetInstance().readFileRecord(current_file, current_record, usFirstRemainingByteCount);
-                                byte[] buffer = new byte[usFirstRemainingByteCount * 2];
-                                Array.Copy(b, 3, buffer, 0, usFirstRemainingByteCount * 2);
+                                byte[] buffer = new byte[usFirstRemainingByteCount * Constants.DATA_LENGTH_IN_BYTES];
+                                Array.Copy(b, 3, buffer, 0, usFirstRemainingByteCount * Constants.DATA_LENGTH_IN_BYTES);
 
                                 string strByteArr = ByteUtility.ByteArrayToString(buffer);
                                 AuditTrail.IxveLixLog.WriteMsg("DownloadData.log", strByteArr);
@@ -541,7 +541,7 @@ public class ChartRecorderDevice:refObject
                                 {
                                     iNaNDataCount++;
                                     AuditTrail.IxveLixLog.WriteMsg("@WriteByteArrToFile INSIDE if = NaNDataCount : " + iNaNDataCount);
-                                    if (iNaNDataCount >= 10) { break; }
+                                    if (iNaNDataCount >= Constants.MaxNaNDataCount) { break; }
                                     else { current_record = (ushort)(current_record + usFirstRemainingByteCount); continue; }
                                 }
                                 else
@@ -556,9 +556,9 @@ public class ChartRecorderDevice:refObject
                             }
                             else
                             {
-                                byte[] b = modbus.GetInstance().readFileRecord(current_file, current_record, 16);
-                                byte[] buffer = new byte[16 * 2];
-                                Array.Copy(b, 3, buffer, 0, 16 * 2);
+                                byte[] b = modbus.GetInstance().readFileRecord(current_file, current_record, Constants.MAX_REGISTERS_PER_REQUEST);
+                                byte[] buffer = new byte[Constants.MAX_REGISTERS_PER_REQUEST * Constants.DATA_LENGTH_IN_BYTES];
+                                Array.Copy(b, 3, buffer, 0, Constants.MAX_REGISTERS_PER_REQUEST * Constants.DATA_LENGTH_IN_BYTES);
 
                                 string strByteArr = ByteUtility.ByteArrayToString(buffer);
                                 AuditTrail.IxveLixLog.WriteMsg("DownloadData.log", strByteArr);
@@ -567,8 +567,8 @@ public class ChartRecorderDevice:refObject
                                 {
                                     iNaNDataCount++;
                                     AuditTrail.IxveLixLog.WriteMsg("@WriteByteArrToFile INSIDE if = NaNDataCount : " + iNaNDataCount);
-                                    if (iNaNDataCount >= 10) { break; }
-                                    else { current_record = (ushort)(current_record + 16); continue; }
+                                    if (iNaNDataCount >= Constants.MaxNaNDataCount) { break; }
+                                    else { current_record = (ushort)(current_record + Constants.RecordNumberRegisterIncr); continue; }
                                 }
                                 else
                                 {
@@ -576,19 +576,19 @@ public class ChartRecorderDevice:refObject
                                     iNaNDataCount = 0;
                                     AuditTrail.IxveLixLog.WriteMsg("@WriteByteArrToFile INSIDE else = NaNDataCount : " + iNaNDataCount);
                                 }
-                                current_record = (ushort)(current_record + 16);
+                                current_record = (ushort)(current_record + Constants.RecordNumberRegisterIncr);
                             }
                         //***************************************************************************
 
-                        downloadPB.downloadProgressBar.Position = (int)(((current_file * 100) / 155));
-                        downloadPB.downloadProgressBar.Text = (((current_file * 100) / 155)).ToString() + " %";
+                        downloadPB.downloadProgressBar.Position = (int)(((current_file * 100) / Constants.MaxFileNumber));
+                        downloadPB.downloadProgressBar.Text = (((current_file * 100) / Constants.MaxFileNumber)).ToString() + " %";
                         downloadPB.Refresh();
 
                         //***************************************************************************
 
                     }
                     AuditTrail.IxveLixLog.WriteMsg("@GetBatchUsingFtp = FileNumber END : *********** " + current_file + " ***************");
-                    if (iNaNDataCount >= 10){ break;}
+                    if (iNaNDataCount >= Constants.MaxNaNDataCount){ break;}
                     current_file++;
                 }
         }
@@ -668,8 +668,8 @@ public class ChartRecorderFile{
         }
 
         if (!isExist) {
-            fs.SetLength(16);
-            byte[] StreamArray = new byte[16];
+            fs.SetLength(Constants.MD5_SIZE);
+            byte[] StreamArray = new byte[Constants.MD5_SIZE];
             MD5 md5 = null;
             try{
             md5 = new MD5CryptoServiceProvider();
@@ -752,28 +752,28 @@ public class ChartRecorderFile{
         seek_length = fs.Length;
         temp_seek = fs.Position;
 
-        if (seek_length < 16) {
+        if (seek_length < Constants.MD5_SIZE) {
             return false;
         }
 
-        byte[] chdp = new byte[seek_length - 16];
-        byte[] md5 = new byte[16];
-        byte[] md5cbk = new byte[16];
+        byte[] data = new byte[seek_length - Constants.HEADER_OFFSET];
+        byte[] md5 = new byte[Constants.MD5_SIZE];
+        byte[] md5Computed = new byte[Constants.MD5_SIZE];
 
-        MD5 mdQ = null;
+        MD5 md5Hasher = null;
         try {
-            mdQ = new MD5CryptoServiceProvider();
+            md5Hasher = new MD5CryptoServiceProvider();
         } catch (Exception exc) {
             MessageBox.Show(exc.StackTrace);
         }
         fs.Seek(0, SeekOrigin.Begin);
         br.Read(md5, 0, md5.Length);
-        fs.Seek(16, SeekOrigin.Begin);
-        br.Read(chdp, 0, chdp.Length);
-        md5cbk = mdQ.ComputeHash(chdp);
-        for(int i=0; i < md5cbk.Length && i < md5.Length; i++)
+        fs.Seek(Constants.HEADER_OFFSET, SeekOrigin.Begin);
+        br.Read(data, 0, data.Length);
+        md5Computed = md5Hasher.ComputeHash(data);
+        for(int i=0; i < md5Computed.Length && i < md5.Length; i++)
         {
-            if (md5cbk[i] != md5[i])
+            if (md5Computed[i] != md5[i])
             {
                 fs.Close();
                 return false;
@@ -791,18 +791,18 @@ public class ChartRecorderFile{
         ts_len = fs.Length;
         temp_seek = fs.Position;
 
-        byte[] chdp = new byte[ts_len - 16];
-        byte[] md5 = new byte[16];
-        MD5 mdQ = null;
+        byte[] data = new byte[ts_len - Constants.HEADER_OFFSET];
+        byte[] md5 = new byte[Constants.MD5_SIZE];
+        MD5 md5Hasher = null;
         try {
-            mdQ = new MD5CryptoServiceProvider();
+            md5Hasher = new MD5CryptoServiceProvider();
         } catch (Exception exc) {
             MessageBox.Show(exc.StackTrace);
         }
-        fs.Seek(16, SeekOrigin.Begin);
-        br.Read(chdp, 0, chdp.Length);
+        fs.Seek(Constants.HEADER_OFFSET, SeekOrigin.Begin);
+        br.Read(data, 0, data.Length);
 
-        md5 = mdQ.ComputeHash(chdp);
+        md5 = md5Hasher.ComputeHash(data);
         this.seek(0);
         ixvelixFile.Write(md5);
         this.seek(temp_seek);

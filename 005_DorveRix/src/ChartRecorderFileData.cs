@@ -56,28 +56,28 @@ namespace DorveRix
 				// Header fields sit at fixed offsets and run back to back: 16 interval, 18 high
 				// alarm, 26 low alarm, 34 delay, 36 product code (11), 47 serial (8), 55 version
 				// (6), ending at 61.
-				fs.Seek(16, SeekOrigin.Begin);
+				fs.Seek(Constants.INTERVAL_OFFSET, SeekOrigin.Begin);
 
 				interval = readShort();
 
-				fs.Seek(18, SeekOrigin.Begin);
+				fs.Seek(Constants.ALARM_TEMP_HIGH_OFFSET, SeekOrigin.Begin);
 				alarmTempHigh = readDouble();
 
-				fs.Seek(26, SeekOrigin.Begin);
+				fs.Seek(Constants.ALARM_TEMP_LOW_OFFSET, SeekOrigin.Begin);
 				alarmTempLow = readDouble();
 
-				fs.Seek(34, SeekOrigin.Begin);
+				fs.Seek(Constants.ALARM_DELAY, SeekOrigin.Begin);
 				alarmDelay = readShort();
 
-				fs.Seek(36, SeekOrigin.Begin);
-				productCode = readString(11);
+				fs.Seek(Constants.PRODUCT_CODE_OFFSET, SeekOrigin.Begin);
+				productCode = readString(Constants.PRODUCT_CODE_SIZE);
 
-				fs.Seek(47, SeekOrigin.Begin);
-				serialNumber = readString(8);
+				fs.Seek(Constants.SERIAL_NUMBER_OFFSET, SeekOrigin.Begin);
+				serialNumber = readString(Constants.SERIAL_NUMBER_SIZE);
 
 
-				fs.Seek(55, SeekOrigin.Begin);
-				versionNumber = readString(6);
+				fs.Seek(Constants.VERSION_NUMBER_OFFSET, SeekOrigin.Begin);
+				versionNumber = readString(Constants.VERSION_NUMBER_SIZE);
 
 
 
@@ -113,7 +113,7 @@ namespace DorveRix
 		{
 			// Worked example: a filter range of 600000 with an interval of 5 gives 600000 / 300000
 			// + 1 = 3 rows, counting both ends.
-			return (int)((filterStopTime - filterStartTime) / (interval * 60000L)) + 1;
+			return (int)((filterStopTime - filterStartTime) / (interval * Constants.MILLISECONDS_PER_MINUTE)) + 1;
 		}
 		public string getProductCode()
 		{
@@ -157,7 +157,7 @@ namespace DorveRix
 		}
 		public int getRowOffset()
 		{
-			return (int)((filterStartTime - firstEntryTime + interval * 60000L - 1L) / (interval * 60000L)); // 60x1000
+			return (int)((filterStartTime - firstEntryTime + interval * Constants.MILLISECONDS_PER_MINUTE - 1L) / (interval * Constants.MILLISECONDS_PER_MINUTE)); // 60x1000
 		}
 		public char getUnit()
 		{
@@ -251,7 +251,7 @@ namespace DorveRix
 			ArrayList arrAlarmTemp = new ArrayList();
 			ArrayList arrAlarmHum = new ArrayList();
 
-			int pos = 61;    // begin at 61th location and take data till EOF
+			int pos = Constants.FILE_HEADER_SIZE;    // begin at 61th location and take data till EOF
 			while (pos < fs.Length)
 			{
 				Constants.structData sd = new Constants.structData();

@@ -13,7 +13,7 @@ namespace DorveRix
     /// </summary>
     public class Constants 
     {
-        public const long LONG_1000 = 60000L;
+        public const long MILLISECONDS_PER_MINUTE = 60000L;
         public static double EIGHTY_PERCENT = 0.8;
         public static double NINTY_PERCENT = 0.9;
         public const double DEFAULT_MAX_BATTERY_VOLTAGE = 3.6;

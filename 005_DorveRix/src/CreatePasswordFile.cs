@@ -19,7 +19,7 @@ namespace DorveRix
             {
                 chartRecorderFile = new ChartRecorderFile(Constants.PASSWORD_FILE, "rw");
                 // Set file length
-                chartRecorderFile.setLength((uint)Constants.FILE_HEADER_SIZE);
+                chartRecorderFile.setLength(Constants.FILE_HEADER_SIZE);
                 // Set 8:0 bytes at 0x10
                 chartRecorderFile.seek(Constants.HEADER_OFFSET);
                 chartRecorderFile.writeShort(Convert.ToInt16(Constants.FILE_HEADER_SIZE));//61

@@ -1515,7 +1515,7 @@ namespace DorveRix
                     ChannelConfig channelConfig = this.ChartRecorderMain.ChartRecorderDevice.GetChannelConfig();
                     this.ChartRecorderMain.currentDataPanel.setCurrentValues(currentData, channelConfig);
                     Constants.TODAY = DateTime.Now;
-                    System.Threading.Thread.Sleep(10000);
+                    System.Threading.Thread.Sleep(Constants.CURRENT_DATA_INTERVAL);
                 }
                 catch (Exception)
                 {

@@ -104,7 +104,7 @@ namespace DorveRix
             // device. The serial constructor does not register them.
             Dictionary<string, object> dConfigData = new Dictionary<string, object>();
             dConfigData.Add("IsBigEndian", true);
-            dConfigData.Add("NoOfRegisterPerFile", 10000);
+            dConfigData.Add("NoOfRegisterPerFile", Constants.REGISTERS_PER_FILE);
 
             ModbusConstants.GetInstance(dConfigData);
 
