@@ -287,16 +287,16 @@ public class ChartRecorderDevice:refObject
         double dAlarmHigh = (double)(BitConverter.ToInt16(buf, 10)); /* in 10 bC */
         objChannelConfig.SetAlarmHigh(dAlarmHigh / 10);
 
-        short dAlarmHighGroup = (short)(BitConverter.ToInt16(buf, 12));
+        short dAlarmHighGroup = BitConverter.ToInt16(buf, 12);
         objChannelConfig.SetAlarmHighGroup(dAlarmHighGroup);
 
         double dAlarmLow = (double)(BitConverter.ToInt16(buf, 14)); /* in 10 bC */
         objChannelConfig.SetAlarmLow(dAlarmLow / 10);
 
-        short dAlarmLowGroup = (short)(BitConverter.ToInt16(buf, 16));
+        short dAlarmLowGroup = BitConverter.ToInt16(buf, 16);
         objChannelConfig.SetAlarmLowGroup(dAlarmLowGroup);
 
-        short dAlarmDelay = (short)(BitConverter.ToInt16(buf, 18));
+        short dAlarmDelay = BitConverter.ToInt16(buf, 18);
         objChannelConfig.SetAlarmDelay(dAlarmDelay);
 
         string units = Encoding.GetEncoding(0).GetString(buf, 20, 6);

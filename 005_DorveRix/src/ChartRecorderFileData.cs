@@ -376,7 +376,7 @@ namespace DorveRix
 				Constants.structData sd = new Constants.structData();
 				char eventCode = 'N';
 				List<char> tempArrEvents = new List<char>();
-				var dataStatus = BitConverter.ToUInt16((byte[])tempBuff, 0);
+				var dataStatus = BitConverter.ToUInt16(tempBuff, 0);
 				System.Collections.BitArray bitArray = Constants.GetDataStatusBits(dataStatus);
 
 				var dataType = tempBuff[2];
@@ -406,7 +406,7 @@ namespace DorveRix
 					continue;// bad data so skip this line
 				}
 
-				var dataFloat = BitConverter.ToSingle((byte[])tempBuff, 10);
+				var dataFloat = BitConverter.ToSingle(tempBuff, 10);
 
 				// A value of 99999 or more marks no reading and becomes NaN.
 				if (dataFloat >= 99999) dataFloat = float.NaN;
@@ -586,7 +586,7 @@ namespace DorveRix
 			TimeSpan t;
 			// Here the stored interval is taken as seconds: 300 shows as 5 minutes.
 			t = TimeSpan.FromSeconds((double)interval);
-			dataRow[1] = (double)t.TotalMinutes;
+			dataRow[1] = t.TotalMinutes;
 			dataTable.Rows.Add(dataRow);
 
 			dataRow = dataTable.NewRow();
@@ -602,7 +602,7 @@ namespace DorveRix
 			dataRow = dataTable.NewRow();
 			dataRow[0] = "Alarm Delay (min)";
 			t = TimeSpan.FromSeconds((double)alarmDelay);
-			dataRow[1] = (double)t.TotalMinutes;
+			dataRow[1] = t.TotalMinutes;
 			dataTable.Rows.Add(dataRow);
 			return dataTable;
 		}
