@@ -57,7 +57,7 @@ namespace DorveRix
 
         /// <summary>
         /// These serve both as column indexes for getValueAt and as the values held in
-        /// getColmunList. Index 0 is the timestamp read by getValueAt(i, 0).
+        /// getColmunList. Index 0 is the timestamp read by getValueAt(i, DATE_AND_TIME_FIELD).
         /// </summary>
         private const int DATE_AND_TIME_FIELD = 0;
         private const int TEMPERATURE_DEGC_FIELD = 1;
@@ -296,7 +296,7 @@ namespace DorveRix
 
             for (int i = 0; i < ChartRecorderTableModel.getDataLength(); i++)
             {
-                dtDate = (DateTime)ChartRecorderTableModel.getValueAt(i, 0);
+                dtDate = (DateTime)ChartRecorderTableModel.getValueAt(i, DATE_AND_TIME_FIELD);
                 // Both ends of the filter are inclusive. Samples outside it are skipped without
                 // updating strPrevStatus.
                 if ((dtDate.Ticks >= ChartRecorderTableModel.filterMinDateTime.Ticks) && (dtDate.Ticks <= ChartRecorderTableModel.filterMaxDateTime.Ticks))

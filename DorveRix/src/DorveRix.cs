@@ -52,8 +52,8 @@ namespace DorveRix
         /// </summary>
         public static BackgroundWorker bw;
         /// <summary>
-        /// Column indexes of the table model. setMinMaxDataGrid computes MKT for the literal values
-        /// 1, 3 and 4, which match the three temperature fields here.
+        /// Column indexes of the table model. setMinMaxDataGrid computes MKT for the three
+        /// temperature fields.
         /// </summary>
         private const int
             DATE_AND_TIME_FIELD = 0,
@@ -659,10 +659,10 @@ namespace DorveRix
             this.ChartRecorderTableModel.filterMinDateTime = new DateTime(this.ChartRecorderFileData.getStartTime());
             this.ChartRecorderTableModel.filterMaxDateTime = new DateTime(this.ChartRecorderFileData.getStopTime());
             this.ChartRecorderTableModel.initColumnList();
-            // Columns 0 and 1 are selected by default. setMinMaxDataGrid uses their names from
-            // getColumnName as mmdt column names, so those names must exist in mmdt.
-            this.ChartRecorderTableModel.setColumnList(0);
-            this.ChartRecorderTableModel.setColumnList(1);
+            // The date and Celsius columns are selected by default. setMinMaxDataGrid uses their
+            // names from getColumnName as mmdt column names, so those names must exist in mmdt.
+            this.ChartRecorderTableModel.setColumnList(DATE_AND_TIME_FIELD);
+            this.ChartRecorderTableModel.setColumnList(TEMPERATURE_DEGC_FIELD);
             showBatchData();
         }
         #endregion
@@ -1110,12 +1110,12 @@ namespace DorveRix
             {
                 dr["Parameter"] = "Minimum";
                 dr["-"] = "";
-                if (col == 0)
+                if (col == DATE_AND_TIME_FIELD)
                 {
-                    // For column 0 the cell ends up holding the date from minmaxDateTime(), which
-                    // replaces the value written just before it. getMinimum(1) always runs first,
-                    // and minmaxDateTime() is read after it.
-                    dr[this.ChartRecorderTableModel.getColumnName(col)] = ChartRecorderTableGridView.getMinimum(1);
+                    // For the date column the cell ends up holding the date from minmaxDateTime(),
+                    // which replaces the value written just before it. The Celsius minimum always
+                    // runs first, and minmaxDateTime() is read after it.
+                    dr[this.ChartRecorderTableModel.getColumnName(col)] = ChartRecorderTableGridView.getMinimum(TEMPERATURE_DEGC_FIELD);
                     dr[this.ChartRecorderTableModel.getColumnName(col)] = ChartRecorderTableGridView.minmaxDateTime().ToString(Constants.DATE_AND_TIME_FORMAT);
                 }
                 else
@@ -1129,9 +1129,9 @@ namespace DorveRix
             {
                 dr["Parameter"] = "Maximum";
                 dr["-"] = "";
-                if (col == 0)
+                if (col == DATE_AND_TIME_FIELD)
                 {
-                    dr[this.ChartRecorderTableModel.getColumnName(col)] = ChartRecorderTableGridView.getMaximum(1);
+                    dr[this.ChartRecorderTableModel.getColumnName(col)] = ChartRecorderTableGridView.getMaximum(TEMPERATURE_DEGC_FIELD);
                     dr[this.ChartRecorderTableModel.getColumnName(col)] = ChartRecorderTableGridView.minmaxDateTime().ToString(Constants.DATE_AND_TIME_FORMAT);
                 }
                 else
@@ -1146,9 +1146,9 @@ namespace DorveRix
                 dr["Parameter"] = "Average";
                 dr["Date And Time"] = "-";
                 dr["-"] = "";
-                // Column 0 is the date column and gets no average. Its "Date And Time" cell is set
+                // The date column gets no average. Its "Date And Time" cell is set
                 // to "-" instead.
-                if (col != 0) dr[this.ChartRecorderTableModel.getColumnName(col)] = ChartRecorderTableGridView.getAverage(col);
+                if (col != DATE_AND_TIME_FIELD) dr[this.ChartRecorderTableModel.getColumnName(col)] = ChartRecorderTableGridView.getAverage(col);
             }
             mmdt.Rows.Add(dr);
             dr = mmdt.NewRow();
@@ -1157,10 +1157,9 @@ namespace DorveRix
                 dr["Parameter"] = "MKT";
                 dr["Date And Time"] = "-";
                 dr["-"] = "";
-                // MKT is filled in only for columns 1, 3 and 4. These are the values of
-                // TEMPERATURE_DEGC_FIELD, TEMPERATURE_DEGF_FIELD and TEMPERATURE_DEGK_FIELD. Every
-                // other selected column gets "-".
-                if (col == 1 || col == 3 || col == 4)
+                // MKT is filled in only for the three temperature columns. Every other selected
+                // column gets "-".
+                if (col == TEMPERATURE_DEGC_FIELD || col == TEMPERATURE_DEGF_FIELD || col == TEMPERATURE_DEGK_FIELD)
                     dr[this.ChartRecorderTableModel.getColumnName(col)] = ChartRecorderTableGridView.calculateMKT(activationEnergy, col);
                 else
                     dr[this.ChartRecorderTableModel.getColumnName(col)] = "-";
