@@ -14,9 +14,12 @@ namespace DorveRix.Tests
     public class ModbusDeviceTests
     {
         // The transport service keeps the first sender it starts, so a test sets the one it needs.
+        // FlushInstance only signals the old sender's thread, which shares the request queue, so
+        // it is given time to stop before a request can be queued.
         public static void UseSender(enumCommunicationType type)
         {
             ModbusTransportService.GetInstance(type, 0, 0).FlushInstance();
+            Thread.Sleep(200);
             ModbusTransportService.GetInstance(type, 0, 0);
         }
 
