@@ -752,7 +752,7 @@ public class ChartRecorderFile{
         seek_length = fs.Length;
         temp_seek = fs.Position;
 
-        if (seek_length < Constants.MD5_SIZE) {
+        if (seek_length < Constants.HEADER_OFFSET) {
             return false;
         }
 
